@@ -1,0 +1,12 @@
+namespace Data.Person
+{
+    /// <summary>
+    /// Walking is zero and therefore the default gait.
+    /// </summary>
+    public enum AnimationWalking
+    {
+        Walking,
+        Running,
+        WalkingFast
+    }
+}

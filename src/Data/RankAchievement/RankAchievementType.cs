@@ -1,0 +1,39 @@
+namespace Data.RankAchievement
+{
+    /// <summary>
+    /// Explicit values from 0 to 25 keep each type's number fixed regardless of member order.
+    /// </summary>
+    public enum RankAchievementType
+    {
+        BuyEquipTotal = 0,
+        BuyEquip = 1,
+        EarnCoins = 2,
+        CompleteDailyActivitiesTotal = 3,
+        TrainVisitors = 4,  // reach X visitors at clubhouse
+        ExpandGym = 5,
+        ReachLevel = 6,
+        ReachStyle = 7,
+        BuyDecorTotal = 8,
+        GetDailyBonus = 9,
+        GetDailyBonusDay = 10,
+        WatchAd = 11,
+        ExpandStorage = 12,
+        OpenSportClub = 13,
+        OpenSportRoom = 14,
+        CompleteTimeQuest = 15,
+        CompleteLaneQuest = 16,
+        TrainSportsmen = 17,
+        BuySportsmen = 18,
+        SellSportsmen = 19,
+        BuySportResource = 20,
+        ExpandSportbench = 21,
+        MakeJuice = 22,
+        HarvestFruits = 23,
+        BuyTree = 24,
+        /// <summary>
+        /// CompleteJuiceQuest = 25 is the highest value, and there are no gaps below it.
+        /// </summary>
+        CompleteJuiceQuest = 25
+        
+    }
+}

@@ -1,0 +1,7 @@
+namespace GooglePlayGames.BasicApi.Multiplayer
+{
+    /// <summary>
+    /// Delegate called when dealing with matches.
+    /// </summary>
+    public delegate void MatchDelegate(TurnBasedMatch match, bool shouldAutoLaunch);
+}

@@ -1,0 +1,30 @@
+using System;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+using GooglePlayGames.BasicApi.Events;
+using GooglePlayGames.BasicApi.Multiplayer;
+using UnityEngine.SocialPlatforms;
+using GooglePlayGames.Native;
+using GooglePlayGames.Native.PInvoke;
+
+namespace GooglePlayGames
+{
+    /// <summary>
+    /// GetEmail exists both as a callback form and as a direct return.
+    /// </summary>
+    internal interface TokenClient
+    {
+        void GetEmail(Action<CommonStatusCodes, string> callback);
+
+        string GetEmail();
+
+        string GetAccessToken();
+
+        /// <summary>
+        /// The ID token comes only through the callback, for the given server client id.
+        /// </summary>
+        void GetIdToken(string serverClientId, Action<string> idTokenCallback);
+
+        void SetRationale(string rationale);
+    }
+}

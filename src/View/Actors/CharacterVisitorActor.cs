@@ -1,0 +1,20 @@
+using UnityEngine;
+
+
+
+using Logic;
+using View;
+using View.Logic;
+
+namespace View.Actors
+{
+    /// <summary>
+    /// Visitor actor with no behaviour beyond CharacterActor.
+    /// </summary>
+    [DisallowMultipleComponent]
+    [AddComponentMenu("Kingdom/View/Actors/Character Visitor Actor")]
+    public class CharacterVisitorActor : CharacterActor
+    {
+       
+    }
+}

@@ -1,0 +1,13 @@
+using View.UI.Base;
+using View;
+
+namespace View.UI
+{
+	/// <summary>
+	/// Quest goal rows; the base list supplies pooling and indexing.
+	/// </summary>
+	public class AssistantDetailsObjectiveList : UIViewSubList<AssistantDetailsObjectiveItem>
+	{
+		
+	}
+}
