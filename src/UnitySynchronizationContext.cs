@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
-using UnityEngine;
 
 public class UnitySynchronizationContext : SynchronizationContext
 {

@@ -31,11 +31,12 @@ namespace MathHelpers
                 // Walks a max(X,Y) square so the whole rectangle is covered; steps outside the
                 // bounds are skipped.
                 int max = mx * mx;
-                // For even sizes the positive side is one shorter; e.g. X=4 gives x from -2 to 1.
-                int maxX = X / 2 - (X + 1) % 2;
-                int maxY = Y / 2 - (Y + 1) % 2;
-                int minX = -X / 2;
-                int minY = -Y / 2;
+                // For even sizes the negative side is one shorter, as the walk turns; e.g. X=4 gives
+                // x from -1 to 2.
+                int maxX = X / 2;
+                int maxY = Y / 2;
+                int minX = -X / 2 + (X + 1) % 2;
+                int minY = -Y / 2 + (Y + 1) % 2;
                 for (int i = 0; i < max; i++)
                 {
                     if ((minX <= x) && (x <= maxX) && (minY <= y) && (y <= maxY))

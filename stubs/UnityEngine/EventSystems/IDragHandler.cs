@@ -1,0 +1,8 @@
+// Stands in for the Unity engine (UnityEngine.EventSystems): a UI event handler; the host calls it to deliver input.
+namespace UnityEngine.EventSystems
+{
+    public interface IDragHandler : IEventSystemHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+}

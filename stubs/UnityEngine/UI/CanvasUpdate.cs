@@ -1,0 +1,13 @@
+// Stands in for the Unity engine (UnityEngine.UI): the stages of a canvas rebuild.
+namespace UnityEngine.UI
+{
+    public enum CanvasUpdate
+    {
+        Prelayout = 0,
+        Layout = 1,
+        PostLayout = 2,
+        PreRender = 3,
+        LatePreRender = 4,
+        MaxUpdateValue = 5
+    }
+}
