@@ -5,7 +5,6 @@ using GooglePlayGames.BasicApi.Multiplayer;
 using GooglePlayGames.BasicApi.Nearby;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using UnityEngine.SocialPlatforms.Impl;
 using GooglePlayGames.Native;
 using GooglePlayGames.Native.PInvoke;
 using C = GooglePlayGames.Native.Cwrapper.Common;

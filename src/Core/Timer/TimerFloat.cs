@@ -1,4 +1,3 @@
-using LZ4;
 using Newtonsoft.Json;
 using System;
 
@@ -27,6 +26,12 @@ namespace Core.Timer
         /// elapsed since then.
         /// </summary>
         private static Context context = new Context(UnityEngine.Time.realtimeSinceStartup, DateTime.UtcNow);
+
+        // Makes the capture run before the first reading starts, not at its first use of context
+        // after taking "now", which logged a false backwards jump on the first reading.
+        static TimeHelper()
+        {
+        }
 
         public static float realtimeSinceStartup
         {
@@ -92,8 +97,8 @@ namespace Core.Timer
 
         public void Complete()
         {
-            // Moves the end back by the full duration, so the timer reads finished.
-            FastForward(secondsTotal);
+            // Moves the end back by the time still left, so the timer reads finished.
+            FastForward(secondsToFinish);
         }
 
         public void dbgInc()

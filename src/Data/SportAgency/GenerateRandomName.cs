@@ -1,4 +1,4 @@
-using Data.Person.PersonAppearance;
+using static Data.Person.PersonAppearance;
 
 
 namespace Data.SportAgency

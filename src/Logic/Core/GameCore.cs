@@ -4,7 +4,6 @@ using Logic.Facades;
 using UnityEngine;
 using System.Collections;
 using Logic.Assistants.Facade;
-using Logic.Competitions.Facade;
 using Data;
 using Data.Estate;
 using Logic.Facades;
@@ -12,7 +11,6 @@ using Logic.PlayerProfile;
 using Logic.Serialization;
 using Logic.SportAgency.Facade;
 using Logic.Statistics;
-using Logic.StoryChapters.Core;
 using Logic.Quests;
 using Logic.Quests.DailyBonus;
 using Logic.Quests.SportQuest.SportLaneQuest.Facade;
@@ -127,7 +125,7 @@ namespace Logic.Core
             }
         }
 
-        public static int GetRoomExpandStage(Room.RoomType room)
+        public static int GetRoomExpandStage(Data.Room.RoomType room)
         {
             if (instance != null)
                 return instance.roomManager.GetRoomExpandStage(
@@ -145,12 +143,12 @@ namespace Logic.Core
                 var c = instance.roomManager.roomCapacity;
                 var t = c.GetStyleLevel(
                     c.GetTotalStylePoints(
-                        instance.roomManager.GetRoomNameOfType(Room.RoomType.Club)));
+                        instance.roomManager.GetRoomNameOfType(Data.Room.RoomType.Club)));
 
                 return t;
             }
 
-            Debug.LogError("GameCore::GetRoomExpandStage called while not initialized");
+            Debug.LogError("GameCore::GetRoomStyle called while not initialized");
             return 0;
         }
 

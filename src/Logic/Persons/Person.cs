@@ -199,6 +199,7 @@ namespace Logic.Persons {
 
             this.task = convertFrom.task;
             convertFrom.task = null;
+            if (this.task != null) this.task.SetPerson(this);
         }
 
         /// <summary>
@@ -292,7 +293,7 @@ namespace Logic.Persons {
             var taskGoto = FindTask<TaskGoto>();
 
             if (taskGoto != null) {
-                taskGoto.UpdateDestination(destination);
+                taskGoto.UpdateDestination(destination, false);
             }
             else {
                 SetTask(new TaskGoto(this, destination, false, DataTables.instance.balanceData.Characters.Movement.moveInQueuePriorityDelta, -1, 1f, false));
@@ -571,8 +572,6 @@ namespace Logic.Persons {
                             // still in WorkPending. Otherwise both sides drop the reservation.
                             if (equipment.data.state == EquipmentState.WorkPending) {
                                 SetTask(new TaskExercise(this, equipment));
-                                equipment.StartExercise(this, true);
-                                StartExercise(false, null);
                             }
                             else {
                                 if (data.workoutEquipmentId != EquipmentData.InvalidId) {

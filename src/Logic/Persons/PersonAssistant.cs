@@ -4,6 +4,7 @@ using Data;
 using Data.Assistants;
 using Data.Person;
 using Data.Person.Info;
+using Data.Room;
 using global::Core;
 using Logic.Serialization;
 using Logic.Estate;

@@ -1,10 +1,8 @@
 namespace Logic.Persons
 {
-    using Core;
-    using Core.EventSystem;
-    using Core.Logger;
+    using global::Core;
+    using global::Core.EventSystem;
     using Data;
-    using Data.DAO;
     using Data.Person;
     using Data.Person.Info;
     using Data.Quests;
@@ -13,7 +11,6 @@ namespace Logic.Persons
     using Logic.Estate;
     using Logic.Persons.Tasks;
     using Logic.Quests.Juicer;
-    using Logic.Quests.Juicer.Objectives;
     using Logic.Serialization;
     using System;
     using System.Linq;
@@ -174,7 +171,7 @@ namespace Logic.Persons
                 }
                 else
                 {
-                    return base.EndExercise(false, false);
+                    return base.EndExercise(abort, skip);
                 }
             }
 
@@ -336,7 +333,7 @@ namespace Logic.Persons
                 var taskExercise = this.FindTask<TaskExercise>();
                 if (taskExercise != null)
                 {
-                    taskExercise.SwitchExercise(exercise);
+                    taskExercise.SwitchExercise(exercise, null);
                     return true;
                 }
             }

@@ -1,9 +1,7 @@
 namespace Logic.Persons
 {
-    using Core.EventSystem;
-    using Core.Logger;
+    using global::Core.EventSystem;
     using Data;
-    using Data.DAO;
     using Data.Person;
     using Data.Room;
     using Events;
@@ -51,7 +49,7 @@ namespace Logic.Persons
         {
             this.SetTask(new TaskIdle(this, this.idleZoneName));
 
-            CharacterBirthEvent.Delegate.Send(
+            CharacterBirthEvent.Send(
                 this,
                 false,
                 new CharacterDestination(spawnZoneName ?? this.spawnRoomZoneName)

@@ -1,6 +1,6 @@
 namespace Logic.Persons
 {
-    using Core.EventSystem;
+    using global::Core.EventSystem;
     using Data;
     using Data.Estate;
     using Data.Person;
@@ -133,15 +133,15 @@ namespace Logic.Persons
                         }
                     }
 
-                    CharacterFinishingExerciseEvent.Delegate.Send(this, prevEquipment, prevExercise, skip);
+                    CharacterFinishingExerciseEvent.Send(this, prevEquipment, prevExercise, skip);
 
                     if (sportTypeChanged)
                     {
-                        SportsmanTypeChangedEvent.Delegate.Send(this, this.sportsmanType);
-                        CharacterAppearanceChangedEvent.Delegate.Send(this);
+                        SportsmanTypeChangedEvent.Send(this, this.sportsmanType);
+                        CharacterAppearanceChangedEvent.Send(this);
                     }
 
-                    CharacterEndedExerciseEvent.Delegate.Send(this, prevEquipment, prevExercise, skip);
+                    CharacterEndedExerciseEvent.Send(this, prevEquipment, prevExercise, skip);
                 }
 
                 return true;
@@ -159,7 +159,7 @@ namespace Logic.Persons
             if (newState == PersonState.Idle && oldState == PersonState.Entering)
             {
                 this.personManager.UpdateSportsmanAppearance(ref this.sportsmanData.appearance, this.sportsmanType);
-                CharacterAppearanceChangedEvent.Delegate.Send(this);
+                CharacterAppearanceChangedEvent.Send(this);
             }
 
             if (newState != PersonState.Idle)

@@ -1,14 +1,11 @@
 namespace Logic.Persons
 {
-    using Core;
-    using Core.Logger;
+    using global::Core;
     using Data;
-    using Data.DAO;
     using Data.Person;
     using Data.Person.Info;
     using Data.Quests;
     using Data.Quests.Visitor;
-    using Data.Quests.Visitor.Objectives;
     using Data.Room;
     using Events;
     using Logic.Estate;
@@ -145,7 +142,7 @@ namespace Logic.Persons
             {
                 // Become a sportsman
                 this.personManager.SetCharacterState(this, PersonState.Leaving);
-                CharacterLeavingRoomEvent.Delegate.Send(this, false);
+                CharacterLeavingRoomEvent.Send(this, false);
 
                 // If conversion gives no athlete, the visitor just leaves.
                 var sportsman_0 = this.personManager.gameCore.sportsmen.BecameSportsman(this, SportsmanType.Sportsman_0);
@@ -168,9 +165,9 @@ namespace Logic.Persons
                 if (hasSeatInLobby || hasPlaceInQueue)
                 {
                     this.personManager.SetCharacterState(this, PersonState.Leaving);
-                    CharacterLeavingRoomEvent.Delegate.Send(this, false);
+                    CharacterLeavingRoomEvent.Send(this, false);
 
-                    var juicer = this.personManager.gameCore.personManager.BecameJuicer(this, this.personManager.gameCore.roomManager.GetRoomNameOfType(RoomType.JuiceBar), hasSeatInLobby ? EntranceMode.ImmediateEntranceNormal : EntranceMode.QueueEntrance);
+                    var juicer = this.personManager.gameCore.personManager.BecameJuicer(this, this.personManager.gameCore.roomManager.GetRoomNameOfType(RoomType.JuiceBar), hasSeatInLobby ? EntranceMode.ImmediateEntrance : EntranceMode.GoToQueue);
 
                     if (juicer == null)
                     {
@@ -247,13 +244,13 @@ namespace Logic.Persons
                     if (this.visitorQuest.completed)
                     {
                         this.data.appearance.bodyType = PersonAppearance.BodyType.Strong;
-                        CharacterAppearanceChangedEvent.Delegate.Send(this);
+                        CharacterAppearanceChangedEvent.Send(this);
                     }
                     else if (this.data.appearance.bodyType == PersonAppearance.BodyType.Fat &&
                         this.visitorQuest.objectivesCompleted >= this.visitorQuest.objectivesCount / 2)
                     {
                         this.data.appearance.bodyType = PersonAppearance.BodyType.Normal;
-                        CharacterAppearanceChangedEvent.Delegate.Send(this);
+                        CharacterAppearanceChangedEvent.Send(this);
                     }
                 }
             }

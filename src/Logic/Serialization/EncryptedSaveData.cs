@@ -1,8 +1,5 @@
-using Data.Persistence;
-using Security;
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace Logic.Serialization
 {
@@ -19,8 +16,8 @@ namespace Logic.Serialization
 	/// <example>
 	/// <code>
 	///  Item someItem = ...;
-	///  List<IPersistent> persistentList = new List<IPersistent>();
-	///  persistentList.AddRange(PersistentMultiIterator.Iterator(new IPersistent[] {someItem}));
+	///  foreach (IPersistent persistent in PersistentMultiIterator.Iterator(new IPersistent[] {someItem}))
+	///      Write(persistent.propertyName, persistent.Serialize());
 	/// </code>
 	/// </example>
 	/// </remarks>

@@ -31,15 +31,14 @@ namespace Logic.Statistics
         public void OnQuestCompleted(Data.Quests.QuestType questType)
         {
             data.quests.Add(questType);
-            // Throws if nothing is subscribed, since the event is raised without a null check; the
-            // quest is already recorded by then.
-            OnStatisticsUpdated_QuestCompleted(questType);
+            // The quest is recorded before listeners, if any, hear of it.
+            OnStatisticsUpdated_QuestCompleted?.Invoke(questType);
         }
 
         public void OnStatsUp(ExersiseType type, int value)
         {
             data.stats.Add(type, value);
-            OnStatisticsUpdated_StatsUp(type, value);
+            OnStatisticsUpdated_StatsUp?.Invoke(type, value);
         }
 
         void OnCharacterEndedExerciseEvent(Person person, Equipment equipment, Exercise exercise, bool skipped)
@@ -59,7 +58,7 @@ namespace Logic.Statistics
             // Recorded before the stat events, so EndExercise handlers already see this exercise
             // in the data.
             data.exercises.Add(exercise.id, equipment.data.estateType.id, exercise.tier);
-            OnStatisticsUpdated_EndExercise(equipment, exercise);
+            OnStatisticsUpdated_EndExercise?.Invoke(equipment, exercise);
 
             // Each positive stat raises its own StatsUp event, in the order arms, legs, cardio,
             // torso; zero or negative stats are skipped.

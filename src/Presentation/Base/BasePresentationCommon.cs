@@ -1,8 +1,5 @@
 using APIExtensions;
-using Core;
-using Data;
 using UnityEngine;
-using View;
 using View.CameraHelpers;
 using View.UI;
 

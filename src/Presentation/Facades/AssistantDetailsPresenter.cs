@@ -2,19 +2,15 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Core;
 using Core.Analytics;
 using Data;
 using Data.Assistants;
 using Data.Person;
 using Data.Quests.Visitor;
 using Logic.Assistants.Facade;
-using Logic.Quests.Visitor;
 using Presentation.Base;
 using UnityEngine;
-using View.UI;
 using View.UI.Base;
-using View.UI.HUD.AssistantPanel;
 
 namespace Presentation.Facades
 {
@@ -99,7 +95,7 @@ namespace Presentation.Facades
 				confirmBucksView.OnConfirm = () =>
 				{
 					// spend bucks
-					Cost cost = new Cost(Cost.CostType.BucksOnly, fitbucksCount, 0);
+					Cost cost = new Cost(Cost.CostType.BucksOnly, fitbucksCount);
 					// The quest is completed only if the bucks are actually spent; a failed
 					// payment changes nothing.
 					if (logic.playerProfile.SpendMoney(cost, analytic: new Analytics.MoneyInfo("Assistants", "skip workout")))

@@ -1,34 +1,13 @@
 using System.Collections.Generic;
 using BridgeBinder;
-using Core;
 using Data;
-using Data.Analytics;
 using Data.Assistants;
-using Data.Kitchen;
-using Data.Persons.Info;
-using Data.SrtSystemCore.Serializable;
-using Data.SrtSystemCore.System;
-using Data.Static;
-using DG.Tweening;
 using InspectorHelpers;
-using Logic.Assistants;
 using Logic.Assistants.Facade;
-using Logic.Assistants.Skills;
-using Logic.Persons;
 using Presentation.Base;
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.UI;
 using View.Actors;
-using View.Effects.SkinnedMeshEffectControllerState;
-using View.Rooms;
 using View.UI;
-using View.UI.Base;
-using View.UI.Kitchen;
-using View.UI.OverheadUI.Controls;
-using View.UI.OverheadUI.Data;
-using View.UI.OverheadUI.Helpers;
-using View.UI.Roulettes;
 
 namespace Presentation.Facades
 {

@@ -1,32 +1,18 @@
 using System;
 using BridgeBinder;
-using Core;
-using Data.Estate;
+using EventSystem = Core.EventSystem;
 using Data.Person;
 using Data.Person.Info;
-using Data.Persons.Info;
-using Data.Quests;
-using Logic.Assistants;
 using Logic.Assistants.Facade;
 using Logic.Persons;
 using Logic.Persons.Events;
-using Logic.Quests;
 using Logic.Quests.Visitor;
 using Presentation.Base;
 using Presentation.Providers;
 using UnityEngine;
-using UnityEngine.Events;
 using View.Actors;
-using View.UI;
 using View.UI.OverheadUI;
-using View.UI.OverheadUI.Components;
-using View.UI.OverheadUI.Controls;
 using View.UI.OverheadUI.Data;
-using View.UI.OverheadUI.Helpers;
-using View.UI.PlayerProfile;
-using View.UI.Roulettes;
-using View.UI.Sparta;
-using View.UI.Windows;
 
 namespace Presentation.Facades
 {
@@ -194,7 +180,7 @@ namespace Presentation.Facades
     {
       var clientActor = characterActorProvider.GetActor(id);
       if (clientActor != null)
-        clientActor.QueuePlayEmoteAnimation(Data.Person.AnimationSocial.Victory, onFinish: onFinish);
+        clientActor.QueuePlayEmoteAnimation(Data.Person.AnimationSocial.Victory, 1, false, onFinish);
     }
 
     #endregion

@@ -4,14 +4,12 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Events;
 
 using BridgeBinder;
 using Presentation.Base;
 using Presentation.Facades.Interfaces.CharacterManager;
 using Presentation.Providers;
 using Logic.Persons.Facade;
-using View;
 using View.Actors;
 using View.Actors.Setup;
 using View.Actors.Settings;
@@ -20,7 +18,6 @@ using View.Rooms;
 using View.UI.OverheadUI;
 using View.UI.OverheadUI.Components;
 
-using EquipmentType = Data.Room.EquipmentType;
 using CharacterDestination = Data.Room.CharacterDestination;
 
 namespace Presentation.Facades

@@ -1,7 +1,5 @@
-using Core;
-using Logic.ResolveEvents;
+using EventSystem = Core.EventSystem;
 using Logic.ResolveEvents.Events;
-using Presentation.Base;
 using UnityEngine;
 using View.UI;
 

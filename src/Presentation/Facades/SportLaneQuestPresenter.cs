@@ -1,15 +1,10 @@
 using System.Collections;
 using System.Linq;
-using System.Reflection;
 using BridgeBinder;
-using Core;
 using Core.EventSystem;
 using Data;
 using Data.Person;
 using Data.Sport;
-using Events;
-using Logic;
-using Logic.Facades;
 using Logic.Persons;
 using Logic.Persons.Events;
 using Logic.Quests.SportQuest.SportLaneQuest;
@@ -21,7 +16,6 @@ using View.PrefabResources;
 using View.UI;
 using View.UI.Base;
 using View.UI.OverheadUI;
-using View.UI.OverheadUI.Components.SingleActionIcon;
 using View.UI.OverheadUI.Data;
 
 namespace Presentation.Facades
@@ -321,7 +315,7 @@ namespace Presentation.Facades
             }
             else
             {
-                amount = reward.resources[PlayerProfile.ResourceType.Platinum];
+                amount = reward.resources[Data.PlayerProfile.ResourceType.Platinum];
             }
 
             gui.fx.AddFx(fxSprite, amount, view.sequenceRewardPos, false);

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using BridgeBinder;
 using Core.EventSystem;
 using Data;
@@ -9,10 +8,8 @@ using Logic.Facades;
 using Logic.Persons;
 using Logic.Persons.Events;
 using Presentation.Base;
-using Presentation.Effects;
 using UnityEngine;
 using View.UI.OverheadUI;
-using View.UI.OverheadUI.Components.SingleActionIcon;
 using View.UI.OverheadUI.Data;
 
 namespace Presentation.Facades
@@ -25,7 +22,7 @@ namespace Presentation.Facades
         public static readonly string timeQuestAgentTag = "TimeQuestAgent";
         private static readonly string iconAttachmentObjectName = "icon_attachment";
 
-        private SportTimeQuestView view
+        private View.UI.SportTimeQuestView view
         {
             get
             {
@@ -123,6 +120,8 @@ namespace Presentation.Facades
             switch (canUseResult.type)
             {
                 case CanUseFeatureResult.ResultType.DependencyLocked:
+                case CanUseFeatureResult.ResultType.Locked:
+                case CanUseFeatureResult.ResultType.Pending:
                     gui.confirmWnd.OnCustom(Loc.Get("timeQuestLockedHeader"), Loc.Get("timeQuestLockedMessage"), null, false, null);
                     break;
                 case CanUseFeatureResult.ResultType.LockedNeededLevel:

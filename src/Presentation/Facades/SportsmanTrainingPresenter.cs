@@ -1,42 +1,20 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using BridgeBinder;
-using Core;
+using EventSystem = Core.EventSystem;
 using Core.Analytics;
 using Data;
 using Data.Estate.Info;
 using Data.Person;
-using Data.Person.Animator;
-using Data.Persons.Info;
-using Data.PlayerProfile;
-using Data.Quests;
 using Data.Room;
 using Data.Sport;
-using Data.SrtSystemCore.Containers;
-using InspectorHelpers;
 using Logic.Facades;
 using Logic.Persons;
 using Logic.Persons.Events;
-using Logic.PlayerProfile;
-using Logic.Quests.Creator;
-using Logic.Rooms;
 using Presentation.Base;
-using Presentation.Data;
-using Presentation.Providers;
 using UnityEngine;
-using View.Actors;
 using View.UI;
 using View.UI.Base;
-using View.UI.OverheadUI;
-using View.UI.OverheadUI.Components;
-using View.UI.OverheadUI.Controls;
-using View.UI.OverheadUI.Data;
-using View.UI.OverheadUI.Helpers;
-using View.UI.Roulettes;
-using View.UI.Sparta;
-using View.UI.Sportsmen;
-using Random = System.Random;
 
 namespace Presentation.Facades
 {
@@ -247,7 +225,7 @@ namespace Presentation.Facades
     {
       // Only sport equipment in the Available interaction state opens the training view. Any other
       // selection is ignored.
-      if (equipmentInfo.estateType.itemType == EstateType.Subtype.Sport && equipmentInfo.state == Data.Estate.EstateInteractionState.Available)
+      if (equipmentInfo.estateType.itemType == Data.Estate.EstateType.Subtype.Sport && equipmentInfo.state == Data.Estate.EstateInteractionState.Available)
       {
         selectedEquipment = equipmentInfo;
         UpdateView();

@@ -1,10 +1,8 @@
 using System.Linq;
 using Data;
 using Data.PlayerProfile;
-using Data.Sport;
 using Presentation.Base;
 using UnityEngine;
-using View.UI;
 using View.UI.Windows;
 
 namespace Presentation.Facades

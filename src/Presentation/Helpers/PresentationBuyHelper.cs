@@ -1,16 +1,9 @@
 using System;
 using System.Linq;
 using Data;
-using Data.PlayerProfile;
-using Facebook.MiniJSON;
-using Holders;
-using Logic;
-using Logic.PlayerProfile;
 using Presentation.Providers;
 using UnityEngine;
 using View.UI;
-using View.UI.OverheadUI.Controls;
-using View.UI.Sportsmen;
 using View.UI.Windows;
 
 namespace Presentation.Helpers

@@ -9,7 +9,6 @@ using APIExtensions;
 
 namespace View.Actors
 {
-    using ControlerHelpers;
     using UnityEngine.AI;
     using UnityEngine.Events;
     using View.Actions;
@@ -617,7 +616,7 @@ namespace View.Actors
         private int SetAnimation(string categoryName, int animationIdx, float speed = 1.0f)
         {
             if(navMeshAgent != null && navMeshAgent.enabled && navMeshAgent.hasPath && categoryName != "Walking")
-                Debug.LogWarningFormat("CharacterActor.SetAnimation: NavMeshAgent is active when you're trying to set animation!", gameObject.name);
+                Debug.LogWarningFormat("CharacterActor.SetAnimation: NavMeshAgent is active when you're trying to set animation! {0}", gameObject.name);
 
             if (animator == null)
             {
@@ -1451,7 +1450,7 @@ namespace View.Actors
                             customSmr.SetPropertyBlock(customMaterialPropertyBlock);
 
                         newPartObject.SetActive(active);
-                        newPartObject.transform.SetParent(characterActorObject.transform);
+                        newPartObject.transform.SetParent(characterActorObject.transform, false);
                         return newPartObject;
                     }
                     else

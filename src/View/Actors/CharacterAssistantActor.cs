@@ -7,7 +7,6 @@ using System.Collections.Generic;
 
 using Logic;
 using View;
-using View.Logic;
 
 namespace View.Actors
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using Logic;
 using View;
-using View.Logic;
 
 namespace View.Actors
 {

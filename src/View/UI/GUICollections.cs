@@ -1,6 +1,5 @@
 using UnityEngine;
 using Core.Assets;
-using View.PrefabResources;
 using CustomAssets.Lists;
 
 namespace View.UI

@@ -45,6 +45,7 @@ namespace View.UI
 	    }
 
 	    public void OnEndDrag(PointerEventData eventData) {
+			if (itemBeingDragged == gameObject) itemBeingDragged = null;
 			canvasGroup.blocksRaycasts = true;
 		    transform.position = startPosition;
 		    // Local position zero takes precedence over the start position restored just above.

@@ -4,4 +4,11 @@ namespace Core.Network.Core
     /// Purchase verification reports only a status, with no receipt details.
     /// </summary>
     public delegate void OnPurchaseVerificationComplete(PurchaseVerificationStatus status);
+
+    public enum PurchaseVerificationStatus
+    {
+        OK,
+        Invalid,
+        Failed
+    }
 }

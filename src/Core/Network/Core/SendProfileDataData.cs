@@ -5,4 +5,10 @@ namespace Core.Network.Core
     /// callback.
     /// </summary>
     public delegate void OnSendProfileDataComplete(SendProfileDataStatus status, NetworkFileTimeStamps uploadTimeStamps);
+
+    public enum SendProfileDataStatus
+    {
+        OK,
+        Failed
+    }
 }

@@ -134,7 +134,7 @@ namespace Core.Network.Friends
 
         private void OnSocialManagerLoginStateChanged(SocialAPI.SocialNetwork network, SocialAPI.LoginResult result)
         {
-            if (result == SocialAPI.LoginResult.Success)
+            if (result == SocialAPI.LoginResult.OK)
             {
                 // Union keeps the queue free of duplicates when the same network logs in more than
                 // once.
@@ -268,7 +268,7 @@ namespace Core.Network.Friends
                                             selfDataFromSocialNetwork.name != selfDataFromServer.name ||
                                             (selfDataFromSocialNetwork.email != string.Empty && selfDataFromSocialNetwork.email != selfDataFromServer.email) || // if empty when we set clear mail from server
                                             selfDataFromSocialNetwork.userID != selfDataFromServer.networkId ||
-                                            selfDataFromSocialNetworkFriendsFromServer != socialNetworkUserIDs) // compare ref. only, huge amount of elements!
+                                            !selfDataFromSocialNetworkFriendsFromServer.SequenceEqual(socialNetworkUserIDs)) // both lists are sorted
                                         {
                                             Debug.LogFormat("Friends Sync: Trying to send friends for network {0} to our server...", networkType);
 
@@ -395,7 +395,7 @@ namespace Core.Network.Friends
 
                 var friendRef = friend; // NOTE: isolate var in order to use in the lambda, or it'll use last iteration value
                 var busy = true;
-                socialManager.GetAvatar(friendRef.network, friendRef.networkId, (avatarTexture) =>
+                socialManager.GetAvatarPicture(friendRef.network, friendRef.networkId, (avatarTexture) =>
                 {
                     busy = false;
 

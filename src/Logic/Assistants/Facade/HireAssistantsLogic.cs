@@ -103,7 +103,7 @@ namespace Logic.Assistants.Facade
             }
             // Clearing after the loop keeps ids from being killed twice on a later call.
             tmpAssistants.Clear();
-            gameCore.ScheduleSave();
+            gameCore.ScheduleSave(Serialization.ScheduledSaveType.SaveOnThisFrame);
         }
     }
 }

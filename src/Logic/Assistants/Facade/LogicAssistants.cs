@@ -109,7 +109,7 @@ namespace Logic.Assistants.Facade
                         if (data.assistantState == AssistantState.WorkMax)
                         {
                             assistant.SetTask(new TaskIdle(assistant, assistant.idleZoneName));
-                            StaticEvent<PlayEmoteAnimationEvent.Delegate, Person, AnimationSocial, int, bool, Action>.Send(assistant, AnimationSocial.Greeting,-1,true);
+                            StaticEvent<PlayEmoteAnimationEvent.Delegate, Person, AnimationSocial, int, bool, Action>.Send(assistant, AnimationSocial.Greeting,-1,true,null);
                         }
                     }
                 }
@@ -184,10 +184,10 @@ namespace Logic.Assistants.Facade
                             int current = clients.Count;
                             // Needed clients are the target count minus the present ones and minus
                             // those already scheduled to spawn, so repeated dirty marks don't
-                            // spawn twice. A zero or negative result spawns nothing, because the
-                            // spawn loop doesn't run.
+                            // spawn twice. A zero or negative result spawns nothing and leaves the
+                            // pending count as it is.
                             int clientsNeeded = adata.workData.trainClientsCount - current - (clientsWaitForSpawn.ContainsKey(adata.id) ? clientsWaitForSpawn[adata.id] : 0);
-                            CreateClients(clientsNeeded, adata, createdClient =>
+                            if (clientsNeeded > 0) CreateClients(clientsNeeded, adata, createdClient =>
                             {
                                 clientsTrainQueue.Enqueue(createdClient);
                                 adata.workData.clients = adata.workData.clients.Concat(new[] {createdClient}).ToArray();
@@ -374,7 +374,7 @@ namespace Logic.Assistants.Facade
             if(addForcedTime != null) 
                 client.AddTask(new TaskExercise(client, equip, exercise,TimeSpan.FromSeconds(exercise.duration.TotalSeconds - exercise.duration.TotalSeconds * addForcedTime.effectAmount / 100)));
             else
-                client.AddTask(new TaskExercise(client, equip, exercise));
+                client.AddTask(new TaskExercise(client, equip, exercise, null));
             
             Debug.LogFormat("Start training client {0} (id {1}) at equip {2} (id {3}", client.name, client.id, equip.estateType.locNameId, equip.id);
         }
@@ -462,7 +462,7 @@ namespace Logic.Assistants.Facade
         {
             personAssistant.onPostLoad -= AssistantOnPostLoad;
             if (((PersonAssistantData)personAssistant.data).assistantState == AssistantState.WorkMax)
-                StaticEvent<PlayEmoteAnimationEvent.Delegate,Person,AnimationSocial,int,bool,Action>.Send(personAssistant,AnimationSocial.Greeting,-1,true);
+                StaticEvent<PlayEmoteAnimationEvent.Delegate,Person,AnimationSocial,int,bool,Action>.Send(personAssistant,AnimationSocial.Greeting,-1,true,null);
             onAssistantPostLoad?.Invoke(personAssistant);
         }
 
@@ -530,9 +530,9 @@ namespace Logic.Assistants.Facade
             var person = GetAssistantPerson(assistantId);
             var assistantData = person.data as PersonAssistantData;
 
-            // A reward can be collected only during Work. This method doesn't accept WorkMax.
+            // A reward can be collected during Work and once capped at WorkMax.
             if (assistantData.workData == null) return false;
-            if (assistantData.assistantState != AssistantState.Work) return false;
+            if (assistantData.assistantState != AssistantState.Work && assistantData.assistantState != AssistantState.WorkMax) return false;
 
             playerProfile.AddCoins(assistantData.workData.rewardCoins,
                 new global::Core.Analytics.Analytics.MoneyInfo("AssistantReward", person.name));
@@ -676,7 +676,8 @@ namespace Logic.Assistants.Facade
             // Offline credit loop: each club training equipment's idle time is spent on
             // back-to-back exercises, each one credited to a randomly chosen working assistant.
             // Equipment is dropped from the list once its remaining time is shorter than the next
-            // rolled exercise, so the loop ends when every item has run out.
+            // rolled exercise or the exercise takes no time, so the loop ends when every item has
+            // run out.
             while (offlineWorkEquipIdleTime.Any())
             {
                 //Random Assistant 
@@ -696,7 +697,7 @@ namespace Logic.Assistants.Facade
                 var trainingTime = TimeSpan.FromSeconds(exercise.duration.TotalSeconds*dev);
                 // A leftover shorter than one exercise earns nothing. For example, 50 seconds left
                 // against a 60 second exercise removes the equipment with no credit.
-                if (equip.Value < trainingTime)
+                if (equip.Value < trainingTime || trainingTime <= TimeSpan.Zero)
                 {
                     offlineWorkEquipIdleTime.RemoveAt(0);
                 }

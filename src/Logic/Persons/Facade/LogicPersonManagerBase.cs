@@ -4,7 +4,6 @@ using System.Linq;
 using BridgeBinder;
 using Core;
 using Core.Collections;
-using Core.Utilities;
 using Data;
 using Data.BalanceData.StorageBalance;
 using Data.Person;
@@ -554,7 +553,7 @@ namespace Logic.Persons.Facade
                 TaskGoto goTo = person.FindTask<TaskGoto>();
                 if (goTo != null)
                 {
-                    goTo.UpdateDestination(destination);
+                    goTo.UpdateDestination(destination, true);
                 }
                 else
                 {
@@ -699,7 +698,7 @@ namespace Logic.Persons.Facade
                     p.data.state != PersonState.Leaving &&
                     p.data.state != PersonState.Workout &&
                     p.data.state != PersonState.WorkoutPending)
-                    .Select(p => p).Cast<PersonSportsman>().Where(s => s.sportsmanType == sportsmanType).Select(s => s).Take(available);
+                    .Select(p => p).Cast<PersonSportsman>().Where(s => s.sportsmanType == sportsmanType).Select(s => s).Take(available).ToList();
 
                 foreach (var sportsman in sportsmen)
                 {
@@ -974,10 +973,11 @@ namespace Logic.Persons.Facade
         /// </summary>
         protected void SelectCostumeForSportClub(ref PersonAppearance appearance, SportsmanType sportsmanType)
         {
+            var gender = appearance.gender;
             SportCostume sportsmanTorsoCostume = DataTables.instance.sportCostumes.FirstOrDefault(i => i.sportsmanType == sportsmanType
-                && i.gender == appearance.gender && i.bodyPart == PersonAppearance.BodyPart.PartType.Torso);
+                && i.gender == gender && i.bodyPart == PersonAppearance.BodyPart.PartType.Torso);
             SportCostume sportsmanLegsCostume = DataTables.instance.sportCostumes.FirstOrDefault(i => i.sportsmanType == sportsmanType
-                && i.gender == appearance.gender && i.bodyPart == PersonAppearance.BodyPart.PartType.Legs);
+                && i.gender == gender && i.bodyPart == PersonAppearance.BodyPart.PartType.Legs);
 
             if (sportsmanTorsoCostume != null)
             {

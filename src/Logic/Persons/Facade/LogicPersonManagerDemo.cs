@@ -1,7 +1,6 @@
 using System;
 
 using Core;
-using Core.Persistent;
 using Logic.Rooms;
 using Data.Person;
 using Data.Room;
@@ -83,7 +82,7 @@ namespace Logic.Persons.Facade
                     else if(value is PersonJuicerData)
                     {
                         var data = value as PersonJuicerData;
-                        var person = new PersonJuicer(this, data, null);
+                        var person = new PersonJuicer(this, data);
                         persons.Add(data.id, person);
                     }
                     else if(value is Data.Person.PersonAssistantData)
@@ -112,7 +111,6 @@ namespace Logic.Persons.Facade
             else
             {
                 // On a failed load everything is cleared and rebuilt from defaults.
-                persons.Clear();
                 Reinit();
             }
         }

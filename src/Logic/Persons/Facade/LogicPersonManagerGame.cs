@@ -3,27 +3,22 @@ using System;
 using UnityEngine;
 
 using Core;
-using Core.Persistent;
+using EventSystem = Core.EventSystem;
 using Core.EventSystem;
-using Core.Audio;
-using Core.Diagnostics;
 using Logic.Persons.Tasks;
-using Logic.Persons.Counters;
-using Logic.Animals;
 using BridgeBinder;
 using Logic.Estate;
 using Data.Estate.Info;
 using Logic.Rooms;
 using Data.Room;
 using Data.Person;
-using Data.Temp;
 using Logic.Estate.Events; // Equipment, EquipmentManager
 using Logic.Persons.Events; // SetSelectionEvent
 using Logic.Persons.Tasks; // TaskGoto
 using Logic.Quests.Visitor;
+using Data.Quests.Visitor;
 using Logic.Serialization;
 using Logic.Rooms.Events; // RoomDeactivatedEvent
-using Logic.Race;
 using DataTables = Data.DataTables;
 using Logic.Quests;
 
@@ -329,7 +324,6 @@ namespace Logic.Persons.Facade
             }
             else
             {
-                persons.Clear();
                 Reinit();
             }
         }

@@ -104,6 +104,16 @@ namespace Logic.Persons.Tasks
         }
 
         /// <summary>
+        /// Hands this node and its children over to another person (a converted one).
+        /// </summary>
+        public void SetPerson(Person person)
+        {
+            this._person = person;
+            foreach (Task child in this.children)
+                child.SetPerson(person);
+        }
+
+        /// <summary>
         /// Checks this node first, so asking for its own type returns the node itself.
         /// </summary>
         public T FindTask<T>(bool recursive) where T : Task
@@ -187,6 +197,9 @@ namespace Logic.Persons.Tasks
         {
             if (!this.hasChildren)
             {
+                // A leaf already running (started when it was added) is not started again.
+                if (this._active)
+                    return true;
                 if (this.OnStart())
                 {
                     this.Activate();

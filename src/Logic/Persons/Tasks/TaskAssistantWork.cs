@@ -156,7 +156,7 @@ namespace Logic.Persons.Tasks
 		{
 			// Ids that no longer resolve stay in the list as null entries, so a pick can return
 			// null and nothing happens until the next Idle tick.
-			var clients = this.assistant.data.workData.clients.Select(c => this.person.personManager.GetPerson(c)).ToList();
+			var clients = ((PersonAssistantData)this.assistant.data).workData.clients.Select(c => this.person.personManager.GetPerson(c)).ToList();
 			if (!clients.Any())
 			{
 				return null;

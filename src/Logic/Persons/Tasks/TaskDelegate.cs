@@ -3,10 +3,7 @@ using Core.EventSystem;
 using Data;
 using Data.Person.Info;
 using Data.Room;
-using Data.Social.Events.Conditions;
-using Logic.Neighbours;
 using Logic.Persons.Events;
-using UnityEngine.Profiling;
 
 namespace Logic.Persons.Tasks
 {

@@ -4,7 +4,6 @@ using Data;
 using Data.Person;
 using Data.Room;
 using Logic.Estate;
-using Logic.Neighbours;
 using Logic.Persons.Events;
 
 namespace Logic.Persons.Tasks

@@ -1,6 +1,6 @@
 using Data;
 using Data.Room;
-using Logic.Neighbours;
+using Core.EventSystem;
 using Logic.Persons.Events;
 
 namespace Logic.Persons.Tasks

@@ -114,6 +114,7 @@ namespace Logic.Persons.Tasks
                                     // minimum setting is 0.
                                     this.AddTask(new TaskInteraction(this.person, person, Data.Person.AnimationSocial.Dialog_Random, UnityEngine.Random.Range(Math.Max(Mathf.Epsilon, settings.idleInteractionMinEmoteTime), settings.idleInteractionMaxEmoteTime)));
 									this.timeIdleNoSelect = settings.timeIdleUnselectedToDoSomething - settings.timeIdleUnselectedToDoNextAction;
+									break;
 								}
 							}
 							break;

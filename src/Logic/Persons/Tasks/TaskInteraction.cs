@@ -57,7 +57,7 @@ namespace Logic.Persons.Tasks
                 if ((otherPerson = this.person.personManager.GetPerson(this.otherPersonId)) != null)
                 {
                     if (IsInteractionPossible(this.person, otherPerson) &&
-                        this.person.idleType == Person.IdleType.Idle && otherPerson.idleType == Person.IdleType.Idle)
+                        this.person.idleType == Person.IdleType.IdleInteraction && otherPerson.idleType == Person.IdleType.Idle)
                     {
 						this.walking = true;
 

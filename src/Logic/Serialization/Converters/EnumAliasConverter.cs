@@ -1,5 +1,6 @@
 using Logic.Serialization;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -14,9 +15,9 @@ namespace Logic.Serialization.Converters
 	///   SerializationConfig config = ...;
 	///   config.converters.Add(new EnumAliasConverter());
 	///   
-	///   [EnumAlias("OldState")]
 	///   public enum State
 	///   {
+	///     [EnumAlias("OldState")]
 	///     NewState,
 	///     Etc
 	///   }
@@ -28,14 +29,9 @@ namespace Logic.Serialization.Converters
 		//JsonConverter
 		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
 		{
-			// Both directions need an ISaveGameConverterProvider as the serializer context;
-			// without one, nothing is written and the existing value is kept on read.
-			if (!CheckContext(serializer))
-				return;
 			if (value.GetType().IsEnum)
 			{
-				var provider = serializer.Context.Context as ISaveGameConverterProvider;
-				provider.defaultEnumConverter.WriteJson(writer, value, serializer);
+				GetEnumConverter(serializer).WriteJson(writer, value, serializer);
 			}
 			else
 			{
@@ -45,11 +41,8 @@ namespace Logic.Serialization.Converters
 
 		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 		{
-			if (!CheckContext(serializer))
-				return existingValue;
-
-			// Only string tokens are matched against aliases; numeric enum values fall through and
-			// leave existingValue unchanged.
+			// Only string tokens are matched against aliases; other names and numeric enum values go
+			// to the default enum converter.
 			if (reader.TokenType == JsonToken.String && objectType.IsEnum)
 			{
 				// Aliases are checked before the default converter, so an alias equal to a current
@@ -70,12 +63,9 @@ namespace Logic.Serialization.Converters
 						}
 					}
 				}
-
-				var provider = serializer.Context.Context as ISaveGameConverterProvider;
-				return provider.defaultEnumConverter.ReadJson(reader, objectType, existingValue, serializer);
 			}
 
-			return existingValue;
+			return GetEnumConverter(serializer).ReadJson(reader, objectType, existingValue, serializer);
 		}
 
 		/// <summary>
@@ -103,17 +93,16 @@ namespace Logic.Serialization.Converters
 			return false;
 		}
 
-		bool CheckContext(JsonSerializer serializer)
+		static readonly JsonConverter fallbackEnumConverter = new StringEnumConverter();
+
+		/// <summary>
+		/// The default enum converter of the ISaveGameConverterProvider context, or enum names when
+		/// the serializer has no such context.
+		/// </summary>
+		JsonConverter GetEnumConverter(JsonSerializer serializer)
 		{
-			if ((serializer.Context.Context != null)&&(serializer.Context.Context is ISaveGameConverterProvider))
-			{
-				return true;
-			}
-			else
-			{
-				Debug.LogError("JsonSerializer context object is not an ISaveGameConverterProvider.");
-				return false;
-			}
+			var provider = serializer.Context.Context as ISaveGameConverterProvider;
+			return provider != null ? provider.defaultEnumConverter : fallbackEnumConverter;
 		}
 	}
 }

@@ -42,8 +42,8 @@ namespace Logic.Serialization.Converters
                         return exercise;
                 }
 
-                // An unknown id or missing provider leaves existingValue in place.
-                reader.Read();
+                // An unknown id or missing provider leaves existingValue in place; the reader stays on
+                // the id, as a converter must end on the last token of its value.
             }
 
             return existingValue;

@@ -40,12 +40,8 @@ namespace Logic.Serialization.Converters
                     if (proxyField != null)
                     {
                         object proxyData = proxyField.GetValue(value);
-                        // A null field is skipped unless the serializer includes nulls, which can
-                        // leave a property name with no value.
-                        if (proxyData != null || serializer.NullValueHandling == NullValueHandling.Include)
-                        {
-                            serializer.Serialize(writer, proxyData);
-                        }
+                        // A null field is written as null, so the property always has a value.
+                        serializer.Serialize(writer, proxyData);
                     }
                     else
                     {
@@ -57,14 +53,14 @@ namespace Logic.Serialization.Converters
                 else
                 {
                     throw new InvalidOperationException(
-                        string.Format("{0}: Missing [PersistentData] attribute or PersistentDataAttribute.persistentFieldName field is empty string.",
+                        string.Format("{0}: Missing [PersistentProxy] attribute or PersistentProxyAttribute.persistentFieldName field is empty string.",
                             this.GetType().Name));
                 }
 			} 
 			else
 			{
 				throw new InvalidOperationException(
-					string.Format("{0}: Missing [PersistentData] attribute or PersistentDataAttribute.persistentFieldName field is empty string.",
+					string.Format("{0}: Missing [PersistentProxy] attribute or PersistentProxyAttribute.persistentFieldName field is empty string.",
 						this.GetType().Name));
 			}
 		}
@@ -79,9 +75,9 @@ namespace Logic.Serialization.Converters
                     FieldInfo proxyField = objectType.GetField(attrib.persistentFieldName, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.FlattenHierarchy);
                     if (proxyField != null)
                     {
-                        // The proxied field must serialize as a JSON object; any other token,
-                        // including null, throws.
-                        if (reader.TokenType == JsonToken.StartObject)
+                        // The proxied field must serialize as a JSON object or null; any other
+                        // token throws.
+                        if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.Null)
                         {
                             object proxyData = serializer.Deserialize(reader, proxyField.FieldType);
                             
@@ -109,13 +105,13 @@ namespace Logic.Serialization.Converters
                 else
                 {
                     throw new InvalidOperationException(
-                        string.Format("{0}: Missing [PersistentData] attribute or PersistentDataAttribute.persistentFieldName field is empty string.",
+                        string.Format("{0}: Missing [PersistentProxy] attribute or PersistentProxyAttribute.persistentFieldName field is empty string.",
                             this.GetType().Name));
                 }
             }
 			
 			throw new InvalidOperationException(
-				string.Format("{0}: Missing [PersistentData] attribute or PersistentDataAttribute.persistentFieldName field is empty string.",
+				string.Format("{0}: Missing [PersistentProxy] attribute or PersistentProxyAttribute.persistentFieldName field is empty string.",
 					this.GetType().Name));
 		}
 

@@ -1,5 +1,4 @@
 using CustomAssets.Lists;
-using Logic.Quests.Player;
 using UI.HUD;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using CustomAssets.Lists;
 using Data.Estate;
 using Data.Estate.Upgrades;
 using Data.Stats;
-using Logic.Quests.Player;
 using UI.HUD;
 using UnityEngine;
 using View;

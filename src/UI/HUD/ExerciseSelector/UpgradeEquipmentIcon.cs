@@ -46,9 +46,9 @@ namespace UI.HUD.ExerciseSelector
         /// <param name="nextUpgradeProfileLevel"></param>
         public void SetStates(UpgradeAvailabilityState state, int currentUpgradeLevel, int nextUpgradeProfileLevel)
 		{
-			if (state == UpgradeAvailabilityState.None)
+			if (state == UpgradeAvailabilityState.FeatureUnavailable)
 			{
-				// None hides the whole button, so stars and required level are left as they were.
+				// FeatureUnavailable hides the whole button, so stars and required level are left as they were.
 				gameObject.SetActive(false);
 			}
 			else

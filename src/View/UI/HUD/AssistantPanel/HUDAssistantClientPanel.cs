@@ -1,6 +1,5 @@
 using UI.HUD;
 using UnityEngine;
-using UI.Entities;
 using View.UI.Base;
 
 namespace View.UI.HUD.AssistantPanel

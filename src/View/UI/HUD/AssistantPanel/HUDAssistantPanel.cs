@@ -1,4 +1,3 @@
-using UI.Entities;
 using UnityEngine;
 using Logic.Quests.Visitor;
 using UI.HUD;

@@ -223,10 +223,10 @@ namespace View.UI.HUD.VisitorPanel
 						var obj = questLogic.objectives[i];
 
 						tasks[i].empty = false;
-						// Tier resets to zero so a non-juice objective never keeps the tier of the
+						// Tier resets to zero so a non-exercise objective never keeps the tier of the
 						// previous visitor.
 						tasks[i].tier = 0;
-						if (obj.type == Logic.Quests.QuestObjectiveType.Juice)
+						if (obj.type == Data.Quests.Visitor.VisitorQuestType.Exercise)
 						{
 							tasks[i].exerciseSprite = Core.Assets.SingletonResource<GUICollections>.instance.exerciseSpritesList.array[obj.exercise.icon];
 							tasks[i].tier = obj.exercise.tier;
@@ -258,7 +258,7 @@ namespace View.UI.HUD.VisitorPanel
 				}
 				if (curObj != null)
 				{
-                    if (curObj.type == Logic.Quests.QuestObjectiveType.Juice)
+                    if (curObj.type == Data.Quests.Visitor.VisitorQuestType.Exercise)
 					{
 						hiddenIcon.sprite = Core.Assets.SingletonResource<GUICollections>.instance.exerciseSpritesList.array[curObj.exercise.icon];
 

@@ -1,0 +1,11 @@
+namespace Core
+{
+    /// <summary>
+    /// The modes the app runs in; each has its own scene.
+    /// </summary>
+    public enum GameMode
+    {
+        MainGame,
+        Demo
+    }
+}

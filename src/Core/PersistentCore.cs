@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Core
+{
+    /// <summary>
+    /// The object that lives as long as the app: it switches between the game modes by loading
+    /// their scenes, hears when a mode's game has started, holds the confirm dialogs queued for
+    /// the player and the analytics.
+    /// </summary>
+    [AddComponentMenu("Kingdom/Core/Persistent Core")]
+    [DisallowMultipleComponent]
+    public class PersistentCore : MonoBehaviour
+    {
+        public static PersistentCore instance { get; private set; }
+
+        /// <summary>
+        /// Where the demo mode takes its level from; set with each mode switch.
+        /// </summary>
+        public static DemoLevelSource demoLevelSource = DemoLevelSource.FromResource;
+
+        /// <summary>
+        /// The mode whose scene is loaded (or being loaded).
+        /// </summary>
+        public static GameMode gameMode { get; private set; }
+
+        private static GameMode? scheduledGameMode;
+
+        [Header("Game modes")]
+        [Tooltip("The mode started when the app starts.")]
+        public GameMode startGameMode = GameMode.MainGame;
+        public string mainGameSceneName = "MainGame";
+        public string demoSceneName = "Demo";
+
+        private readonly Queue<ModalConfirmMessage> modalMessages = new Queue<ModalConfirmMessage>();
+
+        public global::Core.Analytics.Analytics analytics { get; private set; }
+
+        /// <summary>
+        /// The social networks, through the SocialManager component on this object.
+        /// </summary>
+        public global::Core.SocialAPI.ISocialManager socialManager
+        {
+            get { return GetComponent<global::Core.SocialAPI.ISocialManager>(); }
+        }
+
+        /// <summary>
+        /// The client of the game's server.
+        /// </summary>
+        public global::Core.Network.NetworkController networkController = new global::Core.Network.NetworkController();
+
+        /// <summary>
+        /// Local notifications, through the NotificationsManager component on this object.
+        /// </summary>
+        public global::UnifiedNotifications.NotificationsManager notificationsManager
+        {
+            get { return GetComponent<global::UnifiedNotifications.NotificationsManager>(); }
+        }
+
+        /// <summary>
+        /// Raised when the game of the current mode has started.
+        /// </summary>
+        public event Action<bool> onGameStarted;
+
+        /// <summary>
+        /// Raised when a confirm dialog is queued.
+        /// </summary>
+        public event Action<ModalConfirmMessage> onModalConfirmMessageQueued;
+
+        public bool isGameStarted { get; private set; }
+
+        /// <summary>
+        /// The first queued confirm dialog, or null.
+        /// </summary>
+        public ModalConfirmMessage currentModalConfirmMessage
+        {
+            get { return modalMessages.Count > 0 ? modalMessages.Peek() : null; }
+        }
+
+        /// <summary>
+        /// Asks for a switch to the mode; the switch (the load of the mode's scene) happens on
+        /// the persistent core's next update.
+        /// </summary>
+        public static void ScheduleGameModeSwitching(GameMode mode, DemoLevelSource levelSource)
+        {
+            demoLevelSource = levelSource;
+            scheduledGameMode = mode;
+        }
+
+        private void Awake()
+        {
+            instance = this;
+            DontDestroyOnLoad(gameObject);
+            analytics = new global::Core.Analytics.Analytics();
+        }
+
+        private void Start()
+        {
+            if (scheduledGameMode == null)
+                scheduledGameMode = startGameMode;
+        }
+
+        private void Update()
+        {
+            if (scheduledGameMode != null)
+            {
+                gameMode = scheduledGameMode.Value;
+                scheduledGameMode = null;
+                isGameStarted = false;
+                SceneManager.LoadScene(gameMode == GameMode.MainGame ? mainGameSceneName : demoSceneName);
+            }
+        }
+
+        private void OnDestroy()
+        {
+            if (instance == this)
+                instance = null;
+        }
+
+        public void NotifyGameStarted(bool isFreshInstall)
+        {
+            isGameStarted = true;
+            Debug.LogFormat("Game started in mode {0} (fresh install: {1}).", gameMode, isFreshInstall);
+            if (onGameStarted != null)
+                onGameStarted(isFreshInstall);
+        }
+
+        public void QueueModalConfirmMessage(string header, string message, Action onConfirm, string confirmLabel, Action onCancel, string cancelLabel)
+        {
+            var modal = new ModalConfirmMessage
+            {
+                header = header,
+                message = message,
+                onConfirm = onConfirm,
+                confirmLabel = confirmLabel,
+                onCancel = onCancel,
+                cancelLabel = cancelLabel
+            };
+            modalMessages.Enqueue(modal);
+            if (onModalConfirmMessageQueued != null)
+                onModalConfirmMessageQueued(modal);
+        }
+
+        /// <summary>
+        /// The player confirmed the first queued dialog: it is removed and its confirm action runs.
+        /// </summary>
+        public void ConfirmModalMessage()
+        {
+            if (modalMessages.Count > 0)
+            {
+                var modal = modalMessages.Dequeue();
+                if (modal.onConfirm != null)
+                    modal.onConfirm();
+            }
+        }
+
+        /// <summary>
+        /// The player cancelled the first queued dialog: it is removed and its cancel action runs.
+        /// </summary>
+        public void CancelModalMessage()
+        {
+            if (modalMessages.Count > 0)
+            {
+                var modal = modalMessages.Dequeue();
+                if (modal.onCancel != null)
+                    modal.onCancel();
+            }
+        }
+    }
+}

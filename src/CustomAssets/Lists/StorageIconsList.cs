@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+
+namespace CustomAssets.Lists
+{
+    /// <summary>
+    /// Editor asset holding one icon per storage resource, indexed by the integer value of
+    /// Data.PlayerProfile.ResourceType.
+    /// </summary>
+    [CreateAssetMenu(menuName = "Kingdom/Lists/List of: Storage Icon")]
+    public class StorageIconsList : ScriptableObject
+    {
+        [Serializable]
+        public struct Item
+        {
+            public Sprite sprite;
+        }
+
+        [InspectorHelpers.ReorderableList(LabelsEnumType = typeof(Data.PlayerProfile.ResourceType))]
+        public Item[] items;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Data.BalanceData
+{
+    public class CharactersBalance
+    {
+        public MovementBalance Movement = new MovementBalance();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Data.Person
+{
+    public class PersonName
+    {
+        public string name;
+    }
+}

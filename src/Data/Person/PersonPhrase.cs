@@ -1,0 +1,7 @@
+namespace Data.Person
+{
+    public class PersonPhrase
+    {
+        public string phrase_text;
+    }
+}

@@ -1,0 +1,10 @@
+namespace Data.Room
+{
+    /// <summary>
+    /// The saved state of one room.
+    /// </summary>
+    public class RoomData
+    {
+        public int expandLevel;
+    }
+}

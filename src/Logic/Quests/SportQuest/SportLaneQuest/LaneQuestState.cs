@@ -1,0 +1,9 @@
+namespace Logic.Quests.SportQuest.SportLaneQuest
+{
+    public enum LaneQuestState
+    {
+        Tutorial,
+        ProgressAccumulation,
+        WaitForNewQuests
+    }
+}

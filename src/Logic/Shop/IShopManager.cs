@@ -1,0 +1,9 @@
+namespace Logic.Shop
+{
+    /// <summary>
+    /// The shop manager the core exposes.
+    /// </summary>
+    public interface IShopManager
+    {
+    }
+}

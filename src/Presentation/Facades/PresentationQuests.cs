@@ -1,0 +1,35 @@
+using BridgeBinder;
+using Logic.Quests.Facade;
+using Logic.Quests.Visitor;
+using Presentation.Base;
+using Presentation.Providers;
+using UnityEngine;
+
+namespace Presentation.Facades
+{
+    /// <summary>
+    /// Gives the views the visitors' quests through the bound quest logic.
+    /// </summary>
+    [AddComponentMenu("Kingdom/Presentation/Facades/Presentation Quests")]
+    [DisallowMultipleComponent]
+    [BindBridgeInterface(typeof(LogicQuests))]
+    public class PresentationQuests : BasePresentationFacade<LogicQuests>, IQuestsInteractionProvider
+    {
+        [BindBridgeSubscribe]
+        private void Subscribe(LogicQuests logicQuests)
+        {
+            logic = logicQuests;
+        }
+
+        [BindBridgeUnsubscribe]
+        private void Unsubscribe(LogicQuests logicQuests)
+        {
+            logic = null;
+        }
+
+        public VisitorQuestLogic GetVisitorQuest(int personId)
+        {
+            return logic.visitorQuests.GetVisitorQuest(personId);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace View.Actors.Setup
+{
+    /// <summary>
+    /// Every character kind; the first entry whose key matches a person is used.
+    /// </summary>
+    [CreateAssetMenu(menuName = "Kingdom/View/Actors/Characters Setup Data Set")]
+    public class CharactersSetupDataSet : ScriptableObject
+    {
+        public CharacterSetupData[] charactersSetupData;
+    }
+}

@@ -1,0 +1,8 @@
+// Stands in for the Google Play Games plugin for Unity: a turn-based match (named by the checkout's
+// plugin fragments; no member is used).
+namespace GooglePlayGames.BasicApi.Multiplayer
+{
+    public class TurnBasedMatch
+    {
+    }
+}

@@ -1,0 +1,553 @@
+using System;
+using System.Collections.Generic;
+using Data.Person;
+using Data.Room;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UI.HUD.ExerciseSelector;
+using View.Actors;
+using View.Actors.Settings;
+using View.Actors.Setup;
+using View.AnimatorHelpers;
+using View.NavigationHelpers;
+using View.Rooms;
+using View.UI;
+using View.UI.Base;
+using View.UI.Windows;
+using Xunit;
+
+public class ViewTests
+{
+    private static GameObject Child(GameObject parent, string name, params System.Type[] components)
+    {
+        var go = new GameObject(name, components);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    /// <summary>A named element of a generic view.</summary>
+    private static GameObject Item(GameObject parent, string alias, params System.Type[] components)
+    {
+        var go = Child(parent, alias, components);
+        go.AddComponent<UIGenericViewItem>().alias = alias;
+        return go;
+    }
+
+    /// <summary>A GUI root, inactive until the windows are set, then awake with them registered.</summary>
+    private static GUIRoot MakeGuiRoot(Action<GUIRoot, GameObject> addWindows)
+    {
+        var rootGo = new GameObject("_GUIRoot");
+        rootGo.SetActive(false);
+        var root = rootGo.AddComponent<GUIRoot>();
+        addWindows(root, rootGo);
+        rootGo.SetActive(true);
+        return root;
+    }
+
+    private static T Window<T>(GameObject root, string name) where T : Component
+    {
+        var go = Child(root, name, typeof(RectTransform));
+        go.AddComponent<UIGenericView>();
+        return go.AddComponent<T>();
+    }
+
+    [Fact]
+    public void WindowShownAndHiddenTwiceRunsItsCallbacksEachTime()
+    {
+        EngineHost.Reset();
+        FeatureLockedView wnd = null;
+        GUIRoot root = MakeGuiRoot((r, go) => r.featureLocked = wnd = Window<FeatureLockedView>(go, "FeatureLocked"));
+        Assert.False(wnd.isVisible);
+
+        int shown = 0, hidden = 0, content = 0;
+        wnd.OnShow_Callback += () => shown++;
+        wnd.OnHide_Callback += () => hidden++;
+        wnd.OnUpdateContentOnShow_Callback += () => content++;
+
+        for (int i = 1; i <= 2; i++)
+        {
+            wnd.Show();
+            Assert.True(wnd.isVisible);
+            Assert.Equal(View.UI.Windows.Type.FeatureLocked, root.windows.GetCurrentType());
+            wnd.Hide();
+            Assert.False(wnd.isVisible);
+            Assert.Equal(View.UI.Windows.Type.None, root.windows.GetCurrentType());
+            Assert.Equal(i, shown);
+            Assert.Equal(i, content);
+            Assert.Equal(i, hidden);
+        }
+    }
+
+    [Fact]
+    public void ShowingWindowOpensToFullScaleOverOpeningTime()
+    {
+        EngineHost.Reset();
+        FeatureLockedView wnd = null;
+        GUIRoot root = MakeGuiRoot((r, go) => r.featureLocked = wnd = Window<FeatureLockedView>(go, "FeatureLocked"));
+
+        wnd.Show();
+        Assert.Equal(Vector3.zero, wnd.transform.localScale);
+        EngineHost.RunSeconds(root.windowOpeningTime + 0.1f);
+        Assert.Equal(1.0f, wnd.transform.localScale.x, 3);
+    }
+
+    [Fact]
+    public void CloseButtonClosesWindowAsUserClick()
+    {
+        EngineHost.Reset();
+        FeatureLockedView wnd = null;
+        MakeGuiRoot((r, go) =>
+        {
+            r.featureLocked = wnd = Window<FeatureLockedView>(go, "FeatureLocked");
+            Child(wnd.gameObject, "BtnClose", typeof(Button));
+        });
+        int userCloses = 0;
+        wnd.OnClosedByUserClick_Callback += () => userCloses++;
+
+        wnd.Show();
+        wnd.transform.FindChild("BtnClose").GetComponent<Button>().onClick.Invoke();
+
+        Assert.False(wnd.isVisible);
+        Assert.Equal(1, userCloses);
+    }
+
+    [Fact]
+    public void PressReleasedOnWindowClosesItUnlessButtonHandlingIsOff()
+    {
+        EngineHost.Reset();
+        FeatureLockedView wnd = null;
+        MakeGuiRoot((r, go) => r.featureLocked = wnd = Window<FeatureLockedView>(go, "FeatureLocked"));
+        wnd.Show();
+        EngineHost.Step(0.1f);
+        var input = wnd.GetComponent<View.Actions.ButtonInputHandler>();
+
+        wnd.enableProcessButtonHandles = false;
+        input.OnPointerUp(new PointerEventData());
+        input.OnPointerDown(new PointerEventData());
+        input.OnPointerUp(new PointerEventData());
+        Assert.True(wnd.isVisible);
+
+        wnd.enableProcessButtonHandles = true;
+        input.OnPointerDown(new PointerEventData());
+        input.OnPointerUp(new PointerEventData());
+        Assert.False(wnd.isVisible);
+    }
+
+    [Fact]
+    public void ModalDialogOpensOverWindowAndNonModalWindowReplacesIt()
+    {
+        EngineHost.Reset();
+        FeatureLockedView locked = null;
+        HireAssistantsView hire = null;
+        ConfirmWindow confirm = null;
+        GUIRoot root = MakeGuiRoot((r, go) =>
+        {
+            r.featureLocked = locked = Window<FeatureLockedView>(go, "FeatureLocked");
+            r.hireAssistants = hire = Window<HireAssistantsView>(go, "HireAssistants");
+            r.confirmWnd = confirm = Window<ConfirmWindow>(go, "Confirm");
+            Item(confirm.gameObject, "title", typeof(Text));
+            Item(confirm.gameObject, "message", typeof(Text));
+            Item(confirm.gameObject, "btnConfirm", typeof(Button));
+        });
+
+        locked.Show();
+        bool confirmed = false;
+        confirm.OnCustom("header", "text", () => confirmed = true, false, null);
+        Assert.True(locked.isVisible);
+        Assert.True(confirm.isVisible);
+        Assert.Equal(View.UI.Windows.Type.Confirm, root.windows.GetCurrentType());
+
+        confirm.genericView.GetComponent<Button>("btnConfirm").onClick.Invoke();
+        Assert.True(confirmed);
+        Assert.False(confirm.isVisible);
+        Assert.Equal(View.UI.Windows.Type.FeatureLocked, root.windows.GetCurrentType());
+
+        hire.Show();
+        Assert.False(locked.isVisible);
+        Assert.Equal(View.UI.Windows.Type.HireAssistants, root.windows.GetCurrentType());
+    }
+
+    [Fact]
+    public void WindowThatHidesOverheadHidesIconsWhileOpen()
+    {
+        EngineHost.Reset();
+        FeatureLockedView wnd = null;
+        GameObject overhead = null;
+        MakeGuiRoot((r, go) =>
+        {
+            r.featureLocked = wnd = Window<FeatureLockedView>(go, "FeatureLocked");
+            r.overheadUIRoot = overhead = Child(go, "Overhead");
+        });
+        wnd.hideOverhead = true;
+
+        wnd.Show();
+        Assert.False(overhead.activeSelf);
+        wnd.Hide();
+        Assert.True(overhead.activeSelf);
+    }
+
+    private static JuiceDragHandler DragItem(GameObject parent, string name)
+    {
+        var go = Child(parent, name, typeof(RectTransform), typeof(CanvasGroup));
+        return go.AddComponent<JuiceDragHandler>();
+    }
+
+    [Fact]
+    public void SecondJuiceDragBeginsAfterTheFirstEnds()
+    {
+        EngineHost.Reset();
+        JuiceDragHandler.itemBeingDragged = null;
+        MakeGuiRoot((r, go) => Child(go, "UICamera", typeof(Camera)));
+        var panel = new GameObject("Juices", typeof(RectTransform));
+        JuiceDragHandler first = DragItem(panel, "Juice1");
+        JuiceDragHandler second = DragItem(panel, "Juice2");
+        EngineHost.Step(0.1f);
+
+        int secondBegins = 0, firstEnds = 0;
+        first.OnDragEndCallback = () => firstEnds++;
+        second.OnDragBeginCallback = () => secondBegins++;
+
+        first.OnBeginDrag(new PointerEventData());
+        second.OnBeginDrag(new PointerEventData());
+        Assert.Equal(0, secondBegins);
+        first.OnEndDrag(new PointerEventData());
+        Assert.Equal(1, firstEnds);
+        Assert.True(first.GetComponent<CanvasGroup>().blocksRaycasts);
+
+        second.OnBeginDrag(new PointerEventData());
+        Assert.Same(second.gameObject, JuiceDragHandler.itemBeingDragged);
+        Assert.Equal(1, secondBegins);
+        Assert.False(second.GetComponent<CanvasGroup>().blocksRaycasts);
+        second.OnEndDrag(new PointerEventData());
+        Assert.Null(JuiceDragHandler.itemBeingDragged);
+    }
+
+    [Fact]
+    public void IncDecControlButtonsRaiseTheirActionsAndTextIsShown()
+    {
+        EngineHost.Reset();
+        var go = new GameObject("IncDec");
+        go.SetActive(false);
+        var txt = Child(go, "Txt", typeof(Text));
+        var dec = Child(go, "BtnDec", typeof(Button));
+        var inc = Child(go, "BtnInc", typeof(Button));
+        var control = go.AddComponent<IncDecControl>();
+        go.SetActive(true);
+
+        int value = 0;
+        control.OnIncAction = () => control.text = (++value).ToString();
+        control.OnDecAction = () => control.text = (--value).ToString();
+        inc.GetComponent<Button>().onClick.Invoke();
+        inc.GetComponent<Button>().onClick.Invoke();
+        dec.GetComponent<Button>().onClick.Invoke();
+
+        Assert.Equal(1, value);
+        Assert.Equal("1", txt.GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void SubListPoolsItemsAndReportsClickedItem()
+    {
+        EngineHost.Reset();
+        var prefab = new GameObject("ClientItem", typeof(RectTransform));
+        prefab.SetActive(false);
+        prefab.AddComponent<AssistantDetailsClientItem>();
+        Child(prefab, "Button", typeof(Button));
+        var root = new GameObject("Clients", typeof(RectTransform));
+
+        var list = UIViewSubListFactory<AssistantDetailsClientsList, AssistantDetailsClientItem>.CreateUiList(root.transform, prefab);
+        AssistantDetailsClientItem selected = null;
+        list.OnItemSelected_Callback += item => selected = item;
+
+        list.UpdateItemsCount(3);
+        AssistantDetailsClientItem second = list[1];
+        list.UpdateItemsCount(1);
+        Assert.False(second.gameObject.activeSelf);
+        list.UpdateItemsCount(2);
+
+        Assert.Same(second, list[1]);
+        Assert.True(second.gameObject.activeSelf);
+        Assert.Equal(3, root.transform.childCount);
+
+        second.transform.FindChild("Button").GetComponent<Button>().onClick.Invoke();
+        Assert.Same(second, selected);
+        Assert.True(second.selected);
+        Assert.False(list[0].selected);
+    }
+
+    [Fact]
+    public void HoldingCostItemAsksForHintAndReleasingHidesIt()
+    {
+        EngineHost.Reset();
+        var prefab = new GameObject("CostItem", typeof(RectTransform), typeof(Image));
+        prefab.SetActive(false);
+        prefab.AddComponent<CostViewItem>();
+        var root = new GameObject("Costs", typeof(RectTransform));
+        var list = UIViewSubListFactory<CostViewSubList, CostViewItem>.CreateUiList(root.transform, prefab);
+        int shows = 0, hides = 0;
+        list.onShowHintRequest += (res, rect) => shows++;
+        list.onHideTooltipRequest += () => hides++;
+        list.UpdateItemsCount(1);
+        var trigger = list[0].GetComponent<EventTrigger>();
+
+        trigger.OnPointerDown(new PointerEventData());
+        trigger.OnPointerUp(new PointerEventData());
+        EngineHost.RunSeconds(0.3f);
+        Assert.Equal(0, shows);
+
+        trigger.OnPointerDown(new PointerEventData());
+        EngineHost.RunSeconds(0.3f);
+        Assert.Equal(1, shows);
+        trigger.OnPointerExit(new PointerEventData());
+        Assert.Equal(1, hides);
+    }
+
+    private static UpgradeEquipmentIcon MakeUpgradeIcon()
+    {
+        var go = new GameObject("UpgradeButton");
+        go.SetActive(false);
+        go.AddComponent<UIGenericView>();
+        Item(go, "Button", typeof(Button));
+        Item(go, "UpgradeAvailable");
+        Item(go, "UpgradeLocked");
+        Item(go, "UpgradeFull");
+        Item(go, "Stars", typeof(View.UI.HUD.StarsIcon));
+        Item(go, "LevelRequired", typeof(Text));
+        var icon = go.AddComponent<UpgradeEquipmentIcon>();
+        go.SetActive(true);
+        return icon;
+    }
+
+    [Fact]
+    public void UpgradeIconHidesWhenFeatureUnavailableAndShowsLockedState()
+    {
+        EngineHost.Reset();
+        UpgradeEquipmentIcon icon = MakeUpgradeIcon();
+
+        icon.SetStates(Data.Estate.Upgrades.UpgradeAvailabilityState.FeatureUnavailable, 1, 5);
+        Assert.False(icon.gameObject.activeSelf);
+
+        icon.SetStates(Data.Estate.Upgrades.UpgradeAvailabilityState.EquipmentLocked, 1, 5);
+        Assert.True(icon.gameObject.activeSelf);
+        Assert.True(icon.genericView.GetTransform("UpgradeLocked").gameObject.activeSelf);
+        Assert.False(icon.genericView.GetTransform("UpgradeAvailable").gameObject.activeSelf);
+        Assert.Equal("5", icon.genericView.GetComponent<Text>("LevelRequired").text);
+    }
+
+    [Fact]
+    public void GenericViewItemButtonCallsOnlyTheLastCallback()
+    {
+        EngineHost.Reset();
+        var go = new GameObject("View");
+        var view = go.AddComponent<UIGenericView>();
+        var btn = Item(go, "btnOk", typeof(Button));
+        int first = 0, second = 0;
+
+        view.SetButtonCallback("btnOk", () => first++);
+        view.SetButtonCallback("btnOk", () => second++);
+        btn.GetComponent<Button>().onClick.Invoke();
+
+        Assert.Equal(0, first);
+        Assert.Equal(1, second);
+        Assert.Null(view.GetTransform("missing", true));
+    }
+
+    private class TestPerson : Data.Person.Info.IPersonInfo
+    {
+        public int id { get; set; }
+        public string name { get; set; }
+        public PersonState state { get; set; }
+        public string roomName { get; set; }
+        public PersonAppearance appearance { get; set; }
+        public int workoutEquipmentId { get; set; }
+    }
+
+    /// <summary>A visitor actor in a room 10 m east of the origin, built the way the presenter does.</summary>
+    private static ICharacterActor MakeActor(GameObject room, out GameObject actorObject)
+    {
+        var conductor = new RoomConductor(room, new RoomCoordinatesMapper(1.0f), null);
+        var mesh = new GameObject("Mesh");
+        mesh.SetActive(false);
+        mesh.AddComponent<SkinnedMeshRenderer>();
+        int partTypes = Enum.GetValues(typeof(PersonAppearance.BodyPart.PartType)).Length;
+        var csd = new CharacterSetupData
+        {
+            animationsSetup = new CharacterSetupData.AnimationsSetupData[0],
+            bodyParts = new CharacterSetupData.BodyPart[partTypes]
+        };
+        var rcsd = new RuntimeCharacterSetupData { bodyParts = new RuntimeCharacterSetupData.RuntimeBodyPartData[partTypes] };
+        for (int i = 0; i < partTypes; i++)
+        {
+            csd.bodyParts[i] = new CharacterSetupData.BodyPart();
+            rcsd.bodyParts[i].partSets = new[] { new[] { mesh } };
+        }
+        var person = new TestPerson
+        {
+            id = 7,
+            state = PersonState.Idle,
+            appearance = new PersonAppearance { bodyParts = new PersonAppearance.BodyPart[partTypes] }
+        };
+
+        actorObject = new GameObject("C:7", typeof(NavMeshAgent), typeof(NavMeshObstacle), typeof(NavigationController), typeof(Animator), typeof(AnimationCompleteRouter));
+        var actor = (ICharacterActor)actorObject.AddComponent<CharacterVisitorActor>();
+        actor.Init(null, 7, person, conductor, DisplayMode.visible, csd, rcsd, new CharacterActorSettings(), room.transform.position, Quaternion.identity);
+        return actor;
+    }
+
+    [Fact]
+    public void CharacterActorWalksToPointAndReportsRoomPosition()
+    {
+        EngineHost.Reset();
+        var room = new GameObject("Room");
+        room.transform.position = new Vector3(10.0f, 0.0f, 0.0f);
+        GameObject go;
+        ICharacterActor actor = MakeActor(room, out go);
+        var coords = new List<RoomCoordinates>();
+        actor.onCharacterActorPositionUpdated += (id, c, heading) => coords.Add(c);
+        Assert.Same(room.transform, go.transform.parent);
+
+        bool? arrived = null;
+        Vector3 target = room.transform.TransformPoint(new Vector3(3.0f, 0.0f, 4.0f));
+        actor.Move(target, false, 0, (id, ok) => arrived = ok);
+        EngineHost.RunSeconds(6.0f);
+
+        Assert.True(arrived);
+        Assert.True((go.transform.position - target).magnitude < 0.05f);
+        Assert.True(coords.Count > 1);
+        Assert.Equal(new RoomCoordinates(3, 4), coords[coords.Count - 1]);
+    }
+
+    [Fact]
+    public void EmoteCompletesAfterRequestedLoops()
+    {
+        EngineHost.Reset();
+        GameObject go;
+        ICharacterActor actor = MakeActor(new GameObject("Room"), out go);
+        var router = go.GetComponent<AnimationCompleteRouter>();
+        var clip = new AnimationClip();
+        int finished = 0;
+
+        actor.QueuePlayEmoteAnimation(AnimationSocial.Victory, 2, false, () => finished++);
+        EngineHost.Run(3, 0.1f);
+        router.OnAnimationComplete(clip);
+        EngineHost.Run(3, 0.1f);
+        Assert.Equal(0, finished);
+        router.OnAnimationComplete(clip);
+        EngineHost.Run(3, 0.1f);
+
+        Assert.Equal(1, finished);
+    }
+
+    private static GameObject NestedView(GameObject parent, string alias, params System.Type[] components)
+    {
+        var go = Child(parent, alias, components);
+        go.AddComponent<UIGenericView>().alias = alias;
+        return go;
+    }
+
+    private static void MakeExerciseIcon(GameObject panel, string alias)
+    {
+        var icon = NestedView(panel, alias);
+        Item(icon, "ExerciseIcon", typeof(Image));
+        Item(icon, "Duration", typeof(Text));
+        var grid = Item(icon, "StatsGrid", typeof(UI.HUD.StatsGrid));
+        for (int i = 0; i < 2; i++)
+        {
+            var stat = NestedView(grid, "Stat" + i);
+            Item(stat, "StatIcon", typeof(Image));
+            Item(stat, "StatAmount", typeof(Text));
+            stat.AddComponent<UI.HUD.StatIcon>();
+        }
+        Item(icon, "Button", typeof(Button));
+        Item(icon, "HideButton", typeof(Button));
+        icon.AddComponent<ExerciseSelectorIcon>();
+    }
+
+    [Fact]
+    public void ExerciseSelectorShowsStationExercisesAndHidesUnusedSlots()
+    {
+        EngineHost.Reset();
+        var sprites = new[] { new Sprite(), new Sprite() };
+        var statSprites = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
+        var gui = ScriptableObject.CreateInstance<GUICollections>();
+        gui.exerciseSpritesList = ScriptableObject.CreateInstance<CustomAssets.Lists.SpritesList>();
+        gui.exerciseSpritesList.array = sprites;
+        gui.textIconsSmallLibrary = ScriptableObject.CreateInstance<TextIconsLibrary>();
+        gui.textIconsSmallLibrary.statIcons = statSprites;
+        EngineHost.RegisterResource("UI/GUICollections", gui);
+
+        var panelGo = new GameObject("ExerciseSelector", typeof(RectTransform));
+        panelGo.SetActive(false);
+        panelGo.AddComponent<UIGenericView>();
+        Item(panelGo, "WorkstationName", typeof(Text));
+        Item(panelGo, "SelectClientMessage", typeof(Text));
+        MakeExerciseIcon(panelGo, "Exercise1");
+        MakeExerciseIcon(panelGo, "Exercise2");
+        MakeExerciseIcon(panelGo, "Exercise3");
+        var panel = panelGo.AddComponent<ExerciseSelectorPanel>();
+        panelGo.SetActive(true);
+        EngineHost.Step(0.1f);
+
+        var press = new Data.Exercise { icon = 1, duration = TimeSpan.FromSeconds(90) };
+        press.stats.arms = 5;
+        press.stats.torso = 2;
+        var run = new Data.Exercise { icon = 0, duration = TimeSpan.FromSeconds(30) };
+        run.stats.cardio = 4;
+        panel.UpdateIcons(new Data.Estate.EstateType { locNameId = "bench", exercises = new[] { press, run } });
+
+        Assert.Same(sprites[1], panel[0].genericView.GetComponent<Image>("ExerciseIcon").sprite);
+        Assert.Equal(View.PrintHelper.GetShortTimeString(press.duration), panel[0].genericView.GetComponent<Text>("Duration").text);
+        Assert.Equal("5", panel[0].statsGrid[0].genericView.GetComponent<Text>("StatAmount").text);
+        Assert.Same(statSprites[(int)Data.ExersiseType.Torso], panel[0].statsGrid[1].genericView.GetComponent<Image>("StatIcon").sprite);
+        Assert.False(panel[1].statsGrid[1].gameObject.activeSelf);
+        Assert.False(panel[2].gameObject.activeSelf);
+
+        panel.SetActiveMode(false);
+        panel[0].itemHideButton.GetComponent<Button>().onClick.Invoke();
+        Assert.False(panel[0].itemButton.GetComponent<Button>().interactable);
+        Assert.True(panel.genericView.GetTransform("SelectClientMessage").gameObject.activeSelf);
+    }
+
+    private class OneEquipmentProvider : Presentation.Providers.IEquipmentInteractionProvider
+    {
+        public IEquipmentActor actor;
+        public event Presentation.Providers.OnEquipmentSelected onEquipmentSelected { add { } remove { } }
+        public event Presentation.Providers.OnEquipmentDeselected onEquipmentDeselected { add { } remove { } }
+        public int selectedEquipmentId { get { return Data.Estate.EquipmentData.InvalidId; } }
+        public IEquipmentActor GetEquipmentActor(int id) { return actor; }
+        public void DeselectEquipmentIfSelectedRequest(int id) { }
+    }
+
+    [Fact]
+    public void CharacterTakesEquipmentWorkingPoseAndLeavesByApproachPoint()
+    {
+        EngineHost.Reset();
+        GameObject go;
+        ICharacterActor actor = MakeActor(new GameObject("Room"), out go);
+        var bench = new GameObject("Bench").AddComponent<EquipmentActor>();
+        bench.transform.position = new Vector3(5.0f, 0.0f, 0.0f);
+        var near = Child(bench.gameObject, "Near");
+        near.transform.localPosition = new Vector3(-1.0f, 0.0f, 0.0f);
+        var far = Child(bench.gameObject, "Far");
+        far.transform.localPosition = new Vector3(1.0f, 0.0f, 0.0f);
+        var seat = Child(bench.gameObject, "Seat");
+        seat.transform.localPosition = new Vector3(-0.2f, 0.5f, 0.0f);
+        bench.tiers = new[] { new EquipmentActor.TierPoints { approachPoints = new[] { far.transform, near.transform }, workingPoint = seat.transform } };
+        var provider = new OneEquipmentProvider { actor = bench };
+
+        Assert.Equal(near.transform.position, bench.GetClosestApproachingPoint(Vector3.zero, 0).position);
+        actor.QueueEquipmentExercise(1, provider, 0, 0, 1.0f);
+        EngineHost.RunSeconds(2.0f);
+        Assert.Equal(seat.transform.position, go.transform.position);
+        Assert.Same(go.transform, bench.user);
+        Assert.False(go.GetComponent<NavMeshAgent>().enabled);
+
+        actor.QueueEquipmentExerciseEnd(1, provider);
+        EngineHost.RunSeconds(2.0f);
+        Assert.Null(bench.user);
+        Assert.Equal(near.transform.position, go.transform.position);
+        Assert.True(go.GetComponent<NavMeshAgent>().enabled);
+    }
+}
