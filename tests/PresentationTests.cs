@@ -1,17 +1,34 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Core;
 using Core.EventSystem;
 using Data;
 using Data.Estate;
+using Data.Person;
 using Data.PlayerProfile;
+using Data.Room;
+using Logic.Core;
 using Logic.Estate;
 using Logic.Estate.Events;
+using Logic.Persons;
+using Logic.Persons.Facade;
 using Logic.PlayerProfile;
+using Logic.Rooms;
 using Logic.ResolveEvents.Events;
 using Presentation.Facades;
 using Presentation.Helpers;
 using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using View;
+using View.Actors;
+using View.Actors.Setup;
+using View.AnimatorHelpers;
+using View.NavigationHelpers;
+using View.Rooms;
 using View.UI;
 using View.UI.Base;
 using View.UI.Windows;
@@ -233,4 +250,119 @@ public class PresentationTests
         StaticEvent<EquipmentSelectionEvent.Delegate, Equipment, bool>.Send(equipment, true);
         Assert.Equal(2, events.Count);
     }
+
+    private class RoomInfo : IRoomSetupDataInfo
+    {
+        public string name { get; set; }
+        public RoomType roomType { get; set; }
+    }
+
+    private static void SetField(object target, string name, object value)
+    {
+        target.GetType().BaseType.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    /// <summary>
+    /// The main game as the host builds it: the core with the person manager, a club room view,
+    /// and the presentation object with the character, equipment and club presentations, whose
+    /// characters are plain visitor actors.
+    /// </summary>
+    private static PresentationCharacterManager BuildMainGame(out LogicPersonManagerGame persons)
+    {
+        EngineHost.Reset();
+        EngineHost.persistentDataPath = Path.Combine(Path.GetTempPath(), "h7a-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(EngineHost.persistentDataPath);
+        new GameObject("PersistentCore").AddComponent<PersistentCore>();
+        new GameObject("Sound").AddComponent<Sound>();
+        new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
+
+        var core = new GameObject("Core");
+        core.SetActive(false);
+        core.AddComponent<LogicPlayerProfile>();
+        core.AddComponent<LogicEquipmentManager>();
+        core.AddComponent<LogicRoomManager>().rooms = new[] { new RoomSetup { name = "Club", roomType = RoomType.Club } };
+        persons = core.AddComponent<LogicPersonManagerGame>();
+        core.AddComponent<Logic.Quests.Facade.LogicQuests>();
+        core.AddComponent<GameCoreGame>();
+
+        var roomsRoot = new GameObject("Rooms");
+        var room = Child(roomsRoot, "ClubRoom").AddComponent<RoomView>();
+        room.zones = new[] { new RoomView.Zone { name = "visitor_lobby", size = new Vector3(4, 0, 4) } };
+        room.Init(new RoomInfo { name = "Club", roomType = RoomType.Club });
+
+        var mesh = new GameObject("Mesh");
+        mesh.SetActive(false);
+        mesh.AddComponent<SkinnedMeshRenderer>();
+        var meshes = ScriptableObject.CreateInstance<CustomAssets.Lists.GameObjectsList>();
+        meshes.array = new GameObject[32];
+        for (int i = 0; i < meshes.array.Length; i++)
+            meshes.array[i] = mesh;
+        int partTypes = Enum.GetValues(typeof(PersonAppearance.BodyPart.PartType)).Length;
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        var prefab = Child(prefabs, "Visitor", typeof(NavMeshAgent), typeof(NavMeshObstacle), typeof(NavigationController), typeof(Animator), typeof(AnimationCompleteRouter));
+        prefab.AddComponent<CharacterVisitorActor>();
+        var csd = new CharacterSetupData
+        {
+            characterTypeKey = new CharacterTypeKey(),
+            characterPrefab = prefab,
+            animationsSetup = new CharacterSetupData.AnimationsSetupData[0],
+            bodyParts = new CharacterSetupData.BodyPart[partTypes]
+        };
+        for (int i = 0; i < partTypes; i++)
+            csd.bodyParts[i] = new CharacterSetupData.BodyPart { appearanceSets = new[] { meshes } };
+        var setup = ScriptableObject.CreateInstance<CharactersSetupDataSet>();
+        setup.charactersSetupData = new[] { csd };
+
+        var collections = ScriptableObject.CreateInstance<GUICollections>();
+        collections.exerciseSpritesList = ScriptableObject.CreateInstance<CustomAssets.Lists.SpritesList>();
+        collections.exerciseSpritesList.array = new Sprite[0];
+        collections.stateSpritesList = collections.exerciseSpritesList;
+        EngineHost.RegisterResource("UI/GUICollections", collections);
+        var icon = Child(prefabs, "Icon", typeof(UIGenericView));
+        Item(icon, "icon", typeof(Image));
+        var iconPrefab = icon.AddComponent<View.UI.OverheadUI.SingleActionIcon>();
+
+        var presentation = new GameObject("Presentation");
+        presentation.SetActive(false);
+        presentation.AddComponent<PresentationQuests>();
+        presentation.AddComponent<PresentationClub>().roomsRoot = roomsRoot.transform;
+        presentation.AddComponent<PresentationEquipmentManager>();
+        var characters = presentation.AddComponent<PresentationCharacterManager>();
+        SetField(characters, "charactersSetupDataSet", setup);
+        SetField(characters, "actorSettings", new View.Actors.Settings.CharacterActorSettings());
+        SetField(characters, "characterOverheadIconPrefab", iconPrefab);
+
+        core.SetActive(true);
+        presentation.SetActive(true);
+        EngineHost.Step(0.1f);
+        EngineHost.Step(0.1f);
+        return characters;
+    }
+
+    [Fact]
+    public void ClickedVisitorIsSelectedThroughTheLogicAndReportedUntilDeselected()
+    {
+        var characters = BuildMainGame(out var persons);
+        var visitor = persons.CreateVisitor("Club", Person.EntranceMode.ImmediateEntrance, "visitor_lobby");
+        for (int i = 0; i < 300 && visitor.state != PersonState.Idle; i++)
+            EngineHost.Step(0.1f);
+        Assert.Equal(PersonState.Idle, visitor.state);
+        var actor = characters.GetActor(visitor.id);
+        Assert.NotNull(actor);
+        var events = new List<string>();
+        characters.onCharacterSelected += p => events.Add("selected " + p.id);
+        characters.onCharacterDeselected += p => events.Add("deselected " + p.id);
+
+        actor.pointerClickEvent.Invoke(visitor.id, new PointerEventData());
+        Assert.Equal(visitor.id, persons.selectedCharacterId);
+        Assert.Equal(visitor.id, ((Presentation.Providers.ICharacterInteractionProvider)characters).selectedCharacterId);
+
+        characters.DeselectCharacter(visitor.id);
+        Assert.Equal(PersonData.InvalidId, persons.selectedCharacterId);
+        Assert.Equal(new[] { "selected " + visitor.id, "deselected " + visitor.id }, events);
+        characters.SelectCharacter(visitor.id);
+        for (int i = 0; i < 200; i++) { EngineHost.Step(0.1f); if (i % 20 == 0) System.Console.WriteLine("DBG " + i + " " + visitor.state + " " + visitor.canSetTask + " " + typeof(Person).GetField("task", BindingFlags.Instance|BindingFlags.NonPublic|BindingFlags.Public)?.GetValue(visitor)); }
+    }
 }
+

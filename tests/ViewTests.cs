@@ -471,12 +471,12 @@ public class ViewTests
         EngineHost.Reset();
         var sprites = new[] { new Sprite(), new Sprite() };
         var statSprites = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
-        var gui = ScriptableObject.CreateInstance<GUICollections>();
+        EngineHost.RegisterResource("UI/GUICollections", ScriptableObject.CreateInstance<GUICollections>());
+        var gui = Core.Assets.SingletonResource<GUICollections>.instance;
         gui.exerciseSpritesList = ScriptableObject.CreateInstance<CustomAssets.Lists.SpritesList>();
         gui.exerciseSpritesList.array = sprites;
         gui.textIconsSmallLibrary = ScriptableObject.CreateInstance<TextIconsLibrary>();
         gui.textIconsSmallLibrary.statIcons = statSprites;
-        EngineHost.RegisterResource("UI/GUICollections", gui);
 
         var panelGo = new GameObject("ExerciseSelector", typeof(RectTransform));
         panelGo.SetActive(false);
@@ -549,5 +549,186 @@ public class ViewTests
         Assert.Null(bench.user);
         Assert.Equal(near.transform.position, go.transform.position);
         Assert.True(go.GetComponent<NavMeshAgent>().enabled);
+    }
+
+    private class TestFacade : Presentation.Base.BasePresentationFacade
+    {
+    }
+
+    /// <summary>The selection, equipment and quest providers a HUD panel reads, for one visitor.</summary>
+    private class VisitorProviders : MonoBehaviour, Presentation.Providers.ICharacterInteractionProvider,
+        Presentation.Providers.IEquipmentInteractionProvider, Presentation.Providers.IQuestsInteractionProvider
+    {
+        public ICharacterActor actor;
+        public Logic.Quests.Visitor.VisitorQuestLogic quest;
+        public int selectedCharacterId { get; set; } = PersonData.InvalidId;
+
+        public event Presentation.Providers.OnCharacterSelected onCharacterSelected;
+        public event Presentation.Providers.OnCharacterDeselected onCharacterDeselected;
+        public event Presentation.Providers.OnEquipmentSelected onEquipmentSelected { add { } remove { } }
+        public event Presentation.Providers.OnEquipmentDeselected onEquipmentDeselected { add { } remove { } }
+        public int selectedEquipmentId { get { return Data.Estate.EquipmentData.InvalidId; } }
+
+        public void Select(Data.Person.Info.IPersonInfo person)
+        {
+            selectedCharacterId = person.id;
+            onCharacterSelected(person);
+        }
+
+        public void Deselect(Data.Person.Info.IPersonInfo person)
+        {
+            selectedCharacterId = PersonData.InvalidId;
+            onCharacterDeselected(person);
+        }
+
+        public ICharacterActor GetCharacterActor(int id) { return actor; }
+        public GameObject GetPortraitForCharacter(int id, out Bounds bounds) { return actor.GetPortraitObject(out bounds); }
+        public bool SelectCharacter(int id) { return false; }
+        public void DeselectCharacter(int id) { }
+        public IEquipmentActor GetEquipmentActor(int id) { return null; }
+        public void DeselectEquipmentIfSelectedRequest(int id) { }
+        public Logic.Quests.Visitor.VisitorQuestLogic GetVisitorQuest(int personId) { return quest; }
+    }
+
+    private static void MakeTaskIcon(GameObject parent, string alias)
+    {
+        var task = NestedView(parent, alias, typeof(Image));
+        Item(task, "TaskIcon", typeof(Image));
+        Item(task, "ImgTier", typeof(Image));
+        Item(task, "TaskCount", typeof(Text));
+        Item(task, "Done");
+        task.AddComponent<View.UI.HUD.VisitorPanel.HUDVisitorPanelIcon>();
+    }
+
+    private static View.UI.HUD.VisitorPanel.HUDVisitorPanel MakeVisitorPanel()
+    {
+        var root = new GameObject("VisitorPanel", typeof(RectTransform));
+        root.SetActive(false);
+        root.AddComponent<UIGenericView>();
+        var panel = Child(root, "Panel", typeof(CanvasGroup));
+        Child(panel, "TxtVisitorName", typeof(Text));
+        Child(Child(panel, "BtnKick", typeof(Button)), "Confirm");
+        Child(panel, "BtnClaim", typeof(Button));
+        Child(panel, "PortraitHolder");
+        MakeTaskIcon(panel, "Task1");
+        MakeTaskIcon(panel, "Task2");
+        MakeTaskIcon(panel, "Task3");
+        var reward = NestedView(panel, "reward");
+        Item(reward, "coins", typeof(Text));
+        Item(reward, "resources");
+        Item(reward, "resourcesCount", typeof(Text));
+        reward.AddComponent<View.UI.HUD.QuestRewardView>();
+        Child(root, "BtnShowHide", typeof(View.UI.HUD.ButtonShowHide));
+        var hidden = Child(root, "clientPanelHidden");
+        Child(hidden, "TaskIcon", typeof(Image));
+        Child(hidden, "TaskCount", typeof(Text));
+        Child(hidden, "ImgTier", typeof(Image));
+        Child(hidden, "Done");
+        Child(hidden, "Item2");
+        Child(hidden, "Item3");
+        var visitorPanel = root.AddComponent<View.UI.HUD.VisitorPanel.HUDVisitorPanel>();
+        root.SetActive(true);
+        return visitorPanel;
+    }
+
+    [Fact]
+    public void VisitorPanelShowsSelectedVisitorsQuestAndFoldsToCurrentObjective()
+    {
+        EngineHost.Reset();
+        EngineHost.RegisterResource("UI/GUICollections", ScriptableObject.CreateInstance<GUICollections>());
+        var gui = Core.Assets.SingletonResource<GUICollections>.instance;
+        gui.stateSpritesList = ScriptableObject.CreateInstance<CustomAssets.Lists.SpritesList>();
+        gui.stateSpritesList.array = new Sprite[15];
+        gui.exerciseLevelSpritesList = ScriptableObject.CreateInstance<CustomAssets.Lists.SpritesList>();
+        gui.exerciseLevelSpritesList.array = new Sprite[3];
+
+        var visitorPanel = MakeVisitorPanel();
+        EngineHost.Step(0.1f);
+        Assert.False(visitorPanel.gameObject.activeSelf);
+
+        GameObject actorObject;
+        ICharacterActor actor = MakeActor(new GameObject("Room"), out actorObject);
+        var state = new Logic.Quests.Visitor.VisitorQuestLogic.State { visitorId = 7 };
+        state.reward.coins = 15;
+        state.objectives.Add(new Logic.Quests.Visitor.VisitorQuestObjectiveLogic.State { type = Data.Quests.Visitor.VisitorQuestType.Stats, exerciseType = Data.ExersiseType.Arms, iterationsGoal = 2, iterationsDone = 2 });
+        state.objectives.Add(new Logic.Quests.Visitor.VisitorQuestObjectiveLogic.State { type = Data.Quests.Visitor.VisitorQuestType.Stats, exerciseType = Data.ExersiseType.Legs, iterationsGoal = 3, iterationsDone = 1 });
+        var facadeGo = new GameObject("Presentation");
+        var providers = facadeGo.AddComponent<VisitorProviders>();
+        providers.actor = actor;
+        providers.quest = new Logic.Quests.Visitor.VisitorQuestLogic(state, null);
+        visitorPanel.Init(facadeGo.AddComponent<TestFacade>());
+        int kicks = 0;
+        visitorPanel.OnKickRequest = () => kicks++;
+
+        providers.Select(actor.personInfo);
+        Transform panel = visitorPanel.transform.FindChild("Panel");
+        Assert.True(visitorPanel.gameObject.activeSelf);
+        Assert.True(visitorPanel.genericView.GetComponent<View.UI.HUD.VisitorPanel.HUDVisitorPanelIcon>("Task1").genericView.GetTransform("Done").gameObject.activeSelf);
+        Assert.Equal("1/3", visitorPanel.genericView.GetComponent<View.UI.HUD.VisitorPanel.HUDVisitorPanelIcon>("Task2").genericView.GetComponent<Text>("TaskCount").text);
+        Assert.False(visitorPanel.genericView.GetComponent<View.UI.HUD.VisitorPanel.HUDVisitorPanelIcon>("Task3").genericView.GetTransform("TaskCount").gameObject.activeSelf);
+        Assert.Equal("15", visitorPanel.genericView.GetComponent<View.UI.HUD.QuestRewardView>("reward").genericView.GetComponent<Text>("coins").text);
+        Assert.False(panel.FindChild("BtnClaim").gameObject.activeSelf);
+        panel.FindChild("BtnKick").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(1, kicks);
+
+        visitorPanel.Fold();
+        EngineHost.RunSeconds(0.5f);
+        Transform hidden = visitorPanel.transform.FindChild("clientPanelHidden");
+        Assert.False(panel.gameObject.activeSelf);
+        Assert.True(hidden.gameObject.activeSelf);
+        Assert.Equal("1/3", hidden.FindChild("TaskCount").GetComponent<Text>().text);
+
+        visitorPanel.UnFold();
+        EngineHost.RunSeconds(0.5f);
+        Assert.True(panel.gameObject.activeSelf);
+        Assert.Equal(1.0f, panel.GetComponent<CanvasGroup>().alpha, 3);
+
+        providers.Deselect(actor.personInfo);
+        Assert.False(visitorPanel.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void StoragePalletsShowFromTheirOwnFillRatio()
+    {
+        EngineHost.Reset();
+        var go = new GameObject("Storage");
+        go.SetActive(false);
+        var quarter = new GameObject("Pallet1");
+        var full = new GameObject("Pallet2");
+        var storage = go.AddComponent<View.StorageRoomView>();
+        storage.pallets = new[]
+        {
+            new View.StorageRoomView.PalletInfo { capacityRatioToShow = 0.25f, palletObject = quarter },
+            new View.StorageRoomView.PalletInfo { capacityRatioToShow = 1.0f, palletObject = full }
+        };
+        go.SetActive(true);
+        Assert.False(quarter.activeSelf);
+
+        storage.OnStorageUpdated(0.25f);
+        Assert.True(quarter.activeSelf);
+        Assert.False(full.activeSelf);
+        storage.OnStorageUpdated(0.1f);
+        Assert.False(quarter.activeSelf);
+    }
+
+    [Fact]
+    public void HintWindowShowsMessageUnderGuiRootAndKillsItself()
+    {
+        EngineHost.Reset();
+        var root = new GameObject("_GUIRoot", typeof(RectTransform), typeof(Canvas));
+        var prefab = new GameObject("Hint", typeof(RectTransform), typeof(Text));
+        prefab.SetActive(false);
+        prefab.AddComponent<View.UI.HintWindow.HintWindow>();
+        var shower = new GameObject("Shower").AddComponent<View.UI.HintWindow.ShowHintWindow>();
+        shower.hintWindow = prefab;
+        shower.message = "Hold to see the hint";
+
+        shower.DisplayHintMessage();
+        Transform hint = root.transform.GetChild(0);
+        Assert.Equal("Hold to see the hint", hint.GetComponent<Text>().text);
+
+        hint.GetComponent<View.UI.HintWindow.HintWindow>().KillWindow();
+        EngineHost.Step(0.1f);
+        Assert.Equal(0, root.transform.childCount);
     }
 }

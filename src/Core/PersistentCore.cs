@@ -100,6 +100,8 @@ namespace Core
         {
             if (scheduledGameMode == null)
                 scheduledGameMode = startGameMode;
+            if (socialManager != null)
+                socialManager.Initialize();
         }
 
         private void Update()
@@ -123,6 +125,9 @@ namespace Core
         {
             isGameStarted = true;
             Debug.LogFormat("Game started in mode {0} (fresh install: {1}).", gameMode, isFreshInstall);
+            var friendsManager = GetComponent<global::Core.Network.Friends.IFriendsManager>();
+            if (friendsManager != null)
+                friendsManager.StartInGameJobs();
             if (onGameStarted != null)
                 onGameStarted(isFreshInstall);
         }

@@ -8,10 +8,13 @@ namespace Logic.Rooms
     /// places, front place first.
     /// </summary>
     [Serializable]
-    public class RoomSetup
+    public class RoomSetup : IRoomSetupDataInfo
     {
         public string name;
         public RoomType roomType;
         public string[] queueZoneNames = new string[0];
+
+        string IRoomSetupDataInfo.name { get { return name; } }
+        RoomType IRoomSetupDataInfo.roomType { get { return roomType; } }
     }
 }

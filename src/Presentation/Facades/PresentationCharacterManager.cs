@@ -98,8 +98,9 @@ namespace Presentation.Facades
         }
 
         /// <summary>
-        /// Visitors with a quest in progress show the exercise they want while they are free, a
-        /// completed quest shows its claim icon, and anything else shows no icon. Coaches' icons
+        /// Visitors with a quest in progress show the exercise they want next while they are free,
+        /// a completed quest shows its claim icon, and anything else (an objective of any exercise
+        /// of a kind included) shows no icon. Coaches' icons
         /// belong to PresentationAssistants and are left alone.
         /// </summary>
         protected override void UpdateOverheadUI(ICharacterActor actor)
@@ -115,7 +116,7 @@ namespace Presentation.Facades
             {
                 var quest = questsInteractionProvider.GetVisitorQuest(actor.id);
                 var objective = quest != null ? quest.currentObjective : null;
-                if (objective != null)
+                if (objective != null && objective.exercise != null)
                 {
                     SetOverheadIcon(actor, new OverheadUIDataCharacter
                     {
