@@ -422,7 +422,7 @@ namespace Game.Tests
                 Assert.Equal(new[] { "queue_0", "visitor_lobby" }, walks.sent.Where(w => w.person.id == first.id).Select(w => w.destination.zoneName));
 
                 EngineHost.RunSeconds(3f, 0.1f);
-                var all = ((IPersonManager)persons).persons.Values.OrderBy(p => p.spawnTime).ToList();
+                var all = ((IPersonManager)persons).persons.Values.OfType<PersonVisitor>().OrderBy(p => p.spawnTime).ToList();
                 Assert.Equal(3, all.Count);
                 Assert.Equal(new[] { PersonState.Entering, PersonState.InQueue, PersonState.InQueue }, all.Select(p => p.state));
 

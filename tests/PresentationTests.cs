@@ -60,13 +60,25 @@ public class PresentationTests
     /// <summary>The "_GUIRoot" the presenters look up, awake once its windows are set.</summary>
     private static GUIRoot MakeGui(Action<GUIRoot, GameObject> addWindows)
     {
-        EngineHost.RegisterResource("UI/GUICollections", ScriptableObject.CreateInstance<GUICollections>());
+        Collections();
         var rootGo = new GameObject("_GUIRoot");
         rootGo.SetActive(false);
         var root = rootGo.AddComponent<GUIRoot>();
         addWindows(root, rootGo);
         rootGo.SetActive(true);
         return root;
+    }
+
+    /// <summary>The GUI collections asset (the one already loaded, if any) with empty icon lists.</summary>
+    private static GUICollections Collections()
+    {
+        EngineHost.RegisterResource("UI/GUICollections", ScriptableObject.CreateInstance<GUICollections>());
+        var collections = Core.Assets.SingletonResource<GUICollections>.instance;
+        var sprites = ScriptableObject.CreateInstance<CustomAssets.Lists.SpritesList>();
+        sprites.array = new Sprite[0];
+        collections.exerciseSpritesList = collections.exerciseSpritesList ?? sprites;
+        collections.stateSpritesList = collections.stateSpritesList ?? sprites;
+        return collections;
     }
 
     private static T CostWindow<T>(GameObject root, string name, Action<T, GameObject> setPrefab) where T : Component
@@ -314,11 +326,7 @@ public class PresentationTests
         var setup = ScriptableObject.CreateInstance<CharactersSetupDataSet>();
         setup.charactersSetupData = new[] { csd };
 
-        var collections = ScriptableObject.CreateInstance<GUICollections>();
-        collections.exerciseSpritesList = ScriptableObject.CreateInstance<CustomAssets.Lists.SpritesList>();
-        collections.exerciseSpritesList.array = new Sprite[0];
-        collections.stateSpritesList = collections.exerciseSpritesList;
-        EngineHost.RegisterResource("UI/GUICollections", collections);
+        Collections();
         var icon = Child(prefabs, "Icon", typeof(UIGenericView));
         Item(icon, "icon", typeof(Image));
         var iconPrefab = icon.AddComponent<View.UI.OverheadUI.SingleActionIcon>();
@@ -341,9 +349,10 @@ public class PresentationTests
     }
 
     [Fact]
-    public void ClickedVisitorIsSelectedThroughTheLogicAndReportedUntilDeselected()
+    public void ClickedVisitorIsSelectedThroughTheLogicReportedUntilDeselectedAndKicked()
     {
         var characters = BuildMainGame(out var persons);
+        UnityEngine.Random.InitState(3);
         var visitor = persons.CreateVisitor("Club", Person.EntranceMode.ImmediateEntrance, "visitor_lobby");
         for (int i = 0; i < 300 && visitor.state != PersonState.Idle; i++)
             EngineHost.Step(0.1f);
@@ -361,8 +370,70 @@ public class PresentationTests
         characters.DeselectCharacter(visitor.id);
         Assert.Equal(PersonData.InvalidId, persons.selectedCharacterId);
         Assert.Equal(new[] { "selected " + visitor.id, "deselected " + visitor.id }, events);
+
+        // The HUD's kick acts on the selected visitor, which leaves the club once it is free to.
         characters.SelectCharacter(visitor.id);
-        for (int i = 0; i < 200; i++) { EngineHost.Step(0.1f); if (i % 20 == 0) System.Console.WriteLine("DBG " + i + " " + visitor.state + " " + visitor.canSetTask + " " + typeof(Person).GetField("task", BindingFlags.Instance|BindingFlags.NonPublic|BindingFlags.Public)?.GetValue(visitor)); }
+        for (int i = 0; i < 100 && !visitor.canSetTask; i++)
+            EngineHost.Step(0.1f);
+        characters.KickVisitor(visitor.id);
+        Assert.Equal(PersonState.Leaving, visitor.state);
+    }
+
+    [Fact]
+    public void TimeQuestOpensOnlyAtItsLevelAndOtherwiseShowsTheLevelItNeeds()
+    {
+        EngineHost.Reset();
+        EngineHost.persistentDataPath = Path.Combine(Path.GetTempPath(), "h7a-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(EngineHost.persistentDataPath);
+        new GameObject("PersistentCore").AddComponent<PersistentCore>();
+        SportTimeQuestView window = null;
+        ConfirmWindow confirm = null;
+        GameObject timeQuestsButton = null;
+        MakeGui((r, go) =>
+        {
+            r.sportTimeQuest = window = Window<SportTimeQuestView>(go, "SportTimeQuest");
+            foreach (var button in new[] { "btnHelp", "btnClaim", "btnSkip" })
+                Item(window.gameObject, button, typeof(Button));
+            foreach (var text in new[] { "sportsmen", "rewardCoins", "timer" })
+                Item(window.gameObject, text, typeof(Text));
+            r.confirmWnd = confirm = ConfirmWnd(go);
+            r.hud = Child(go, "HUD").AddComponent<View.UI.HUD.HUDView>();
+            r.hud.timeQuestsButton = timeQuestsButton = Child(go, "TimeQuests");
+        });
+        var core = new GameObject("Core");
+        core.SetActive(false);
+        var profile = core.AddComponent<LogicPlayerProfile>();
+        core.AddComponent<LogicEquipmentManager>();
+        core.AddComponent<LogicRoomManager>().rooms = new[]
+        {
+            new RoomSetup { name = "Club", roomType = RoomType.Club },
+            new RoomSetup { name = "Sport", roomType = RoomType.SportClub }
+        };
+        core.AddComponent<LogicPersonManagerGame>();
+        core.AddComponent<Logic.Facades.LogicSportsmen>();
+        var logic = core.AddComponent<Logic.Facades.SportTimeQuestLogic>();
+        core.AddComponent<GameCoreGame>();
+        core.SetActive(true);
+        new GameObject("Presentation").AddComponent<SportTimeQuestPresenter>();
+        EngineHost.Step(0.1f);
+        EngineHost.Step(0.1f);
+
+        window.ShowByCityClick();
+        Assert.False(window.isVisible);
+        Assert.True(confirm.isVisible);
+        Assert.Equal(Loc.Get("timeQuestLockedByLevelMessage", logic.levelRequired), confirm.genericView.GetComponent<Text>("message").text);
+        Assert.False(timeQuestsButton.activeSelf);
+        confirm.Hide();
+
+        profile.Deserialize(new PlayerProfilePersistentData { data = new PlayerProfileData { level = logic.levelRequired }, storageData = new StorageData() });
+        EngineHost.Step(0.1f);
+        window.ShowByCityClick();
+        Assert.True(window.isVisible);
+        Assert.False(confirm.isVisible);
+        Assert.True(timeQuestsButton.activeSelf);
+        Assert.Equal(logic.quest.rewardCoins.ToString(), window.genericView.GetComponent<Text>("rewardCoins").text);
+        // Hiding drops the presenter's athlete event handlers, which live while the window shows.
+        window.Hide();
     }
 }
 

@@ -1,3 +1,5 @@
+using Core.EventSystem;
+using Logic.PlayerProfile.Events;
 using UnityEngine;
 
 namespace View
@@ -32,6 +34,17 @@ namespace View
 				if (pallet.palletObject != null)
 					pallet.palletObject.SetActive(false);
 			}
+			StaticEvent<StorageUpdatedEvent.Delegate, int, int, float>.Event += OnStorageUpdatedEvent;
+		}
+
+		private void OnDestroy()
+		{
+			StaticEvent<StorageUpdatedEvent.Delegate, int, int, float>.Event -= OnStorageUpdatedEvent;
+		}
+
+		private void OnStorageUpdatedEvent(int countTotal, int capacity, float capacityRatio)
+		{
+			OnStorageUpdated(capacityRatio);
 		}
 
 		/// <summary>

@@ -12,9 +12,10 @@ namespace GooglePlayGames
         public readonly List<PlayGamesUserProfile> friends;
 
         /// <summary>
-        /// Set once the account has signed in with the dialog; silent sign-in needs it.
+        /// Set once the account has signed in with the dialog (a device may have it so already);
+        /// silent sign-in needs it.
         /// </summary>
-        internal bool consented;
+        public bool consented;
 
         public PlayGamesAccount(string id, string displayName, string email, params PlayGamesUserProfile[] friends)
         {

@@ -35,6 +35,7 @@ namespace Logic.Persons
         string GenerateRandomName(PersonAppearance.Gender gender, bool unique = true);
 
         PersonVisitor CreateVisitor(string roomName, Person.EntranceMode entranceMode, string spawnZoneName = null);
+        PersonPasserby CreatePasserby(string roomName, Person.EntranceMode entranceMode, string spawnZoneName = null);
         int CreateAssistant(PersonAppearance apperance, string assistantName);
         int CreateTmpAssistant(PersonAppearance appearance);
         int CreateAssistantClient(PersonAppearance.Gender gender, string clientName, string assistantName);

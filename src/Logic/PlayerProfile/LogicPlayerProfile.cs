@@ -177,6 +177,7 @@ namespace Logic.PlayerProfile
             if (!success || persistentData.storageData == null)
                 persistentData.storageData = new StorageData();
             StaticEvent<PlayerProfileUpdatedEvent.Delegate>.Send();
+            SendStorageUpdated();
         }
 
         public void OnPostLoad(TimeSpan timePassedSinceSave)

@@ -107,7 +107,8 @@ namespace Logic.Rooms
 
         /// <summary>
         /// Visitors arrive in the club's queue at the spawn rate (the demo person manager's, else
-        /// this one's) while it has a free place (or, with no queue, while the club has room). The
+        /// this one's) while it has a free place (or, with no queue, while the club has room);
+        /// otherwise the one arriving is a passer-by who walks past. The
         /// first in a queue enters while its room has room: the club while it holds fewer visitors
         /// than its style capacity, the juice bar while it has a free seat; the others move up.
         /// </summary>
@@ -132,6 +133,8 @@ namespace Logic.Rooms
                 visitorSpawnTimer = 0f;
                 if (queued < setup.queueZoneNames.Length || (setup.queueZoneNames.Length == 0 && visitors < capacity))
                     gameCore.personManager.CreateVisitor(club, Person.EntranceMode.GoToQueue);
+                else
+                    gameCore.personManager.CreatePasserby(club, Person.EntranceMode.ImmediateEntrance);
             }
 
             AdmitFromQueue(setup, visitors < capacity);

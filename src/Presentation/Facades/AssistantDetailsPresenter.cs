@@ -171,9 +171,11 @@ namespace Presentation.Facades
 			clientsToHire = 0;
 			assistant = logic.GetAssistantById(assistantid);
 
-			UpdateView();
-
+			// Shown first: the window wakes (and builds its client and objective lists) on its
+			// first showing.
 			view.Show();
+
+			UpdateView();
 		}
 
 		void UpdateView()

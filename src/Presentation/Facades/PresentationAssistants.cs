@@ -46,6 +46,8 @@ namespace Presentation.Facades
       EventSystem.StaticEvent<AssistantChangeStateEvent.Delegate, PersonAssistantData>.Event += UpdateAssistantOverhead;
       characterInteractionProvider.onCharacterSelected   += OnCharacterSelected;
       characterInteractionProvider.onCharacterDeselected += OnCharacterDeselected;
+      gui.hud.assistantPanel.Init(characterInteractionProvider, this);
+      gui.hud.assistantClientPanel.Init(characterInteractionProvider, this);
     }
 
     public void OnDestroy()

@@ -24,6 +24,31 @@ namespace Presentation.Facades
             StaticEvent<EquipmentSelectionEvent.Delegate, Equipment, bool>.Event += OnEquipmentSelectionEvent;
         }
 
+        /// <summary>
+        /// The HUD's exercise selector shows the selected equipment's exercises, usable while a
+        /// character is selected; this game has no equipment upgrades.
+        /// </summary>
+        private void Start()
+        {
+            var selector = gui.hud.exerciseSelector;
+            onEquipmentSelected += (id, info) =>
+            {
+                selector.UpdateIcons(info.estateType);
+                selector.SetActiveMode(characterInteractionProvider.selectedCharacterId != Data.Person.PersonData.InvalidId);
+                selector.SetUpgradeStates(Data.Estate.Upgrades.UpgradeAvailabilityState.FeatureUnavailable, 0, 0);
+                selector.Show();
+            };
+            onEquipmentDeselected += id => selector.Hide();
+
+            // The club's equipment takes its places in the rooms, and a click on one selects it.
+            foreach (int id in ((IEquipmentManager)logic).equipment.Keys)
+            {
+                var actor = GetEquipmentActor(id) as View.Actors.EquipmentActor;
+                if (actor != null)
+                    actor.pointerClickEvent.AddListener((equipmentId, eventData) => logic.SelectEquipmentRequest(equipmentId));
+            }
+        }
+
         private void OnDestroy()
         {
             StaticEvent<EquipmentSelectionEvent.Delegate, Equipment, bool>.Event -= OnEquipmentSelectionEvent;

@@ -42,7 +42,7 @@ namespace Presentation.Facades
 
         /// <summary>
         /// The actor of the equipment with this id, or null. It is looked for once among the objects
-        /// of the equipment's room and then kept.
+        /// of the equipment's room (equipment not placed yet takes a free place there) and then kept.
         /// </summary>
         public IEquipmentActor GetEquipmentActor(int id)
         {
@@ -76,13 +76,19 @@ namespace Presentation.Facades
             IRoomView room = equipment != null ? clubInteractionProvider.GetRoom(equipment.roomName) : null;
             if (room == null)
                 return null;
+            EquipmentActor freePlace = null;
             foreach (MonoBehaviour component in room.roomConductor.roomObject.GetComponentsInChildren<MonoBehaviour>())
             {
                 IEquipmentActor actor = component as IEquipmentActor;
                 if (actor != null && actor.equipmentInfo != null && actor.equipmentInfo.id == id)
                     return actor;
+                if (freePlace == null && actor is EquipmentActor && actor.equipmentInfo == null)
+                    freePlace = (EquipmentActor)actor;
             }
-            return null;
+            // Equipment not placed yet takes the room's first free equipment place.
+            if (freePlace != null)
+                freePlace.Init(equipment);
+            return freePlace;
         }
     }
 }

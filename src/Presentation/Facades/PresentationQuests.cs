@@ -21,6 +21,14 @@ namespace Presentation.Facades
             logic = logicQuests;
         }
 
+        /// <summary>
+        /// A juice dropped on the HUD's order serves the selected juicer.
+        /// </summary>
+        private void Start()
+        {
+            gui.hud.juiceDrop.OnDropCallback = () => logic.gameCore.juiceBar.ServeOrder(characterInteractionProvider.selectedCharacterId);
+        }
+
         [BindBridgeUnsubscribe]
         private void Unsubscribe(LogicQuests logicQuests)
         {

@@ -199,6 +199,17 @@ namespace Presentation.Facades
             logic.SetAutoFinishCooldownCondition(() => gui.sportLaneQuest.isVisible);
         }
 
+        /// <summary>
+        /// A window still shown when the scene goes never hides, so its handlers are removed here.
+        /// </summary>
+        private void OnDestroy()
+        {
+            StaticEvent<SportsmanTypeChangedEvent.Delegate, PersonSportsman, SportsmanType>.Event -= OnSportsmanTypeChangedEvent;
+            StaticEvent<CharacterBirthEvent.Delegate, Person, bool, Data.Room.CharacterDestination>.Event -= OnCharacterBirthEvent;
+            StaticEvent<CharacterEnteredRoomEvent.Delegate, Person>.Event -= OnCharacterEnteredRoomEvent;
+            StaticEvent<CharacterLeavingRoomEvent.Delegate, Person, bool>.Event -= OnCharacterLeavingRoomEvent;
+        }
+
         private void OnShowByCityClick()
         {
             if (logic.isClubInEditMode || (logic.isAnyTutorialRunning && !logic.isLaneQuestTutorialRunning)) return;

@@ -113,6 +113,15 @@ namespace Presentation.Facades
             UpdateOverheadUI();
         }
 
+        /// <summary>
+        /// A window still shown when the scene goes never hides, so its handlers are removed here.
+        /// </summary>
+        private void OnDestroy()
+        {
+            StaticEvent<SportsmanTypeChangedEvent.Delegate, PersonSportsman, SportsmanType>.Event -= SportsmanTypeChangedEventOnEvent;
+            StaticEvent<CharacterBirthEvent.Delegate, Person, bool, Data.Room.CharacterDestination>.Event -= CharacterBirthEventOnEvent;
+        }
+
         private void OnShowByCityClick()
         {
             var canUseResult = logic.canUseMyFeature;

@@ -68,6 +68,15 @@ namespace Presentation.Facades
                               };
     }
 
+    /// <summary>
+    /// A window still shown when the scene goes never hides, so its handlers are removed here.
+    /// </summary>
+    private void OnDestroy()
+    {
+      EventSystem.StaticEvent<SportsmanTypeChangedEvent.Delegate, PersonSportsman, SportsmanType>.Event -= OnSportsmanTypeChangedEvent;
+      EventSystem.StaticEvent<CharacterBirthEvent.Delegate, Person, bool, CharacterDestination>.Event    -= OnCharacterBirthEvent;
+    }
+
     private void OnCharacterBirthEvent(Person person, bool restored, CharacterDestination arg3)
     {
       // Restored characters are skipped, so loading saved athletes does not rebuild the view once

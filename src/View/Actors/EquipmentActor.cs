@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace View.Actors
 {
@@ -8,7 +9,7 @@ namespace View.Actors
     /// and the working pose it takes; a character leaves through the approach point closest to it.
     /// </summary>
     [DisallowMultipleComponent]
-    public class EquipmentActor : MonoBehaviour, IEquipmentActor
+    public class EquipmentActor : MonoBehaviour, IEquipmentActor, IPointerClickHandler
     {
         [Serializable]
         public class TierPoints
@@ -26,6 +27,8 @@ namespace View.Actors
         public Data.Estate.Info.IEquipmentInfo equipmentInfo { get; private set; }
         public Vector3 position { get { return transform.position; } }
         public Transform user { get; private set; }
+        /// <summary>A click on placed equipment, with the equipment's id.</summary>
+        public readonly UnityEngine.Events.UnityEvent<int, PointerEventData> pointerClickEvent = new Core.Actor<int>.PointerClickEvent();
 
         private int userTier;
 
@@ -47,6 +50,12 @@ namespace View.Actors
             TierPoints points = GetTier(tier);
             Transform working = (points != null && points.workingPoint != null) ? points.workingPoint : transform;
             return new NavigationPoint(working.position, working.rotation, workingMovementTransitionTime, workingRotationTransitionTime);
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (equipmentInfo != null)
+                pointerClickEvent.Invoke(equipmentInfo.id, eventData);
         }
 
         public void StopUsingEquipment()

@@ -30,6 +30,20 @@ namespace UnityEngine
             set { overrides[name] = value; }
         }
 
+        internal override AnimatorState[] GetStates()
+        {
+            return runtimeAnimatorController != null ? runtimeAnimatorController.GetStates() : new AnimatorState[0];
+        }
+
+        // A clip replaced by name plays instead of the base controller's clip; a null replacement keeps the original.
+        internal override AnimationClip GetClip(AnimationClip motion)
+        {
+            AnimationClip clip;
+            if (motion != null && overrides.TryGetValue(motion.name, out clip) && clip != null)
+                return clip;
+            return runtimeAnimatorController != null ? runtimeAnimatorController.GetClip(motion) : motion;
+        }
+
         private AnimationClip FindOriginal(string name)
         {
             if (runtimeAnimatorController == null)

@@ -253,11 +253,14 @@ namespace Logic.Assistants.Facade
         System.Collections.IEnumerator ClientSpawnJob(int clientsCount, PersonAssistantData assistantData,
             Action<int> createClientCallback)
         {
+            var work = assistantData.workData;
             for (var i = 0; i < clientsCount; i++)
             {
                 // Each client appears after the configured delay, so a batch spawns one at a time
                 // rather than all in one frame.
                 yield return new WaitForSeconds(DataTables.instance.balanceData.Assistants.clientSpawnDelay);
+                // A work collected meanwhile spawns none of its clients still to come.
+                if (assistantData.workData != work) yield break;
                 var gender = (PersonAppearance.Gender) Random.Range(0, 2);
                 int clientId = personManager.CreateAssistantClient(gender, gameCore.personManager.GenerateRandomName(gender),assistantData.name);
                 // The pending count drops only for a valid spawn, but the callback receives the id
@@ -541,6 +544,7 @@ namespace Logic.Assistants.Facade
             assistantData.experience = Mathf.Min(assistantData.experience + assistantData.workData.rewardExperience,
                 GetLevelUpExp(assistantId));
             assistantData.workData = null;
+            clientsWaitForSpawn.Remove(assistantId);
 
             assistantData.SetAssistantState(AssistantState.Idle);
             personManager.SetCharacterState(person, PersonState.Idle);
@@ -719,10 +723,10 @@ namespace Logic.Assistants.Facade
                 data.workData.rewardCoins += (int)(personCoins.Sum(p=>p.Key.id == data.id ? p.Value : 0) * DataTables.instance.balanceData.Assistants.coinsRewardMultiplayer);
                 
                 // Coins are capped at the level's maxCoins, the same limit as live work. Reaching
-                // the cap sets WorkMax directly on the data, without the idle task or emote used
-                // in the live path.
+                // the cap sets WorkMax (announced, like every state change), without the idle task
+                // or emote used in the live path.
                 data.workData.rewardCoins = Mathf.Clamp(data.workData.rewardCoins, 0,GetBaseLevelUpInfo(data.level).maxCoins);
-                if (data.workData.rewardCoins >= GetBaseLevelUpInfo(data.level).maxCoins) data.assistantState = AssistantState.WorkMax; 
+                if (data.workData.rewardCoins >= GetBaseLevelUpInfo(data.level).maxCoins) data.SetAssistantState(AssistantState.WorkMax); 
             }
         }
 

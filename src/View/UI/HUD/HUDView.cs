@@ -15,6 +15,8 @@ namespace View.UI.HUD
         public VisitorPanel.HUDVisitorPanel visitorPanel;
         public global::UI.HUD.ExerciseSelector.ExerciseSelectorPanel exerciseSelector;
         public GameObject timeQuestsButton;
+        /// <summary>The selected juicer's order, where a dragged juice is dropped.</summary>
+        public JuiceDropHandler juiceDrop;
 
         private Func<bool> timeQuestsActivityGetter;
 

@@ -1,0 +1,309 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Data;
+using Data.Person;
+using Data.Quests;
+using Data.Room;
+using Logic.Core;
+using Logic.Estate;
+using Logic.Persons;
+using Logic.Persons.Events;
+using LogicPersonManagerGame = Logic.Persons.Facade.LogicPersonManagerGame;
+using ILogicPersonManager = Logic.Persons.Facade.ILogicPersonManager;
+using Presentation.Facades;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The persons' jobs in the main game as the program starts it: the example's scene with
+    // the character actors walking on the stand-in navigation.
+    public class PersonsTests
+    {
+        static IGameCore Start()
+        {
+            EngineHost.Reset();
+            EngineHost.persistentDataPath = Path.Combine(Path.GetTempPath(), "p-persons-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(EngineHost.persistentDataPath);
+            GameObject scene = null;
+            EngineHost.RegisterScene("MainGame", () => scene = Example.Scenes.BuildMainGame());
+            Example.Scenes.BuildPersistent(false);
+            EngineHost.Run(3, 0.1f);
+            return scene.GetComponent<IGameCore>();
+        }
+
+        static void StepUntil(Func<bool> done, int frames = 600)
+        {
+            for (int i = 0; i < frames && !done(); i++)
+                EngineHost.Step(0.1f);
+            Assert.True(done());
+        }
+
+        static PresentationCharacterManager Characters()
+        {
+            return GameObject.Find("Presentation").GetComponent<PresentationCharacterManager>();
+        }
+
+        static PersonVisitor Visitor(IGameCore core)
+        {
+            var visitor = core.personManager.CreateVisitor(Example.Scenes.Club, Person.EntranceMode.ImmediateEntrance);
+            StepUntil(() => visitor.state == PersonState.Idle && visitor.canSetTask);
+            return visitor;
+        }
+
+        static readonly Core.Analytics.Analytics.MoneyInfo Info = new Core.Analytics.Analytics.MoneyInfo("Test", "test");
+
+        static ILogicPersonManager Requests(IGameCore core)
+        {
+            return (ILogicPersonManager)core.personManager;
+        }
+
+        static void SetLevel(IGameCore core, int level, int fitBucks)
+        {
+            var data = ((Data.PlayerProfile.PlayerProfilePersistentData)((Logic.Serialization.IPersistent)core.playerProfile).Serialize()).data;
+            data.level = level;
+            data.fitBucks = fitBucks;
+        }
+
+        // P8 (and P1 for passers-by): once the club's queue is full, the one arriving walks past
+        // as a passer-by from the street's spawn to its despawn, and is removed there.
+        [Fact]
+        public void PassersByWalkPastOnceTheQueueIsFullAndAreRemoved()
+        {
+            var core = Start();
+            PersonPasserby passerby = null;
+            StepUntil(() => (passerby = core.personManager.persons.Values.OfType<PersonPasserby>().FirstOrDefault()) != null);
+            Assert.Equal(3, core.personManager.persons.Values.Count(p => p.state == PersonState.InQueue));
+            Assert.NotNull(Characters().GetActor(passerby.id));
+            StepUntil(() => !core.personManager.persons.Values.Contains(passerby));
+            EngineHost.Step(0.1f);
+            Assert.Null(Characters().GetActor(passerby.id));
+        }
+
+        static (Equipment, Exercise) Allowed(IGameCore core, PersonVisitor visitor)
+        {
+            foreach (var equipment in core.equipmentManager.equipment.Values.Where(e => e.roomName == Example.Scenes.Club))
+                foreach (var exercise in equipment.estateType.exercises)
+                    if (visitor.CanUseEquipment(equipment, exercise.tier))
+                        return (equipment, exercise);
+            return (null, null);
+        }
+
+        // P2: a visitor refused at equipment its quest does not allow; at allowed equipment it
+        // reserves it, walks there as an actor, works out, and once the tutorial is over a skip
+        // costs bucks through the player profile.
+        [Fact]
+        public void VisitorWorksOutAtAllowedEquipmentAndAPaidSkipEndsIt()
+        {
+            var core = Start();
+            var visitor = Visitor(core);
+            var refused = new List<int>();
+            CharacterRefusedExerciseEvent.Delegate onRefused = (p, e, x) => refused.Add(e.id);
+            CharacterRefusedExerciseEvent.Event += onRefused;
+            try
+            {
+                var decor = core.equipmentManager.equipment.Values.First(e => e.estateType.exercises.Length == 0);
+                core.personManager.UseEquipmentRequest(visitor, decor, DataTables.instance.exercises[1]);
+                Assert.Equal(new[] { decor.id }, refused);
+                Assert.Equal(PersonState.Idle, visitor.state);
+
+                var (equipment, exercise) = Allowed(core, visitor);
+                core.personManager.UseEquipmentRequest(visitor, equipment, exercise);
+                Assert.Equal(PersonState.WorkoutPending, visitor.state);
+                StepUntil(() => visitor.state == PersonState.Workout);
+                EngineHost.Run(3, 0.1f);
+                Assert.Same(((Component)Characters().GetActor(visitor.id)).transform, ((View.Actors.EquipmentActor)GameObject.Find("Presentation").GetComponent<PresentationEquipmentManager>().GetEquipmentActor(equipment.id)).user);
+
+                core.quests.tutorial.Finish();
+                SetLevel(core, 2, 10);
+                Requests(core).SkipExerciseRequest(visitor.id);
+                Assert.Equal(PersonState.ExerciseComplete, visitor.state);
+                Assert.Equal(exercise.interruptType != Exercise.InterruptType.ForFree, core.playerProfile.fitBucks < 10);
+                Assert.True(equipment.isUsable);
+            }
+            finally
+            {
+                CharacterRefusedExerciseEvent.Event -= onRefused;
+            }
+        }
+
+        // P9: with a visitor selected, selecting free equipment sends it there; the actor's walk
+        // updates its position in the logic; leaving the room deselects it; a move request
+        // walks it to a place of the room.
+        [Fact]
+        public void SelectedVisitorIsSentToSelectedEquipmentAndDeselectedWithItsRoom()
+        {
+            var core = Start();
+            var visitor = Visitor(core);
+            Assert.True(Characters().SelectCharacter(visitor.id));
+            var start = visitor.data.position;
+            var (equipment, _) = Allowed(core, visitor);
+            Assert.True(core.equipmentManager.SelectEquipmentRequest(equipment.id));
+            var walk = visitor.FindTask<Logic.Persons.Tasks.TaskGoto>();
+            Assert.NotNull(walk);
+            StepUntil(() => visitor.FindTask<Logic.Persons.Tasks.TaskGoto>() == null);
+            Assert.NotEqual(start, visitor.data.position);
+            Assert.Equal(visitor.id, core.personManager.selectedCharacterId);
+
+            var rooms = (Logic.Rooms.LogicRoomManager)core.roomManager;
+            rooms.ActivateRoom(Example.Scenes.Club);
+            rooms.ActivateRoom(Example.Scenes.JuiceBar);
+            Assert.Equal(PersonData.InvalidId, core.personManager.selectedCharacterId);
+
+            var target = new RoomCoordinates(2, 2);
+            Assert.True(Requests(core).MoveCharacterRequest(visitor.id, target));
+            StepUntil(() => visitor.FindTask<Logic.Persons.Tasks.TaskGoto>() == null);
+            Assert.Equal(target, visitor.data.position);
+        }
+
+        // P5 and P4: the visitor's quest objectives progress with its exercises and its body
+        // type moves to Strong; the claim pays and the visitor leaves to become a sportsman of
+        // the sport club. Another visitor, kicked, walks out and is removed with its actor.
+        [Fact]
+        public void VisitorQuestTurnsTheVisitorIntoASportsmanAndAKickedVisitorIsRemoved()
+        {
+            var core = Start();
+            var visitor = Visitor(core);
+            var quest = visitor.visitorQuest;
+            quest.reward.rewardType = Logic.Quests.Base.QuestRewardType.BecameSportsmen;
+            Assert.Equal(PersonAppearance.BodyType.Fat, visitor.appearance.bodyType);
+            for (int i = 0; i < 30 && !quest.completed; i++)
+            {
+                var (equipment, exercise) = Allowed(core, visitor);
+                core.personManager.UseEquipmentRequest(visitor, equipment, exercise);
+                StepUntil(() => visitor.state == PersonState.Workout);
+                Requests(core).SkipExerciseRequest(visitor.id);
+                Assert.Equal(PersonState.ExerciseComplete, visitor.state);
+                Assert.Equal(quest.completed ? PersonAppearance.BodyType.Strong
+                    : quest.objectivesCompleted >= quest.objectivesCount / 2 ? PersonAppearance.BodyType.Normal : PersonAppearance.BodyType.Fat, visitor.appearance.bodyType);
+                EngineHost.Step(0.1f);
+            }
+            Assert.Equal(QuestStage.Completed, Requests(core).GetQuestStage(visitor.id));
+            int coins = core.playerProfile.coins;
+            Characters().ClaimQuest(visitor.id);
+            Assert.Equal(coins + quest.reward.coins, core.playerProfile.coins);
+            StepUntil(() => core.personManager.GetPerson(visitor.id) is PersonSportsman);
+            var sportsman = (PersonSportsman)core.personManager.GetPerson(visitor.id);
+            Assert.Equal(Example.Scenes.SportClub, sportsman.roomName);
+            StepUntil(() => sportsman.state == PersonState.Idle);
+
+            var other = Visitor(core);
+            Characters().KickVisitor(other.id);
+            Assert.Equal(PersonState.Leaving, other.state);
+            StepUntil(() => core.personManager.GetPerson(other.id) == null);
+            EngineHost.Step(0.1f);
+            Assert.Null(Characters().GetActor(other.id));
+            Assert.Null(core.quests.visitorQuests.GetVisitorQuest(other.id));
+        }
+
+        // P6 (and P5's other reward): a visitor whose quest is done becomes a juicer, walks to the
+        // juice bar and takes the free stool; served, it drinks; a skip ends the drink, which
+        // completes its order; the claim pays and it leaves the bar once done.
+        [Fact]
+        public void JuicerSitsDrinksClaimsAndLeaves()
+        {
+            var core = Start();
+            var complete = DataTables.instance.exercises[12];
+            var duration = complete.duration;
+            complete.duration = TimeSpan.FromSeconds(0.5);
+            try
+            {
+                var visitor = Visitor(core);
+                visitor.visitorQuest.reward.rewardType = Logic.Quests.Base.QuestRewardType.BecameJuicer;
+                visitor.Quit();
+                var juicer = (PersonJuicer)core.personManager.GetPerson(visitor.id);
+                Assert.Equal(Example.Scenes.JuiceBar, juicer.roomName);
+                StepUntil(() => juicer.state == PersonState.Workout);
+                var order = juicer.juiceQuest;
+                Assert.Equal(10, juicer.data.workoutExercise.id);
+                core.playerProfile.AddResource(order.juice, 1, Info);
+                Assert.True(core.juiceBar.ServeOrder(juicer.id));
+                Assert.Equal(order.exerciseId, juicer.data.workoutExercise.id);
+
+                Requests(core).SkipExerciseRequest(juicer.id);
+                Assert.Equal(complete.id, juicer.data.workoutExercise.id);
+                Assert.True(order.completed);
+                int coins = core.playerProfile.coins;
+                Assert.True(Requests(core).ClaimQuestRequest(juicer.id));
+                Assert.True(core.playerProfile.coins > coins);
+
+                System.Threading.Thread.Sleep(600);
+                StepUntil(() => juicer.state == PersonState.Leaving);
+                Assert.Null(core.quests.juiceQuests.GetQuest(juicer.id));
+                Assert.True(core.equipmentManager.equipment.Values.Single(e => e.roomName == Example.Scenes.JuiceBar && e.estateType.exercises.Length > 0).isUsable);
+                StepUntil(() => core.personManager.GetPerson(juicer.id) == null);
+            }
+            finally
+            {
+                complete.duration = duration;
+            }
+        }
+
+        // P7 and P10: training on the sport equipment raises the sportsman's rank and dresses
+        // it in the new rank's club costume; visitors get unique names.
+        [Fact]
+        public void SportsmanTrainedToTheNextRankWearsItsCostumeAndNamesAreUnique()
+        {
+            var core = Start();
+            var sportExercise = DataTables.instance.sportExercises.First();
+            var duration = sportExercise.duration;
+            sportExercise.duration = TimeSpan.FromSeconds(0.3);
+            try
+            {
+                SetLevel(core, 10, 0);
+                var sportsman = core.sportsmen.CreateSportsman(sportExercise.trainFrom, PersonAppearance.Gender.Female, Info);
+                StepUntil(() => sportsman.state == PersonState.Idle && sportsman.canSetTask);
+                core.playerProfile.AddResource(sportExercise.needResource, 1, Info);
+                var equipment = core.equipmentManager.equipment.Values.Single(e => e.estateType.id == sportExercise.estateTypeId);
+                Assert.True(core.sportsmanTraining.Train(sportExercise, equipment.id, sportsman.id));
+                StepUntil(() => sportsman.state == PersonState.Workout);
+                System.Threading.Thread.Sleep(400);
+                StepUntil(() => sportsman.state == PersonState.ExerciseComplete);
+                Assert.Equal(sportExercise.trainTo, sportsman.sportsmanType);
+                foreach (var part in new[] { PersonAppearance.BodyPart.PartType.Torso, PersonAppearance.BodyPart.PartType.Legs })
+                    Assert.Equal(DataTables.instance.sportCostumes.First(c => c.sportsmanType == sportExercise.trainTo && c.gender == PersonAppearance.Gender.Female && c.bodyPart == part).costumeId,
+                        sportsman.appearance.bodyParts[(int)part].clothesIdx);
+            }
+            finally
+            {
+                sportExercise.duration = duration;
+            }
+
+            var visitors = Enumerable.Range(0, 12).Select(i => core.personManager.CreateVisitor(Example.Scenes.Club, Person.EntranceMode.ImmediateEntrance)).ToList();
+            Assert.Equal(visitors.Count, visitors.Select(v => v.name).Distinct().Count());
+        }
+
+        // P3: an idle visitor greets the camera, the greeting ends, and its stroll in the room
+        // follows; it is idle again after.
+        [Fact]
+        public void IdleVisitorGreetsThenStrolls()
+        {
+            var core = Start();
+            var settings = ((LogicPersonManagerGame)core.personManager).idleSettings;
+            settings.timeIdleUnselectedToDoSomething = settings.timeIdleUnselectedToDoNextAction = 0f;
+            settings.idleWalkChancePerSecond = settings.idleInteractionChancePerSecond = 0f;
+            settings.idleGreetingEmoteChancePerSecond = 1000f;
+            var visitor = Visitor(core);
+            int greetings = 0;
+            PlayEmoteAnimationEvent.Delegate onEmote = (p, a, loops, rotate, done) => greetings += p == visitor && a == AnimationSocial.Greeting ? 1 : 0;
+            PlayEmoteAnimationEvent.Event += onEmote;
+            try
+            {
+                StepUntil(() => greetings > 0);
+            }
+            finally
+            {
+                PlayEmoteAnimationEvent.Event -= onEmote;
+            }
+            settings.idleGreetingEmoteChancePerSecond = 0f;
+            settings.idleWalkChancePerSecond = 1000f;
+            StepUntil(() => visitor.idleType == Person.IdleType.IdleWalking);
+            settings.idleWalkChancePerSecond = 0f;
+            var from = visitor.data.position;
+            StepUntil(() => visitor.idleType == Person.IdleType.Idle);
+            Assert.NotEqual(from, visitor.data.position);
+        }
+    }
+}
