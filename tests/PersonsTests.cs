@@ -67,8 +67,7 @@ namespace Game.Tests
             data.fitBucks = fitBucks;
         }
 
-        // P8 (and P1 for passers-by): once the club's queue is full, the one arriving walks past
-        // as a passer-by from the street's spawn to its despawn, and is removed there.
+        // P8 (P1 of passers-by): once the club's queue is full, arrivals walk past and are removed.
         [Fact]
         public void PassersByWalkPastOnceTheQueueIsFullAndAreRemoved()
         {
@@ -91,9 +90,8 @@ namespace Game.Tests
             return (null, null);
         }
 
-        // P2: a visitor refused at equipment its quest does not allow; at allowed equipment it
-        // reserves it, walks there as an actor, works out, and once the tutorial is over a skip
-        // costs bucks through the player profile.
+        // P2: refused where its quest allows nothing; elsewhere it reserves, walks, works out; after
+        // the tutorial a skip costs bucks unless the exercise skips for free.
         [Fact]
         public void VisitorWorksOutAtAllowedEquipmentAndAPaidSkipEndsIt()
         {
@@ -129,9 +127,8 @@ namespace Game.Tests
             }
         }
 
-        // P9: with a visitor selected, selecting free equipment sends it there; the actor's walk
-        // updates its position in the logic; leaving the room deselects it; a move request
-        // walks it to a place of the room.
+        // P9: selecting free equipment sends the selected visitor there, its actor's walk updates its
+        // position; leaving the room deselects it; a move request walks it to a place.
         [Fact]
         public void SelectedVisitorIsSentToSelectedEquipmentAndDeselectedWithItsRoom()
         {
@@ -158,9 +155,8 @@ namespace Game.Tests
             Assert.Equal(target, visitor.data.position);
         }
 
-        // P5 and P4: the visitor's quest objectives progress with its exercises and its body
-        // type moves to Strong; the claim pays and the visitor leaves to become a sportsman of
-        // the sport club. Another visitor, kicked, walks out and is removed with its actor.
+        // P5 and P4: exercises progress the quest and the body type; the claim pays and the visitor
+        // becomes a sportsman. A kicked visitor walks out and is removed with its actor.
         [Fact]
         public void VisitorQuestTurnsTheVisitorIntoASportsmanAndAKickedVisitorIsRemoved()
         {
@@ -198,9 +194,8 @@ namespace Game.Tests
             Assert.Null(core.quests.visitorQuests.GetVisitorQuest(other.id));
         }
 
-        // P6 (and P5's other reward): a visitor whose quest is done becomes a juicer, walks to the
-        // juice bar and takes the free stool; served, it drinks; a skip ends the drink, which
-        // completes its order; the claim pays and it leaves the bar once done.
+        // P6 (P5's other reward): the visitor becomes a juicer, takes the stool; served, it drinks; the
+        // skipped drink completes the order; the claim pays and it leaves once done.
         [Fact]
         public void JuicerSitsDrinksClaimsAndLeaves()
         {
@@ -241,8 +236,7 @@ namespace Game.Tests
             }
         }
 
-        // P7 and P10: training on the sport equipment raises the sportsman's rank and dresses
-        // it in the new rank's club costume; visitors get unique names.
+        // P7 and P10: training raises the rank and dresses the sportsman for it; names are unique.
         [Fact]
         public void SportsmanTrainedToTheNextRankWearsItsCostumeAndNamesAreUnique()
         {
@@ -275,8 +269,7 @@ namespace Game.Tests
             Assert.Equal(visitors.Count, visitors.Select(v => v.name).Distinct().Count());
         }
 
-        // P3: an idle visitor greets the camera, the greeting ends, and its stroll in the room
-        // follows; it is idle again after.
+        // P3: an idle visitor greets, the greeting ends, it strolls and is idle again after.
         [Fact]
         public void IdleVisitorGreetsThenStrolls()
         {

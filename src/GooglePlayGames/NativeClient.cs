@@ -1,13 +1,11 @@
 using System;
 using GooglePlayGames.BasicApi;
-using GooglePlayGames.BasicApi.Events;
 using GooglePlayGames.BasicApi.Multiplayer;
 using GooglePlayGames.BasicApi.Nearby;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using GooglePlayGames.Native;
 using GooglePlayGames.Native.PInvoke;
-using C = GooglePlayGames.Native.Cwrapper.Common;
 using Types = GooglePlayGames.Native.Cwrapper.Types;
 
 namespace GooglePlayGames

@@ -1,6 +1,5 @@
 // Stands in for LeanTween: one running tween, advanced each frame by LeanTween until it completes.
 using System;
-using UnityEngine;
 
 public class LTDescr
 {

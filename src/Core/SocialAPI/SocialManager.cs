@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Core.SocialAPI.Networks;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 

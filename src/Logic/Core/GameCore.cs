@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Logic.Facades;
 using UnityEngine;
 using System.Collections;
 using Logic.Assistants.Facade;
@@ -11,7 +10,6 @@ using Logic.PlayerProfile;
 using Logic.Serialization;
 using Logic.SportAgency.Facade;
 using Logic.Statistics;
-using Logic.Quests;
 using Logic.Quests.DailyBonus;
 using Logic.Quests.SportQuest.SportLaneQuest.Facade;
 

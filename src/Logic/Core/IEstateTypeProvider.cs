@@ -1,4 +1,3 @@
-using Data;
 using Data.Estate;
 
 namespace Logic.Core

@@ -1,6 +1,4 @@
-using System;
 using Core.EventSystem;
-using Logic;
 using UnityEngine;
 
 namespace Logic.DbgEvents

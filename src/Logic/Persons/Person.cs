@@ -9,7 +9,6 @@ namespace Logic.Persons {
     using Data.Quests;
     using Data.Room;
     using Events;
-    using global::Core;
     using global::Core.Analytics;
     using Logic.Estate;
     using Logic.Persons.Tasks;

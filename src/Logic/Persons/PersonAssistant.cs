@@ -5,7 +5,6 @@ using Data.Assistants;
 using Data.Person;
 using Data.Person.Info;
 using Data.Room;
-using global::Core;
 using Logic.Serialization;
 using Logic.Estate;
 using Logic.Persons.Tasks;

@@ -2,12 +2,9 @@ namespace Logic.Persons {
     using System;
     using global::Core.EventSystem;
     using Data.Person;
-    using Data.Person.Info;
     using Data.Room;
     using Events;
-    using global::Core;
     using Serialization;
-    using Tasks;
 
     /// <summary>
     /// Assistant client character. It spawns in its own zone and shares the visitor despawn, lobby

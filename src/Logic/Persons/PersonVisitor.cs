@@ -1,7 +1,6 @@
 namespace Logic.Persons
 {
     using global::Core;
-    using Data;
     using Data.Person;
     using Data.Person.Info;
     using Data.Quests;
@@ -12,7 +11,6 @@ namespace Logic.Persons
     using Logic.Quests.Base;
     using Logic.Quests.Visitor;
     using Logic.Serialization;
-    using System;
 
     /// <summary>
     /// Gym visitor with a workout quest; when it quits it becomes an athlete or a juice-bar client,

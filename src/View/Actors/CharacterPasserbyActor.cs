@@ -2,7 +2,6 @@ using UnityEngine;
 
 
 
-using Logic;
 using View;
 
 namespace View.Actors

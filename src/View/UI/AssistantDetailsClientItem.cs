@@ -1,5 +1,4 @@
 using View.UI.Base;
-using UnityEngine;
 using Data;
 using Core.Assets;
 

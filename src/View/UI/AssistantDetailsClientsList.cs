@@ -1,5 +1,4 @@
 using View.UI.Base;
-using View;
 
 namespace View.UI
 {

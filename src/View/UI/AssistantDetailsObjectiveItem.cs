@@ -1,7 +1,5 @@
-using UnityEngine.UI;
 using View.UI.Base;
 using UnityEngine;
-using View;
 using Data;
 using Core.Assets;
 

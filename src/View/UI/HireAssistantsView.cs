@@ -1,7 +1,6 @@
 namespace View.UI
 {
     using UnityEngine;
-    using UnityEngine.UI;
     using View.UI.Base;
 
     public class HireAssistantsView : UIBaseView

@@ -1,5 +1,4 @@
 // Stands in for the Unity engine: UnityEngine.Object (base of every engine object).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -6,7 +6,6 @@ namespace Core.Network.Friends
     using System.Linq;
     using global::Core;
     using global::Core.Network.Core;
-    using Network;
     using UnityEngine;
 
     /// <summary>

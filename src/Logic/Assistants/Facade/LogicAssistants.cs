@@ -9,7 +9,6 @@ using Data.Assistants;
 using Data.Estate;
 using Data.Person;
 using Data.Room;
-using Logic.Estate;
 using Logic.FacadesBase;
 using Logic.Persons;
 using Logic.Persons.Events;

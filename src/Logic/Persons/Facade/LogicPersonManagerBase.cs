@@ -5,24 +5,19 @@ using BridgeBinder;
 using Core;
 using Core.Collections;
 using Data;
-using Data.BalanceData.StorageBalance;
 using Data.Person;
-using Data.PlayerProfile;
 using Data.Room;
 using Data.Quests;
 using Data.Quests.Juicer;
 using Data.Quests.Visitor;
 using Logic.Estate;
-using Logic.Persons.Events;
 using Logic.Persons.Tasks;
-using Logic.Quests.Visitor;
 using Presentation.Facades.Interfaces.CharacterManager;
 using Logic.FacadesBase;
 using UnityEngine;
 using Task = Logic.Persons.Tasks.Task;
 using CharacterDestination = Data.Room.CharacterDestination;
 using Logic.Core;
-using Data.Sport;
 
 namespace Logic.Persons.Facade
 {

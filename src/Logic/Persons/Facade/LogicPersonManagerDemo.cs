@@ -1,9 +1,7 @@
 using System;
 
-using Core;
 using Logic.Rooms;
 using Data.Person;
-using Data.Room;
 
 using DataTables = Data.DataTables;
 

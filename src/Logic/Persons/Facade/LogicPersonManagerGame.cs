@@ -4,23 +4,17 @@ using UnityEngine;
 
 using Core;
 using EventSystem = Core.EventSystem;
-using Core.EventSystem;
 using Logic.Persons.Tasks;
-using BridgeBinder;
 using Logic.Estate;
-using Data.Estate.Info;
 using Logic.Rooms;
 using Data.Room;
 using Data.Person;
 using Logic.Estate.Events; // Equipment, EquipmentManager
 using Logic.Persons.Events; // SetSelectionEvent
-using Logic.Persons.Tasks; // TaskGoto
 using Logic.Quests.Visitor;
 using Data.Quests.Visitor;
-using Logic.Serialization;
 using Logic.Rooms.Events; // RoomDeactivatedEvent
 using DataTables = Data.DataTables;
-using Logic.Quests;
 
 namespace Logic.Persons.Facade
 {

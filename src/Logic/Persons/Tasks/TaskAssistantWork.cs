@@ -5,7 +5,6 @@ using Data.Person;
 using Data.Room;
 using JetBrains.Annotations;
 using Logic.Persons.Events;
-using UnityEngine;
 
 namespace Logic.Persons.Tasks
 {

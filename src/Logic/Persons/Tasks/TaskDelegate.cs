@@ -1,5 +1,4 @@
 using System;
-using Core.EventSystem;
 using Data;
 using Data.Person.Info;
 using Data.Room;

@@ -1,4 +1,3 @@
-using Data;
 using Data.Room;
 using Core.EventSystem;
 using Logic.Persons.Events;

@@ -1,5 +1,4 @@
 using System;
-using Core;
 using Core.EventSystem;
 using Data;
 using Data.Person;

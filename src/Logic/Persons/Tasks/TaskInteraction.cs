@@ -3,7 +3,6 @@ using Core.EventSystem;
 using Data.Person;
 using Data.Room;
 using Logic.Persons.Events;
-using UnityEngine;
 
 namespace Logic.Persons.Tasks
 {

@@ -1,4 +1,3 @@
-using System;
 using Core.EventSystem;
 
 namespace Logic.PlayerProfile.Events

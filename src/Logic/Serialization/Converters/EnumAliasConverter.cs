@@ -1,4 +1,3 @@
-using Logic.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;

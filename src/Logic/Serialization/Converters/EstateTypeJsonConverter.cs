@@ -1,4 +1,3 @@
-using Data;
 using Data.Estate;
 using Newtonsoft.Json;
 using System;

@@ -1,4 +1,3 @@
-using CustomAssets.Lists;
 using UI.HUD;
 using UnityEngine;
 using UnityEngine.UI;

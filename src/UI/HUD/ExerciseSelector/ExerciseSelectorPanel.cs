@@ -1,12 +1,9 @@
-using CustomAssets.Lists;
 using Data.Estate;
 using Data.Estate.Upgrades;
 using Data.Stats;
-using UI.HUD;
 using UnityEngine;
 using View;
 using View.UI;
-using View.UI.HUD;
 
 namespace UI.HUD.ExerciseSelector
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Core;
 
 namespace View.UI.Base
 {

@@ -1,4 +1,3 @@
-using View.UI.Base;
 
 namespace View.UI.Windows
 {

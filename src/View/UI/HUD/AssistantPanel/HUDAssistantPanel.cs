@@ -1,6 +1,5 @@
 using UnityEngine;
 using Logic.Quests.Visitor;
-using UI.HUD;
 using View.UI.Base;
 using Presentation.Providers;
 using System;

@@ -1,4 +1,3 @@
-using UI.HUD;
 using UnityEngine;
 
 namespace View.UI.HUD.VisitorPanel
