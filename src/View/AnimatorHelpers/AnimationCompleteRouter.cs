@@ -31,11 +31,5 @@ namespace View.AnimatorHelpers
             loopsCompleted++;
             animationCompleteEvent.Invoke(loopsCompleted);
         }
-
-        public void ResetLoops()
-        {
-            loopsCompleted = 0;
-            lastClip = null;
-        }
     }
 }

@@ -169,7 +169,6 @@ namespace UnityEngine
             scenes.Clear();
             resources.Clear();
             pendingScene = null;
-            SceneManagement.SceneManager.activeScene = new SceneManagement.Scene();
             Time.frameCount = 0;
             Time.deltaTime = Time.time = Time.realtimeSinceStartup = 0f;
             reset?.Invoke();

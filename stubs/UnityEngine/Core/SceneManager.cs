@@ -1,31 +1,8 @@
 // Stands in for the Unity engine: UnityEngine.SceneManagement (scenes are builders the host registered with EngineHost.RegisterScene).
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-
-        public bool IsValid()
-        {
-            return name != null;
-        }
-    }
-
-    public enum LoadSceneMode
-    {
-        Single,
-        Additive
-    }
-
     public static class SceneManager
     {
-        internal static Scene activeScene;
-
-        public static Scene GetActiveScene()
-        {
-            return activeScene;
-        }
-
         public static void LoadScene(string sceneName)
         {
             if (!EngineHost.scenes.ContainsKey(sceneName))
@@ -41,7 +18,6 @@ namespace UnityEngine.SceneManagement
             var sceneName = EngineHost.pendingScene;
             EngineHost.pendingScene = null;
             EngineHost.DestroyScene();
-            activeScene = new Scene { name = sceneName };
             EngineHost.scenes[sceneName]();
         }
     }

@@ -17,12 +17,6 @@ namespace UnityEngine
             textures[name] = value;
         }
 
-        public Texture GetTexture(string name)
-        {
-            Texture value;
-            return textures.TryGetValue(name, out value) ? value : null;
-        }
-
         internal void CopyTo(MaterialPropertyBlock other)
         {
             other.textures.Clear();

@@ -26,13 +26,5 @@ namespace UnityEngine
                 propertyBlock = new MaterialPropertyBlock();
             properties.CopyTo(propertyBlock);
         }
-
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            if (propertyBlock == null)
-                dest.Clear();
-            else
-                propertyBlock.CopyTo(dest);
-        }
     }
 }

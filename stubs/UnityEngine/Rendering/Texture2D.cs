@@ -21,11 +21,6 @@ namespace UnityEngine
             Array.Copy(colors, pixels, pixels.Length);
         }
 
-        public Color[] GetPixels()
-        {
-            return (Color[])pixels.Clone();
-        }
-
         // Pixels live in memory only; there is no GPU copy to upload to.
         public void Apply()
         {

@@ -1,6 +1,4 @@
 using System;
-using Core.EventSystem;
-using Logic.PlayerProfile.Events;
 
 namespace Logic.Quests.DailyBonus
 {
@@ -34,14 +32,6 @@ namespace Logic.Quests.DailyBonus
         public bool IsAvailableByLevel()
         {
             return playerLevel() >= availableFromLevel;
-        }
-
-        public bool Accept()
-        {
-            if (state.accepedByUser || !IsAvailableByLevel()) return false;
-            state.accepedByUser = true;
-            StaticEvent<DailyBonusClaimed.Delegate>.Send();
-            return true;
         }
 
         /// <summary>

@@ -95,18 +95,6 @@ namespace View.UI.Windows
             UpdateOverhead();
         }
 
-        public void HideAll()
-        {
-            for (int i = opened.Count - 1; i >= 0; i--)
-            {
-                UIBaseView view = opened[i];
-                opened.RemoveAt(i);
-                if (view != null)
-                    view.ShowHideInternal(false);
-            }
-            UpdateOverhead();
-        }
-
         private void Prune()
         {
             opened.RemoveAll(v => v == null);
