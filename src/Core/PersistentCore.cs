@@ -10,7 +10,6 @@ namespace Core
     /// their scenes, hears when a mode's game has started, holds the confirm dialogs queued for
     /// the player and the analytics.
     /// </summary>
-    [AddComponentMenu("Kingdom/Core/Persistent Core")]
     [DisallowMultipleComponent]
     public class PersistentCore : MonoBehaviour
     {

@@ -5,7 +5,6 @@ namespace CustomAssets.Lists
     /// <summary>
     /// Editor asset referenced by GUICollections; the first commit reads none of its contents.
     /// </summary>
-    [CreateAssetMenu(menuName = "Kingdom/Lists/SportsmenIconsList")]
     public class SportsmenIconsList : ScriptableObject
     {
     }

@@ -5,7 +5,6 @@ namespace CustomAssets.Lists
     /// <summary>
     /// Editor asset holding an ordered list of sprites (icons indexed by their position).
     /// </summary>
-    [CreateAssetMenu(menuName = "Kingdom/Lists/List of: Sprite")]
     public class SpritesList : ScriptableObject
     {
         [InspectorHelpers.ReorderableList]

@@ -7,7 +7,6 @@ namespace CustomAssets.Lists
     /// Editor asset holding one icon per storage resource, indexed by the integer value of
     /// Data.PlayerProfile.ResourceType.
     /// </summary>
-    [CreateAssetMenu(menuName = "Kingdom/Lists/List of: Storage Icon")]
     public class StorageIconsList : ScriptableObject
     {
         [Serializable]

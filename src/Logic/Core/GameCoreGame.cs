@@ -15,7 +15,6 @@ namespace Logic.Core
     /// file (a fresh install starts from the default data) and writes the saves that are
     /// scheduled, on this frame or soon after, and those of immediate save transactions.
     /// </summary>
-    [AddComponentMenu("Kingdom/Logic/Core/Game Core")]
     public class GameCoreGame : GameCoreBase
     {
         [Tooltip("Seconds a save asked for with SaveSoon waits, so that a burst of changes is written once.")]

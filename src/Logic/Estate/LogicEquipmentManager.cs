@@ -17,7 +17,6 @@ namespace Logic.Estate
     /// The club's placed equipment, saved under "Equipment", and the player's equipment
     /// selection.
     /// </summary>
-    [AddComponentMenu("Kingdom/Logic/Estate/Logic Equipment Manager")]
     [DisallowMultipleComponent]
     public class LogicEquipmentManager : BaseLogicFacade, IEquipmentManager, ILogicEquipmentManager, IPersistent, IShopPurchaseProtocol
     {

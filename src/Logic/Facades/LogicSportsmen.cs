@@ -15,7 +15,6 @@ namespace Logic.Facades
     /// The athletes of the sport club: how many the club holds at its storage level, creating,
     /// counting and converting them.
     /// </summary>
-    [AddComponentMenu("Kingdom/Logic/Facades/Logic Sportsmen")]
     [DisallowMultipleComponent]
     public class LogicSportsmen : BaseLogicFacade
     {

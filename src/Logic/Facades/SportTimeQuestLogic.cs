@@ -19,7 +19,6 @@ namespace Logic.Facades
     /// The time quest agent: one order of athletes at a time; after a claim the next order comes
     /// when the wait is over, or at once for bucks.
     /// </summary>
-    [AddComponentMenu("Kingdom/Logic/Facades/Sport Time Quest Logic")]
     [BindBridgeInterface(typeof(SportTimeQuestPresenter))]
     [DisallowMultipleComponent]
     public class SportTimeQuestLogic : BaseLogicFacade, IPersistent

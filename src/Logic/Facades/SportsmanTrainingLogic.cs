@@ -20,7 +20,6 @@ namespace Logic.Facades
     /// Training on sport equipment: an athlete of the exercise's starting rank takes one unit of
     /// the exercise's resource and trains; its rank changes when the exercise ends.
     /// </summary>
-    [AddComponentMenu("Kingdom/Logic/Facades/Sportsman Training Logic")]
     [BindBridgeInterface(typeof(SportsmanTrainingPresenter))]
     [DisallowMultipleComponent]
     public class SportsmanTrainingLogic : BaseLogicFacade

@@ -15,7 +15,6 @@ namespace Logic.PlayerProfile
     /// The player's profile, saved under "PlayerProfile": level, coins, fitbucks and the resource
     /// storage. Changes are announced with the Logic.PlayerProfile.Events.
     /// </summary>
-    [AddComponentMenu("Kingdom/Logic/Player Profile/Logic Player Profile")]
     [DisallowMultipleComponent]
     public class LogicPlayerProfile : BaseLogicFacade, IPlayerProfileManager, IPersistent
     {

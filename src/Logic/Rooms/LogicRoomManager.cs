@@ -17,7 +17,6 @@ namespace Logic.Rooms
     /// The club's rooms: their setup from the scene, their saved state under "Rooms" (expand
     /// levels), the style capacity built on it, the queues in front of them and the active room.
     /// </summary>
-    [AddComponentMenu("Kingdom/Logic/Rooms/Logic Room Manager")]
     [DisallowMultipleComponent]
     public class LogicRoomManager : BaseLogicFacade, IRoomManager, IPersistent, IShopPurchaseProtocol
     {

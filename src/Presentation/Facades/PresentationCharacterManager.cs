@@ -14,7 +14,6 @@ namespace Presentation.Facades
     /// selection is shown on the actors and reported to the views, kick and claim reach the logic,
     /// and a visitor's overhead icon follows its quest.
     /// </summary>
-    [AddComponentMenu("Kingdom/Presentation/Facades/Presentation Character Manager")]
     [DisallowMultipleComponent]
     public class PresentationCharacterManager : PresentationCharacterManagerBase
     {

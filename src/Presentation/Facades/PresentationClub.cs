@@ -12,7 +12,6 @@ namespace Presentation.Facades
     /// <summary>
     /// Finds the club's room views by room name and relays room deactivation to the presenters.
     /// </summary>
-    [AddComponentMenu("Kingdom/Presentation/Facades/Presentation Club")]
     [DisallowMultipleComponent]
     public class PresentationClub : BasePresentationFacade, IClubInteractionProvider
     {

@@ -9,7 +9,6 @@ namespace Presentation.Facades
     /// The main game's equipment presentation: the selection is the logic's, and its selection
     /// events are passed on to the presenters and views.
     /// </summary>
-    [AddComponentMenu("Kingdom/Presentation/Facades/Presentation Equipment Manager")]
     [DisallowMultipleComponent]
     [BridgeBinder.BindBridgeInterface(typeof(Logic.Estate.Facade.ILogicEquipmentManager))]
     public class PresentationEquipmentManager : PresentationEquipmentManagerBase

@@ -10,7 +10,6 @@ namespace Presentation.Facades
     /// <summary>
     /// Gives the views the visitors' quests through the bound quest logic.
     /// </summary>
-    [AddComponentMenu("Kingdom/Presentation/Facades/Presentation Quests")]
     [DisallowMultipleComponent]
     [BindBridgeInterface(typeof(LogicQuests))]
     public class PresentationQuests : BasePresentationFacade<LogicQuests>, IQuestsInteractionProvider

@@ -11,7 +11,6 @@ namespace Presentation.Facades
     /// <summary>
     /// Prices of athletes for the presenters that offer to buy missing ones.
     /// </summary>
-    [AddComponentMenu("Kingdom/Presentation/Facades/Presentation Sportsmen")]
     [DisallowMultipleComponent]
     [BindBridgeInterface(typeof(LogicSportsmen))]
     public class PresentationSportsmen : BasePresentationFacade<LogicSportsmen>, ISportsmenInteractionProvider

@@ -8,7 +8,6 @@ namespace Presentation.Facades
     /// <summary>
     /// Opens the premium shop at the goods other presenters send the player to.
     /// </summary>
-    [AddComponentMenu("Kingdom/Presentation/Facades/Presentation Ultimate Shop")]
     [DisallowMultipleComponent]
     public class PresentationUltimateShop : BasePresentationFacade
     {

@@ -5,7 +5,6 @@ namespace View.PrefabResources
     /// <summary>
     /// Editor asset holding an ordered list of textures (the clothes of a body part).
     /// </summary>
-    [CreateAssetMenu(menuName = "Kingdom/Lists/List of: Texture2D")]
     public class TexturesList : ScriptableObject
     {
         [InspectorHelpers.ReorderableList]

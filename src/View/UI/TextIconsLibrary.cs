@@ -5,7 +5,6 @@ namespace View.UI
     /// <summary>
     /// Icons drawn inside texts; the stat icons are indexed by stat index.
     /// </summary>
-    [CreateAssetMenu(menuName = "Kingdom/View/UI/Text Icons Library")]
     public class TextIconsLibrary : ScriptableObject
     {
         public Sprite[] statIcons;

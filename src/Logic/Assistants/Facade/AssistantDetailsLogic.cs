@@ -12,7 +12,6 @@ namespace Logic.Assistants.Facade
     /// <summary>
     /// The details window's logic: forwards to the assistant actions LogicAssistants holds.
     /// </summary>
-    [AddComponentMenu("Kingdom/Logic/Facades/Logic Assistant Details")]
     [BindBridgeInterface(typeof(AssistantDetailsPresenter))]
     [DisallowMultipleComponent]
     public class AssistantDetailsLogic : BaseLogicFacade

@@ -13,7 +13,6 @@ namespace Logic.JuiceBar.Facade
     /// The juice bar: its clients take the seats in the juice-bar room, and its fruit trees open
     /// with the player's level.
     /// </summary>
-    [AddComponentMenu("Kingdom/Logic/Facades/Logic Juice Bar")]
     [DisallowMultipleComponent]
     public class LogicJuiceBar : BaseLogicFacade
     {

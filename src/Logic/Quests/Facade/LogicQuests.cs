@@ -23,7 +23,6 @@ namespace Logic.Quests.Facade
     /// Owns the visitor, assistant and juice quests, the daily bonus and the tutorial flag, and
     /// saves them under "LogicQuests". Quest progress follows the persons' finished exercises.
     /// </summary>
-    [AddComponentMenu("Kingdom/Logic/Facades/Logic Quests")]
     [DisallowMultipleComponent]
     public class LogicQuests : BaseLogicFacade, IPersistent
     {

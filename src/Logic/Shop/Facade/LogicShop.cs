@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace Logic.Shop.Facade
 {
-    [AddComponentMenu("Kingdom/Logic/Facades/Logic Shop")]
     [DisallowMultipleComponent]
     public class LogicShop : BaseLogicFacade
     {

@@ -6,7 +6,6 @@ namespace Logic.Shop.Facade
     /// <summary>
     /// The premium (ultimate) shop's logic component on the core object.
     /// </summary>
-    [AddComponentMenu("Kingdom/Logic/Facades/Logic Ultimate Shop")]
     [DisallowMultipleComponent]
     public class LogicUltimateShop : BaseLogicFacade
     {

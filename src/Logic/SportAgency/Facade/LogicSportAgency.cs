@@ -7,7 +7,6 @@ namespace Logic.SportAgency.Facade
     /// The sportsmen agency's logic component on the core object; the training window hands it to
     /// its view data.
     /// </summary>
-    [AddComponentMenu("Kingdom/Logic/Facades/Logic Sport Agency")]
     [DisallowMultipleComponent]
     public class LogicSportAgency : BaseLogicFacade
     {

@@ -5,7 +5,6 @@ namespace View.Actors.Setup
     /// <summary>
     /// Every character kind; the first entry whose key matches a person is used.
     /// </summary>
-    [CreateAssetMenu(menuName = "Kingdom/View/Actors/Characters Setup Data Set")]
     public class CharactersSetupDataSet : ScriptableObject
     {
         public CharacterSetupData[] charactersSetupData;

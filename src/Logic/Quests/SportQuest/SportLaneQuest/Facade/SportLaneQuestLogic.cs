@@ -24,7 +24,6 @@ namespace Logic.Quests.SportQuest.SportLaneQuest.Facade
     /// the lane is claimed (missing ones are bought for bucks). Claiming every lane in time pays
     /// the sequence reward in platinum; then the board waits for new lanes.
     /// </summary>
-    [AddComponentMenu("Kingdom/Logic/Facades/Sport Lane Quest Logic")]
     [BindBridgeInterface(typeof(SportLaneQuestPresenter))]
     [DisallowMultipleComponent]
     public class SportLaneQuestLogic : BaseLogicFacade, IPersistent
