@@ -86,6 +86,16 @@ public class UiTests
 
         core.equipmentManager.SelectEquipmentRequest(Data.Estate.EquipmentData.InvalidId);
         Assert.False(selector.isShown);
+
+        // With a visitor selected, the exercise chosen in the selector is the one he works out.
+        var visitor = ((LogicPersonManagerGame)core.personManager).CreateVisitor("Club", Person.EntranceMode.ImmediateEntrance, "visitor_lobby");
+        StepUntil(() => visitor.canSetTask);
+        Characters().SelectCharacter(visitor.id);
+        core.equipmentManager.SelectEquipmentRequest(1);
+        Assert.True(selector[1].itemButton.GetComponent<Button>().interactable);
+        selector[1].itemButton.GetComponent<Button>().onClick.Invoke();
+        StepUntil(() => visitor.state == PersonState.Workout);
+        Assert.Same(equipment.estateType.exercises[1], visitor.workoutExercise);
     }
 
     [Fact]

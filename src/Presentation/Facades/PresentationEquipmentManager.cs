@@ -38,6 +38,11 @@ namespace Presentation.Facades
                 selector.Show();
             };
             onEquipmentDeselected += id => selector.Hide();
+            // An exercise chosen in the selector is the selected character's exercise at the
+            // selected equipment.
+            selector.exercise1SelectHandler += () => UseExerciseRequest(0);
+            selector.exercise2SelectHandler += () => UseExerciseRequest(1);
+            selector.exercise3SelectHandler += () => UseExerciseRequest(2);
 
             // The club's equipment takes its places in the rooms, and a click on one selects it.
             foreach (int id in ((IEquipmentManager)logic).equipment.Keys)
@@ -46,6 +51,16 @@ namespace Presentation.Facades
                 if (actor != null)
                     actor.pointerClickEvent.AddListener((equipmentId, eventData) => logic.SelectEquipmentRequest(equipmentId));
             }
+        }
+
+        private void UseExerciseRequest(int index)
+        {
+            var gameCore = ((Logic.FacadesBase.BaseLogicFacade)logic).gameCore;
+            Equipment equipment;
+            Logic.Persons.Person person;
+            if (gameCore.equipmentManager.equipment.TryGetValue(selectedEquipmentId, out equipment)
+                && gameCore.personManager.persons.TryGetValue(characterInteractionProvider.selectedCharacterId, out person))
+                gameCore.personManager.UseEquipmentRequest(person, equipment, equipment.estateType.exercises[index]);
         }
 
         private void OnDestroy()
