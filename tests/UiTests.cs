@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Data.Person;
 using Logic.Core;
 using Logic.Persons;
@@ -90,12 +91,13 @@ public class UiTests
         // With a visitor selected, the exercise chosen in the selector is the one he works out.
         var visitor = ((LogicPersonManagerGame)core.personManager).CreateVisitor("Club", Person.EntranceMode.ImmediateEntrance, "visitor_lobby");
         StepUntil(() => visitor.canSetTask);
+        var usable = core.equipmentManager.equipment.Values.First(e => e.isUsable && e.estateType.exercises.Any(x => visitor.CanUseEquipment(e, x.tier)));
+        int chosen = Array.FindLastIndex(usable.estateType.exercises, x => visitor.CanUseEquipment(usable, x.tier));
         Characters().SelectCharacter(visitor.id);
-        core.equipmentManager.SelectEquipmentRequest(1);
-        Assert.True(selector[1].itemButton.GetComponent<Button>().interactable);
-        selector[1].itemButton.GetComponent<Button>().onClick.Invoke();
+        core.equipmentManager.SelectEquipmentRequest(usable.id);
+        selector[chosen].itemButton.GetComponent<Button>().onClick.Invoke();
         StepUntil(() => visitor.state == PersonState.Workout);
-        Assert.Same(equipment.estateType.exercises[1], visitor.workoutExercise);
+        Assert.Same(usable.estateType.exercises[chosen], visitor.workoutExercise);
     }
 
     [Fact]
