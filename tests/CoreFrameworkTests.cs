@@ -10,7 +10,6 @@ using Core.Timer;
 using Data;
 using Data.Person;
 using Data.Quests.SportQuest;
-using Data.Sport;
 using Logic.Core;
 using Logic.PlayerProfile.Events;
 using Logic.Serialization;

@@ -21,7 +21,6 @@ using Logic.PlayerProfile;
 using Logic.Rooms;
 using Logic.Rooms.Events;
 using Logic.Serialization;
-using Logic.Statistics;
 using UnityEngine;
 using Xunit;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using Core;
 using Core.EventSystem;
 using Data;
-using Data.Assistants;
 using Data.Estate;
 using Data.Person;
 using Data.PlayerProfile;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Data;
 using Data.Person;
@@ -15,6 +14,7 @@ using ILogicPersonManager = Logic.Persons.Facade.ILogicPersonManager;
 using Presentation.Facades;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 namespace Game.Tests
 {
@@ -22,25 +22,6 @@ namespace Game.Tests
     // the character actors walking on the stand-in navigation.
     public class PersonsTests
     {
-        static IGameCore Start()
-        {
-            EngineHost.Reset();
-            EngineHost.persistentDataPath = Path.Combine(Path.GetTempPath(), "p-persons-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(EngineHost.persistentDataPath);
-            GameObject scene = null;
-            EngineHost.RegisterScene("MainGame", () => scene = Example.Scenes.BuildMainGame());
-            Example.Scenes.BuildPersistent(false);
-            EngineHost.Run(3, 0.1f);
-            return scene.GetComponent<IGameCore>();
-        }
-
-        static void StepUntil(Func<bool> done, int frames = 600)
-        {
-            for (int i = 0; i < frames && !done(); i++)
-                EngineHost.Step(0.1f);
-            Assert.True(done());
-        }
-
         static PresentationCharacterManager Characters()
         {
             return GameObject.Find("Presentation").GetComponent<PresentationCharacterManager>();
@@ -71,7 +52,7 @@ namespace Game.Tests
         [Fact]
         public void PassersByWalkPastOnceTheQueueIsFullAndAreRemoved()
         {
-            var core = Start();
+            var core = StartMainGame();
             PersonPasserby passerby = null;
             StepUntil(() => (passerby = core.personManager.persons.Values.OfType<PersonPasserby>().FirstOrDefault()) != null);
             Assert.Equal(3, core.personManager.persons.Values.Count(p => p.state == PersonState.InQueue));
@@ -95,7 +76,7 @@ namespace Game.Tests
         [Fact]
         public void VisitorWorksOutAtAllowedEquipmentAndAPaidSkipEndsIt()
         {
-            var core = Start();
+            var core = StartMainGame();
             var visitor = Visitor(core);
             var refused = new List<int>();
             CharacterRefusedExerciseEvent.Delegate onRefused = (p, e, x) => refused.Add(e.id);
@@ -132,7 +113,7 @@ namespace Game.Tests
         [Fact]
         public void SelectedVisitorIsSentToSelectedEquipmentAndDeselectedWithItsRoom()
         {
-            var core = Start();
+            var core = StartMainGame();
             var visitor = Visitor(core);
             Assert.True(Characters().SelectCharacter(visitor.id));
             var start = visitor.data.position;
@@ -160,7 +141,7 @@ namespace Game.Tests
         [Fact]
         public void VisitorQuestTurnsTheVisitorIntoASportsmanAndAKickedVisitorIsRemoved()
         {
-            var core = Start();
+            var core = StartMainGame();
             var visitor = Visitor(core);
             var quest = visitor.visitorQuest;
             quest.reward.rewardType = Logic.Quests.Base.QuestRewardType.BecameSportsmen;
@@ -199,7 +180,7 @@ namespace Game.Tests
         [Fact]
         public void JuicerSitsDrinksClaimsAndLeaves()
         {
-            var core = Start();
+            var core = StartMainGame();
             var complete = DataTables.instance.exercises[12];
             var duration = complete.duration;
             complete.duration = TimeSpan.FromSeconds(0.5);
@@ -240,7 +221,7 @@ namespace Game.Tests
         [Fact]
         public void SportsmanTrainedToTheNextRankWearsItsCostumeAndNamesAreUnique()
         {
-            var core = Start();
+            var core = StartMainGame();
             var sportExercise = DataTables.instance.sportExercises.First();
             var duration = sportExercise.duration;
             sportExercise.duration = TimeSpan.FromSeconds(0.3);
@@ -273,7 +254,7 @@ namespace Game.Tests
         [Fact]
         public void IdleVisitorGreetsThenStrolls()
         {
-            var core = Start();
+            var core = StartMainGame();
             var settings = ((LogicPersonManagerGame)core.personManager).idleSettings;
             settings.timeIdleUnselectedToDoSomething = settings.timeIdleUnselectedToDoNextAction = 0f;
             settings.idleWalkChancePerSecond = settings.idleInteractionChancePerSecond = 0f;

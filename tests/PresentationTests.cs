@@ -33,40 +33,16 @@ using View.UI;
 using View.UI.Base;
 using View.UI.Windows;
 using Xunit;
+using static Example.Scenes;
+using static TestHost;
 
 public class PresentationTests
 {
-    private static GameObject Child(GameObject parent, string name, params System.Type[] components)
-    {
-        var go = new GameObject(name, components);
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
-    private static GameObject Item(GameObject parent, string alias, params System.Type[] components)
-    {
-        var go = Child(parent, alias, components);
-        go.AddComponent<UIGenericViewItem>().alias = alias;
-        return go;
-    }
-
-    private static T Window<T>(GameObject root, string name) where T : Component
-    {
-        var go = Child(root, name, typeof(RectTransform));
-        go.AddComponent<UIGenericView>();
-        return go.AddComponent<T>();
-    }
-
     /// <summary>The "_GUIRoot" the presenters look up, awake once its windows are set.</summary>
     private static GUIRoot MakeGui(Action<GUIRoot, GameObject> addWindows)
     {
         Collections();
-        var rootGo = new GameObject("_GUIRoot");
-        rootGo.SetActive(false);
-        var root = rootGo.AddComponent<GUIRoot>();
-        addWindows(root, rootGo);
-        rootGo.SetActive(true);
-        return root;
+        return GuiRoot(addWindows);
     }
 
     /// <summary>The GUI collections asset (the one already loaded, if any) with empty icon lists.</summary>
@@ -92,6 +68,20 @@ public class PresentationTests
         setPrefab(wnd, prefab);
         Item(wnd.gameObject, "costList", typeof(RectTransform));
         return wnd;
+    }
+
+    private static GUIRoot BuyWithResourcesGui(out BuyWithResourcesView buy)
+    {
+        BuyWithResourcesView window = null;
+        GUIRoot gui = MakeGui((r, go) =>
+        {
+            r.buyWithResources = window = CostWindow<BuyWithResourcesView>(go, "BuyWithResources", (w, p) => w.costItemPrefab = p);
+            Item(window.gameObject, "priceTotal", typeof(Text));
+            Item(window.gameObject, "extraPrice");
+            Item(window.gameObject, "btnBuy", typeof(Button));
+        });
+        buy = window;
+        return gui;
     }
 
     private static ConfirmWindow ConfirmWnd(GameObject root)
@@ -122,14 +112,8 @@ public class PresentationTests
     public void BuyWithResourcesShowsThePremiumPriceOfTheMissingCoinsAndResources()
     {
         EngineHost.Reset();
-        BuyWithResourcesView buy = null;
-        GUIRoot gui = MakeGui((r, go) =>
-        {
-            r.buyWithResources = buy = CostWindow<BuyWithResourcesView>(go, "BuyWithResources", (w, p) => w.costItemPrefab = p);
-            Item(buy.gameObject, "priceTotal", typeof(Text));
-            Item(buy.gameObject, "extraPrice");
-            Item(buy.gameObject, "btnBuy", typeof(Button));
-        });
+        BuyWithResourcesView buy;
+        GUIRoot gui = BuyWithResourcesGui(out buy);
         var profile = MakeProfile(new GameObject("Presentation"), 10, ResourceType.Sport_01, 2);
         var cost = new Cost(Cost.CostType.ResourcesAndCoins, 50);
         cost.AddResource(ResourceType.Sport_01, 5);
@@ -152,14 +136,8 @@ public class PresentationTests
     public void BuyWithResourcesCountsCoinsOnlyForACostWithCoinsAndRefusesOtherCosts()
     {
         EngineHost.Reset();
-        BuyWithResourcesView buy = null;
-        GUIRoot gui = MakeGui((r, go) =>
-        {
-            r.buyWithResources = buy = CostWindow<BuyWithResourcesView>(go, "BuyWithResources", (w, p) => w.costItemPrefab = p);
-            Item(buy.gameObject, "priceTotal", typeof(Text));
-            Item(buy.gameObject, "extraPrice");
-            Item(buy.gameObject, "btnBuy", typeof(Button));
-        });
+        BuyWithResourcesView buy;
+        GUIRoot gui = BuyWithResourcesGui(out buy);
         var profile = MakeProfile(new GameObject("Presentation"), 0, ResourceType.Sport_01, 5);
         var cost = new Cost(Cost.CostType.ResourcesOnly, 0);
         cost.AddResource(ResourceType.Sport_01, 5);

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Data.Person;
 using Logic.Core;
@@ -11,29 +10,10 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using View.UI;
 using Xunit;
+using static TestHost;
 
 public class UiTests
 {
-    /// <summary>The main game started as the host starts it: the persistent object loads the scene.</summary>
-    private static IGameCore StartGame(string saveFolder = null)
-    {
-        EngineHost.Reset();
-        EngineHost.persistentDataPath = saveFolder ?? Path.Combine(Path.GetTempPath(), "i8-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(EngineHost.persistentDataPath);
-        GameObject scene = null;
-        EngineHost.RegisterScene("MainGame", () => scene = Example.Scenes.BuildMainGame());
-        Example.Scenes.BuildPersistent(false);
-        EngineHost.Run(3, 0.1f);
-        return scene.GetComponent<IGameCore>();
-    }
-
-    private static void StepUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 600 && !done(); i++)
-            EngineHost.Step(0.1f);
-        Assert.True(done());
-    }
-
     private static PresentationCharacterManager Characters()
     {
         return GameObject.Find("Presentation").GetComponent<PresentationCharacterManager>();
@@ -42,7 +22,7 @@ public class UiTests
     [Fact]
     public void SelectedVisitorShowsInTheHudPanelAndItsKickReachesThePersonManager()
     {
-        IGameCore core = StartGame();
+        IGameCore core = StartMainGame();
         var persons = (LogicPersonManagerGame)core.personManager;
         UnityEngine.Random.InitState(3);
         var visitor = persons.CreateVisitor("Club", Person.EntranceMode.ImmediateEntrance, "visitor_lobby");
@@ -67,7 +47,7 @@ public class UiTests
     [Fact]
     public void SelectedEquipmentShowsItsExercisesInTheSelector()
     {
-        IGameCore core = StartGame();
+        IGameCore core = StartMainGame();
         var selector = GUIRoot.instance.hud.exerciseSelector;
         Assert.False(selector.isShown);
         var equipment = core.equipmentManager.equipment[1];
@@ -103,7 +83,7 @@ public class UiTests
     [Fact]
     public void JuiceDroppedOnTheOrderServesTheSelectedJuicer()
     {
-        IGameCore core = StartGame();
+        IGameCore core = StartMainGame();
         var persons = (LogicPersonManagerGame)core.personManager;
         var juicer = persons.CreateJuicer(Example.Scenes.JuiceBar, Person.EntranceMode.ImmediateEntrance);
         StepUntil(() => Characters().GetActor(juicer.id) != null);
@@ -143,7 +123,7 @@ public class UiTests
     [Fact]
     public void RecipeDetailsShowNeededAgainstStoredIngredientsAndHideUnusedRows()
     {
-        IGameCore core = StartGame();
+        IGameCore core = StartMainGame();
         var details = GUIRoot.instance.hud.transform.FindChild("JuiceBar").FindChild("RecipeDetails").GetComponent<JuiceRecipeDetailsView>();
         var fruit = Data.PlayerProfile.ResourceType.None + 1;
         core.playerProfile.AddResource(fruit, 2, new Core.Analytics.Analytics.MoneyInfo("Test", "fruit"));
@@ -162,7 +142,7 @@ public class UiTests
     [Fact]
     public void StoragePalletsFollowTheStorageFill()
     {
-        IGameCore core = StartGame();
+        IGameCore core = StartMainGame();
         var pallets = GameObject.Find("Storage").GetComponent<View.StorageRoomView>().pallets;
         int capacity = core.playerProfile.storage.capacity;
         int stored = core.playerProfile.storage.countTotal;
@@ -175,7 +155,7 @@ public class UiTests
         // A saved half-full storage shows its pallets as soon as the game is loaded again.
         EngineHost.Step(0.1f);
         pallets = null;
-        StartGame(EngineHost.persistentDataPath);
+        StartMainGame(EngineHost.persistentDataPath);
         pallets = GameObject.Find("Storage").GetComponent<View.StorageRoomView>().pallets;
         Assert.True(pallets[1].palletObject.activeSelf);
         Assert.False(pallets[2].palletObject.activeSelf);

@@ -17,48 +17,17 @@ using View.UI;
 using View.UI.Base;
 using View.UI.Windows;
 using Xunit;
+using static Example.Scenes;
+using static TestHost;
 
 public class ViewTests
 {
-    private static GameObject Child(GameObject parent, string name, params System.Type[] components)
-    {
-        var go = new GameObject(name, components);
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
-    /// <summary>A named element of a generic view.</summary>
-    private static GameObject Item(GameObject parent, string alias, params System.Type[] components)
-    {
-        var go = Child(parent, alias, components);
-        go.AddComponent<UIGenericViewItem>().alias = alias;
-        return go;
-    }
-
-    /// <summary>A GUI root, inactive until the windows are set, then awake with them registered.</summary>
-    private static GUIRoot MakeGuiRoot(Action<GUIRoot, GameObject> addWindows)
-    {
-        var rootGo = new GameObject("_GUIRoot");
-        rootGo.SetActive(false);
-        var root = rootGo.AddComponent<GUIRoot>();
-        addWindows(root, rootGo);
-        rootGo.SetActive(true);
-        return root;
-    }
-
-    private static T Window<T>(GameObject root, string name) where T : Component
-    {
-        var go = Child(root, name, typeof(RectTransform));
-        go.AddComponent<UIGenericView>();
-        return go.AddComponent<T>();
-    }
-
     [Fact]
     public void WindowShownAndHiddenTwiceRunsItsCallbacksEachTime()
     {
         EngineHost.Reset();
         FeatureLockedView wnd = null;
-        GUIRoot root = MakeGuiRoot((r, go) => r.featureLocked = wnd = Window<FeatureLockedView>(go, "FeatureLocked"));
+        GUIRoot root = GuiRoot((r, go) => r.featureLocked = wnd = Window<FeatureLockedView>(go, "FeatureLocked"));
         Assert.False(wnd.isVisible);
 
         int shown = 0, hidden = 0, content = 0;
@@ -85,7 +54,7 @@ public class ViewTests
     {
         EngineHost.Reset();
         FeatureLockedView wnd = null;
-        GUIRoot root = MakeGuiRoot((r, go) => r.featureLocked = wnd = Window<FeatureLockedView>(go, "FeatureLocked"));
+        GUIRoot root = GuiRoot((r, go) => r.featureLocked = wnd = Window<FeatureLockedView>(go, "FeatureLocked"));
 
         wnd.Show();
         Assert.Equal(Vector3.zero, wnd.transform.localScale);
@@ -98,7 +67,7 @@ public class ViewTests
     {
         EngineHost.Reset();
         FeatureLockedView wnd = null;
-        MakeGuiRoot((r, go) =>
+        GuiRoot((r, go) =>
         {
             r.featureLocked = wnd = Window<FeatureLockedView>(go, "FeatureLocked");
             Child(wnd.gameObject, "BtnClose", typeof(Button));
@@ -118,7 +87,7 @@ public class ViewTests
     {
         EngineHost.Reset();
         FeatureLockedView wnd = null;
-        MakeGuiRoot((r, go) => r.featureLocked = wnd = Window<FeatureLockedView>(go, "FeatureLocked"));
+        GuiRoot((r, go) => r.featureLocked = wnd = Window<FeatureLockedView>(go, "FeatureLocked"));
         wnd.Show();
         EngineHost.Step(0.1f);
         var input = wnd.GetComponent<View.Actions.ButtonInputHandler>();
@@ -142,7 +111,7 @@ public class ViewTests
         FeatureLockedView locked = null;
         HireAssistantsView hire = null;
         ConfirmWindow confirm = null;
-        GUIRoot root = MakeGuiRoot((r, go) =>
+        GUIRoot root = GuiRoot((r, go) =>
         {
             r.featureLocked = locked = Window<FeatureLockedView>(go, "FeatureLocked");
             r.hireAssistants = hire = Window<HireAssistantsView>(go, "HireAssistants");
@@ -175,7 +144,7 @@ public class ViewTests
         EngineHost.Reset();
         FeatureLockedView wnd = null;
         GameObject overhead = null;
-        MakeGuiRoot((r, go) =>
+        GuiRoot((r, go) =>
         {
             r.featureLocked = wnd = Window<FeatureLockedView>(go, "FeatureLocked");
             r.overheadUIRoot = overhead = Child(go, "Overhead");
@@ -199,7 +168,7 @@ public class ViewTests
     {
         EngineHost.Reset();
         JuiceDragHandler.itemBeingDragged = null;
-        MakeGuiRoot((r, go) => Child(go, "UICamera", typeof(Camera)));
+        GuiRoot((r, go) => Child(go, "UICamera", typeof(Camera)));
         var panel = new GameObject("Juices", typeof(RectTransform));
         JuiceDragHandler first = DragItem(panel, "Juice1");
         JuiceDragHandler second = DragItem(panel, "Juice2");
