@@ -28,7 +28,6 @@ namespace Example
             }
 
             EngineHost.persistentDataPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
-            Directory.CreateDirectory(EngineHost.persistentDataPath);
             GameObject scene = null;
             EngineHost.RegisterScene("MainGame", () => scene = Scenes.BuildMainGame());
             EngineHost.RegisterScene("Demo", () => scene = Scenes.BuildDemo());

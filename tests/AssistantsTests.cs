@@ -24,7 +24,6 @@ namespace Game.Tests
         {
             EngineHost.Reset();
             EngineHost.persistentDataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "i6-assistants-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(EngineHost.persistentDataPath);
             GameObject scene = null;
             EngineHost.RegisterScene("MainGame", () => scene = Example.Scenes.BuildMainGame());
             Example.Scenes.BuildPersistent(false);

@@ -261,7 +261,6 @@ public class PresentationTests
     {
         EngineHost.Reset();
         EngineHost.persistentDataPath = Path.Combine(Path.GetTempPath(), "h7a-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(EngineHost.persistentDataPath);
         new GameObject("PersistentCore").AddComponent<PersistentCore>();
         new GameObject("Sound").AddComponent<Sound>();
         new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
@@ -362,7 +361,6 @@ public class PresentationTests
     {
         EngineHost.Reset();
         EngineHost.persistentDataPath = Path.Combine(Path.GetTempPath(), "h7a-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(EngineHost.persistentDataPath);
         new GameObject("PersistentCore").AddComponent<PersistentCore>();
         SportTimeQuestView window = null;
         ConfirmWindow confirm = null;

@@ -16,7 +16,6 @@ public static class TestHost
     {
         EngineHost.Reset();
         EngineHost.persistentDataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(EngineHost.persistentDataPath);
         GameObject scene = null;
         EngineHost.RegisterScene("MainGame", () => scene = Example.Scenes.BuildMainGame());
         Example.Scenes.BuildPersistent(false);

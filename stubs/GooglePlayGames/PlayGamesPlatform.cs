@@ -112,12 +112,12 @@ namespace GooglePlayGames
 
         public string GetUserId()
         {
-            return user.authenticated ? user.account.id : null;
+            return user.id;
         }
 
         public string GetUserDisplayName()
         {
-            return user.authenticated ? user.account.displayName : null;
+            return user.userName;
         }
 
         public void ReportScore(long score, string board, Action<bool> callback)

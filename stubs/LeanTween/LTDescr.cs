@@ -108,7 +108,7 @@ public class LTDescr
             case LeanTweenType.easeInSine: return 1.0f - (float)Math.Cos(t * Math.PI * 0.5);
             case LeanTweenType.easeOutSine: return (float)Math.Sin(t * Math.PI * 0.5);
             case LeanTweenType.easeInOutSine: return 0.5f * (1.0f - (float)Math.Cos(t * Math.PI));
-            case LeanTweenType.easeInBack: return t * t * ((back + 1.0f) * t - back);
+            case LeanTweenType.easeInBack: return EaseInBack(t);
             case LeanTweenType.easeOutBack: return 1.0f - EaseInBack(1.0f - t);
             case LeanTweenType.easeInOutBack: return t < 0.5f ? 0.5f * EaseInBack(2.0f * t) : 1.0f - 0.5f * EaseInBack(2.0f - 2.0f * t);
             default: return t;

@@ -134,8 +134,6 @@ namespace Logic.Estate
 
         public void OnLoadSkipped()
         {
-            if (persistentData.equipmentData == null)
-                InitDefaultData();
         }
 
         #endregion

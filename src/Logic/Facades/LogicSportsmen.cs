@@ -31,7 +31,7 @@ namespace Logic.Facades
 
         public event Action onSportRoomFull;
 
-        private LogicPersonManagerBase persons => GetComponent<LogicPersonManagerBase>();
+        private LogicPersonManagerBase persons => (LogicPersonManagerBase)gameCore.personManager;
 
         private string sportClubRoomName => gameCore.roomManager.GetRoomNameOfType(RoomType.SportClub);
 

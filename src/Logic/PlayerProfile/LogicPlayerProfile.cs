@@ -33,8 +33,7 @@ namespace Logic.PlayerProfile
 
         public LogicPlayerProfile()
         {
-            persistentData.data = new PlayerProfileData();
-            persistentData.storageData = new StorageData();
+            InitDefaultData();
             storage_ = new PlayerProfileStorage(() => persistentData.storageData, () => storageLevels);
         }
 

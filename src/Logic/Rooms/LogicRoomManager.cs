@@ -145,8 +145,10 @@ namespace Logic.Rooms
 
         private void AdmitFromQueue(RoomSetup setup, bool hasRoom)
         {
+            if (!hasRoom)
+                return;
             var queue = gameCore.personManager.persons.Values.Where(p => p.roomName == setup.name && p.state == PersonState.InQueue).OrderBy(p => p.spawnTime).ToList();
-            if (queue.Count > 0 && hasRoom)
+            if (queue.Count > 0)
             {
                 queue[0].EnterRoom(Person.EntranceMode.ImmediateEntrance);
                 for (int i = 1; i < queue.Count; i++)
@@ -211,8 +213,6 @@ namespace Logic.Rooms
 
         public void OnLoadSkipped()
         {
-            if (persistentData.roomsData == null)
-                InitDefaultData();
         }
 
         #endregion

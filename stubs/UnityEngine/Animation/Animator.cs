@@ -173,19 +173,29 @@ namespace UnityEngine
                 Debug.LogErrorFormat("AnimationEvent '{0}' on animation '{1}' has no receiver! Are you missing a component?", animationEvent.functionName, playing.name);
         }
 
+        // The receiver of each event name is looked up once per script type.
+        private static readonly Dictionary<(Type, string), MethodInfo> receivers = new Dictionary<(Type, string), MethodInfo>();
+
         private static MethodInfo FindReceiver(Type type, string functionName)
         {
-            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            MethodInfo found;
+            if (receivers.TryGetValue((type, functionName), out found))
+                return found;
+            for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (MethodInfo method in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     ParameterInfo[] parameters = method.GetParameters();
                     if (method.Name == functionName && (parameters.Length == 0
                         || parameters.Length == 1 && typeof(Object).IsAssignableFrom(parameters[0].ParameterType)))
-                        return method;
+                    {
+                        found = method;
+                        break;
+                    }
                 }
             }
-            return null;
+            receivers[(type, functionName)] = found;
+            return found;
         }
     }
 }

@@ -22,11 +22,14 @@ namespace UnityEngine
             get
             {
                 if (dataPath == null)
-                    dataPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
-                Directory.CreateDirectory(dataPath);
+                    persistentDataPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
                 return dataPath;
             }
-            set { dataPath = value; }
+            set
+            {
+                dataPath = value;
+                Directory.CreateDirectory(value);
+            }
         }
 
         public static string resourcesFolder
@@ -141,13 +144,6 @@ namespace UnityEngine
         public static void RunSeconds(float seconds, float deltaTime = 1f / 30f)
         {
             Run(Mathf.CeilToInt(seconds / deltaTime - 0.0001f), deltaTime);
-        }
-
-        internal static void SendAll(string message, object arg)
-        {
-            foreach (var c in live.ToArray())
-                if (!c.destroyed)
-                    Lifecycle.Send(c, message, arg);
         }
 
         internal static void DestroyScene()

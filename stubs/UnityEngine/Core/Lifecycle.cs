@@ -20,7 +20,7 @@ namespace UnityEngine
                 return m;
             for (var t = type; m == null && t != null && t.Assembly == type.Assembly && t != typeof(Object); t = t.BaseType)
                 foreach (var candidate in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (candidate.Name == message && candidate.GetParameters().Length == (message.StartsWith("OnApplication") && message != "OnApplicationQuit" ? 1 : 0))
+                    if (candidate.Name == message && candidate.GetParameters().Length == 0)
                     {
                         m = candidate;
                         break;
@@ -29,12 +29,7 @@ namespace UnityEngine
             return m;
         }
 
-        internal static bool Has(object target, string message)
-        {
-            return Find(target.GetType(), message) != null;
-        }
-
-        internal static void Send(object target, string message, object arg = null)
+        internal static void Send(object target, string message)
         {
             var m = Find(target.GetType(), message);
             if (m == null)
@@ -42,7 +37,7 @@ namespace UnityEngine
             object result;
             try
             {
-                result = m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg });
+                result = m.Invoke(target, null);
             }
             catch (TargetInvocationException e)
             {
