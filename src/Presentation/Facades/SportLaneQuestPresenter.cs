@@ -176,15 +176,7 @@ namespace Presentation.Facades
                 StaticEvent<CharacterLeavingRoomEvent.Delegate, Person, bool>.Event += OnCharacterLeavingRoomEvent;
             };
 
-            view.OnHide_Callback += delegate
-            {
-                StaticEvent<SportsmanTypeChangedEvent.Delegate, PersonSportsman, SportsmanType>.Event -=
-                    OnSportsmanTypeChangedEvent;
-                StaticEvent<CharacterBirthEvent.Delegate, Person, bool, Data.Room.CharacterDestination>.Event -=
-                    OnCharacterBirthEvent;
-                StaticEvent<CharacterEnteredRoomEvent.Delegate, Person>.Event -= OnCharacterEnteredRoomEvent;
-                StaticEvent<CharacterLeavingRoomEvent.Delegate, Person, bool>.Event -= OnCharacterLeavingRoomEvent;
-            };
+            view.OnHide_Callback += RemoveWindowEventHandlers;
 
             UpdateOverheadUI();
 
@@ -204,8 +196,15 @@ namespace Presentation.Facades
         /// </summary>
         private void OnDestroy()
         {
-            StaticEvent<SportsmanTypeChangedEvent.Delegate, PersonSportsman, SportsmanType>.Event -= OnSportsmanTypeChangedEvent;
-            StaticEvent<CharacterBirthEvent.Delegate, Person, bool, Data.Room.CharacterDestination>.Event -= OnCharacterBirthEvent;
+            RemoveWindowEventHandlers();
+        }
+
+        private void RemoveWindowEventHandlers()
+        {
+            StaticEvent<SportsmanTypeChangedEvent.Delegate, PersonSportsman, SportsmanType>.Event -=
+                OnSportsmanTypeChangedEvent;
+            StaticEvent<CharacterBirthEvent.Delegate, Person, bool, Data.Room.CharacterDestination>.Event -=
+                OnCharacterBirthEvent;
             StaticEvent<CharacterEnteredRoomEvent.Delegate, Person>.Event -= OnCharacterEnteredRoomEvent;
             StaticEvent<CharacterLeavingRoomEvent.Delegate, Person, bool>.Event -= OnCharacterLeavingRoomEvent;
         }

@@ -100,13 +100,7 @@ namespace Presentation.Facades
                     CharacterBirthEventOnEvent;
             };
 
-            view.OnHide_Callback += delegate
-            {
-                StaticEvent<SportsmanTypeChangedEvent.Delegate, PersonSportsman, SportsmanType>.Event -=
-                    SportsmanTypeChangedEventOnEvent;
-                StaticEvent<CharacterBirthEvent.Delegate, Person, bool, Data.Room.CharacterDestination>.Event -=
-                    CharacterBirthEventOnEvent;
-            };
+            view.OnHide_Callback += RemoveWindowEventHandlers;
 
             gui.hud.SetTimeQuestsActivityGetter(() => logic.canUseMyFeature.canUse);
 
@@ -118,8 +112,15 @@ namespace Presentation.Facades
         /// </summary>
         private void OnDestroy()
         {
-            StaticEvent<SportsmanTypeChangedEvent.Delegate, PersonSportsman, SportsmanType>.Event -= SportsmanTypeChangedEventOnEvent;
-            StaticEvent<CharacterBirthEvent.Delegate, Person, bool, Data.Room.CharacterDestination>.Event -= CharacterBirthEventOnEvent;
+            RemoveWindowEventHandlers();
+        }
+
+        private void RemoveWindowEventHandlers()
+        {
+            StaticEvent<SportsmanTypeChangedEvent.Delegate, PersonSportsman, SportsmanType>.Event -=
+                SportsmanTypeChangedEventOnEvent;
+            StaticEvent<CharacterBirthEvent.Delegate, Person, bool, Data.Room.CharacterDestination>.Event -=
+                CharacterBirthEventOnEvent;
         }
 
         private void OnShowByCityClick()

@@ -55,8 +55,7 @@ namespace Presentation.Facades
       view.OnHide_Callback += () =>
                               {
                                 OnViewHided();
-                                EventSystem.StaticEvent<SportsmanTypeChangedEvent.Delegate, PersonSportsman, SportsmanType>.Event -= OnSportsmanTypeChangedEvent;
-                                EventSystem.StaticEvent<CharacterBirthEvent.Delegate, Person, bool, CharacterDestination>.Event    -= OnCharacterBirthEvent;
+                                RemoveWindowEventHandlers();
                               };
       view.onExerciseSelected += OnExerciseSelected;
       view.OnShow_Callback += () =>
@@ -72,6 +71,11 @@ namespace Presentation.Facades
     /// A window still shown when the scene goes never hides, so its handlers are removed here.
     /// </summary>
     private void OnDestroy()
+    {
+      RemoveWindowEventHandlers();
+    }
+
+    private void RemoveWindowEventHandlers()
     {
       EventSystem.StaticEvent<SportsmanTypeChangedEvent.Delegate, PersonSportsman, SportsmanType>.Event -= OnSportsmanTypeChangedEvent;
       EventSystem.StaticEvent<CharacterBirthEvent.Delegate, Person, bool, CharacterDestination>.Event    -= OnCharacterBirthEvent;

@@ -16,7 +16,6 @@ namespace View.UI.Base
         public string alias;
 
         private Dictionary<string, Transform> items;
-        private Transform parentViewTransform;
 
         public Dictionary<string, Transform> itemsDic
         {
@@ -28,11 +27,8 @@ namespace View.UI.Base
             }
         }
 
-        public Transform parentView { get { return parentViewTransform; } }
-
         public void Init(Transform parentViewTransform)
         {
-            this.parentViewTransform = parentViewTransform;
             Collect();
         }
 

@@ -20,8 +20,6 @@ namespace View.UI.Windows
             this.overheadRoot = overheadRoot;
         }
 
-        public IList<UIBaseView> openedWindows { get { return opened.AsReadOnly(); } }
-
         /// <summary>
         /// The window starts hidden; from now on its Show and Hide go through this manager.
         /// </summary>
