@@ -1,12 +1,6 @@
 using System;
 using GooglePlayGames.BasicApi;
-using GooglePlayGames.BasicApi.Multiplayer;
-using GooglePlayGames.BasicApi.Nearby;
-using UnityEngine;
-using UnityEngine.SocialPlatforms;
-using GooglePlayGames.Native;
 using GooglePlayGames.Native.PInvoke;
-using Types = GooglePlayGames.Native.Cwrapper.Types;
 
 namespace GooglePlayGames
 {

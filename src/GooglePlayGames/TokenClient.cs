@@ -1,9 +1,5 @@
 using System;
 using GooglePlayGames.BasicApi;
-using GooglePlayGames.BasicApi.Multiplayer;
-using UnityEngine.SocialPlatforms;
-using GooglePlayGames.Native;
-using GooglePlayGames.Native.PInvoke;
 
 namespace GooglePlayGames
 {

@@ -6,7 +6,6 @@ using Logic.Assistants.Facade;
 using Data;
 using Data.Estate;
 using Logic.Facades;
-using Logic.PlayerProfile;
 using Logic.Serialization;
 using Logic.SportAgency.Facade;
 using Logic.Statistics;

@@ -1,5 +1,4 @@
 using Core.EventSystem;
-using UnityEngine;
 
 namespace Logic.DbgEvents
 {

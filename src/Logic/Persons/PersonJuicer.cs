@@ -1,6 +1,5 @@
 namespace Logic.Persons
 {
-    using global::Core.EventSystem;
     using Data;
     using Data.Person;
     using Data.Person.Info;

@@ -1,11 +1,7 @@
 using UnityEngine;
-using System.Collections;
-using System.Collections.Generic;
 
 
 
-using Logic;
-using View;
 
 namespace View.Actors
 {

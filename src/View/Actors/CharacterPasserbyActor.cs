@@ -2,7 +2,6 @@ using UnityEngine;
 
 
 
-using View;
 
 namespace View.Actors
 {

@@ -1,6 +1,4 @@
 using View.UI.Base;
-using Data;
-using Core.Assets;
 
 namespace View.UI
 {

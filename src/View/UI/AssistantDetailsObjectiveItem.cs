@@ -1,6 +1,5 @@
 using View.UI.Base;
 using UnityEngine;
-using Data;
 using Core.Assets;
 
 namespace View.UI

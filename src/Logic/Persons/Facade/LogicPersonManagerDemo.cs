@@ -1,9 +1,7 @@
 using System;
 
-using Logic.Rooms;
 using Data.Person;
 
-using DataTables = Data.DataTables;
 
 namespace Logic.Persons.Facade
 {

@@ -6,12 +6,10 @@ using Core;
 using EventSystem = Core.EventSystem;
 using Logic.Persons.Tasks;
 using Logic.Estate;
-using Logic.Rooms;
 using Data.Room;
 using Data.Person;
 using Logic.Estate.Events; // Equipment, EquipmentManager
 using Logic.Persons.Events; // SetSelectionEvent
-using Logic.Quests.Visitor;
 using Data.Quests.Visitor;
 using Logic.Rooms.Events; // RoomDeactivatedEvent
 using DataTables = Data.DataTables;

@@ -1,8 +1,4 @@
 using System;
-using Data;
-using Data.Person.Info;
-using Data.Room;
-using Logic.Persons.Events;
 
 namespace Logic.Persons.Tasks
 {

@@ -1,4 +1,3 @@
-using UI.HUD;
 using UnityEngine;
 using UnityEngine.UI;
 using View.UI.Base;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using View.UI.Base;
 
 namespace View.UI.Windows
 {
@@ -9,25 +8,11 @@ namespace View.UI.Windows
     /// Modal offer to pay premium currency for what is missing. The presenter sets OnConfirm (and
     /// OnOpenShop) after asking; each question clears the previous callbacks.
     /// </summary>
-    public class ConfirmWithBucksView : UIBaseView
+    public class ConfirmWithBucksView : CostWindowView
     {
-        public UnityEngine.GameObject costItemPrefab;
-
         public Action OnConfirm;
         public Action OnOpenShop;
         public Action OnSnooze;
-
-        private CostViewSubList costViewInstance;
-
-        public CostViewSubList costView
-        {
-            get
-            {
-                if (costViewInstance == null)
-                    costViewInstance = UIViewSubListFactory<CostViewSubList, CostViewItem>.CreateUiList(genericView.GetTransform("costList"), costItemPrefab);
-                return costViewInstance;
-            }
-        }
 
         public ConfirmWithBucksView()
         {
