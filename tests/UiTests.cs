@@ -164,4 +164,39 @@ public class UiTests
         core.playerProfile.AddResource(Data.PlayerProfile.ResourceType.None + 1, capacity, info);
         Assert.True(pallets[3].palletObject.activeSelf);
     }
+
+    [Fact]
+    public void FeatureLockedDialogPlusMinusControlAndActiveTextOfTheSceneWork()
+    {
+        StartMainGame();
+        var locked = GUIRoot.instance.featureLocked;
+        locked.description = "Opens at level 5";
+        locked.Show();
+        Assert.Equal("Opens at level 5", locked.transform.FindChild("descriptionText").GetComponent<Text>().text);
+        locked.transform.FindChild("btnClose").GetComponent<Button>().onClick.Invoke();
+        Assert.False(locked.isVisible);
+
+        Transform incDec = GUIRoot.instance.hud.transform.FindChild("IncDec");
+        var control = incDec.GetComponent<IncDecControl>();
+        int value = 0;
+        control.OnIncAction = () => control.text = (++value).ToString();
+        control.OnDecAction = () => control.text = (--value).ToString();
+        incDec.FindChild("BtnInc").GetComponent<Button>().onClick.Invoke();
+        incDec.FindChild("BtnInc").GetComponent<Button>().onClick.Invoke();
+        incDec.FindChild("BtnDec").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("1", incDec.FindChild("Txt").GetComponent<Text>().text);
+
+        // With no getter the label is hidden; it shows the getter's text each frame and hides on an empty one.
+        Transform panel = GUIRoot.instance.hud.transform.FindChild("InfoPanel");
+        GameObject label = panel.FindChild("ActiveText").gameObject;
+        Assert.False(label.activeSelf);
+        string time = "0:03";
+        panel.GetComponent<UI.HUD.ActiveText>().textGetter = () => time;
+        EngineHost.Step(0.1f);
+        Assert.True(label.activeSelf);
+        Assert.Equal("0:03", label.GetComponent<Text>().text);
+        time = null;
+        EngineHost.Step(0.1f);
+        Assert.False(label.activeSelf);
+    }
 }

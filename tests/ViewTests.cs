@@ -194,29 +194,6 @@ public class ViewTests
     }
 
     [Fact]
-    public void IncDecControlButtonsRaiseTheirActionsAndTextIsShown()
-    {
-        EngineHost.Reset();
-        var go = new GameObject("IncDec");
-        go.SetActive(false);
-        var txt = Child(go, "Txt", typeof(Text));
-        var dec = Child(go, "BtnDec", typeof(Button));
-        var inc = Child(go, "BtnInc", typeof(Button));
-        var control = go.AddComponent<IncDecControl>();
-        go.SetActive(true);
-
-        int value = 0;
-        control.OnIncAction = () => control.text = (++value).ToString();
-        control.OnDecAction = () => control.text = (--value).ToString();
-        inc.GetComponent<Button>().onClick.Invoke();
-        inc.GetComponent<Button>().onClick.Invoke();
-        dec.GetComponent<Button>().onClick.Invoke();
-
-        Assert.Equal(1, value);
-        Assert.Equal("1", txt.GetComponent<Text>().text);
-    }
-
-    [Fact]
     public void SubListPoolsItemsAndReportsClickedItem()
     {
         EngineHost.Reset();
