@@ -146,16 +146,24 @@ namespace UnityEngine
             Run(Mathf.CeilToInt(seconds / deltaTime - 0.0001f), deltaTime);
         }
 
+        /// <summary>Scene roots are destroyed newest first, so objects built on others go before them.</summary>
         internal static void DestroyScene()
         {
-            foreach (var go in objects.ToArray())
+            foreach (var go in NewestFirst())
                 if (!go.destroyed && go.transform.parentT == null && !go.dontDestroyOnLoad && !go.isAsset)
                     Object.DestroyImmediate(go);
         }
 
+        static GameObject[] NewestFirst()
+        {
+            var all = objects.ToArray();
+            Array.Reverse(all);
+            return all;
+        }
+
         public static void Reset()
         {
-            foreach (var go in objects.ToArray())
+            foreach (var go in NewestFirst())
                 if (!go.destroyed && go.transform.parentT == null)
                     Object.DestroyImmediate(go);
             objects.Clear();
