@@ -109,25 +109,41 @@ public class PresentationTests
     }
 
     [Fact]
-    public void BuyWithResourcesShowsThePremiumPriceOfTheMissingCoinsAndResources()
+    public void BuyWithResourcesInTheProgramShowsThePremiumPriceOfWhatIsMissingAndTooltipsOfItsResources()
     {
-        EngineHost.Reset();
-        BuyWithResourcesView buy;
-        GUIRoot gui = BuyWithResourcesGui(out buy);
-        var profile = MakeProfile(new GameObject("Presentation"), 10, ResourceType.Sport_01, 2);
-        var cost = new Cost(Cost.CostType.ResourcesAndCoins, 50);
+        IGameCore core = StartMainGame();
+        GUIRoot gui = GUIRoot.instance;
+        var profile = GameObject.Find("Presentation").GetComponent<PresentationPlayerProfile>();
+        core.playerProfile.AddResource(ResourceType.Sport_01, 2, new Core.Analytics.Analytics.MoneyInfo("Test", "stock"));
+        var cost = new Cost(Cost.CostType.ResourcesAndCoins, profile.coins + 40);
         cost.AddResource(ResourceType.Sport_01, 5);
         cost.AddResource(ResourceType.Sport_02, 1);
         bool bought = false;
 
-        Assert.Same(buy, PresentationBuyHelper.BuyWithResources(gui, profile, cost, () => bought = true));
+        BuyWithResourcesView buy = PresentationBuyHelper.BuyWithResources(gui, profile, cost, () => bought = true);
 
         int expected = Cost.CoinsToFitBucks(40) + 3 * Cost.RecourcePriceInFitbucks(ResourceType.Sport_01) + Cost.RecourcePriceInFitbucks(ResourceType.Sport_02);
         Assert.True(expected > 0);
+        Assert.Same(gui.buyWithResources, buy);
         Assert.True(buy.isVisible);
         Assert.Equal(expected.ToString(), buy.genericView.GetComponent<Text>("priceTotal").text);
         Assert.True(buy.genericView.GetTransform("extraPrice").gameObject.activeSelf);
         Assert.Equal(2, buy.costView.Count);
+
+        // Holding a resource of the cost list shows its name and description in the tooltip.
+        EngineHost.Step(0.1f);
+        buy.costView[0].GetComponentInChildren<EventTrigger>().OnPointerDown(new PointerEventData());
+        EngineHost.RunSeconds(0.3f);
+        ResourceInfo info = Array.Find(DataTables.instance.resourcesInfo, i => i.resourceId == ResourceType.Sport_01);
+        Assert.True(gui.tooltip.gameObject.activeSelf);
+        Assert.Equal(Loc.Get(info.resourceNameLocId), gui.tooltip.genericView.GetComponent<Text>("title").text);
+        Assert.Equal(Loc.Get(info.resourceDescriptiontLocId), gui.tooltip.genericView.GetComponent<Text>("description").text);
+        // A resource with no info shows nothing.
+        var tooltips = GameObject.Find("Presentation").GetComponent<TooltipPresenter>();
+        tooltips.Hide();
+        tooltips.ShowTooltipForResourceNear(ResourceType.None, buy.transform as RectTransform);
+        Assert.False(gui.tooltip.gameObject.activeSelf);
+
         buy.genericView.GetComponent<Button>("btnBuy").onClick.Invoke();
         Assert.True(bought);
     }
@@ -149,43 +165,6 @@ public class PresentationTests
         buy.Hide();
         Assert.Null(PresentationBuyHelper.BuyWithResources(gui, profile, new Cost(Cost.CostType.BucksOnly, 5), () => { }));
         Assert.False(buy.isVisible);
-    }
-
-    [Fact]
-    public void ResourceHintOfACostListShowsItsNameAndDescriptionInTheTooltip()
-    {
-        EngineHost.Reset();
-        BuyWithResourcesView buy = null;
-        TooltipView tooltip = null;
-        MakeGui((r, go) =>
-        {
-            r.buyWithResources = buy = CostWindow<BuyWithResourcesView>(go, "BuyWithResources", (w, p) => w.costItemPrefab = p);
-            r.gymUnlock = CostWindow<GymUnlockView>(go, "GymUnlock", (w, p) => w.costItemPrefab = p);
-            var tip = Child(go, "Tooltip", typeof(RectTransform), typeof(UIGenericView));
-            Item(tip, "title", typeof(Text));
-            Item(tip, "description", typeof(Text));
-            r.tooltip = tooltip = tip.AddComponent<TooltipView>();
-        });
-        var presenter = new GameObject("Presentation").AddComponent<TooltipPresenter>();
-        EngineHost.Step(0.1f);
-        ResourceInfo info = Array.Find(DataTables.instance.resourcesInfo, i => i.resourceId == ResourceType.Sport_01);
-        var anchor = new GameObject("Anchor", typeof(RectTransform)).GetComponent<RectTransform>();
-
-        var cost = new Cost(Cost.CostType.ResourcesOnly, 0);
-        cost.AddResource(ResourceType.Sport_01, 1);
-        buy.costView.mediator.SetView(cost, null);
-        buy.Show();
-        EngineHost.Step(0.1f);
-        buy.costView[0].GetComponent<UnityEngine.EventSystems.EventTrigger>().OnPointerDown(new UnityEngine.EventSystems.PointerEventData());
-        EngineHost.RunSeconds(0.3f);
-
-        Assert.True(tooltip.gameObject.activeSelf);
-        Assert.Equal(Loc.Get(info.resourceNameLocId), tooltip.genericView.GetComponent<Text>("title").text);
-        Assert.Equal(Loc.Get(info.resourceDescriptiontLocId), tooltip.genericView.GetComponent<Text>("description").text);
-
-        presenter.Hide();
-        presenter.ShowTooltipForResourceNear(ResourceType.None, anchor);
-        Assert.False(tooltip.gameObject.activeSelf);
     }
 
     [Fact]
