@@ -17,5 +17,12 @@ namespace CustomAssets.Lists
 
         [InspectorHelpers.ReorderableList(LabelsEnumType = typeof(Data.PlayerProfile.ResourceType))]
         public Item[] items;
+
+        /// <summary>The icon of a resource, or null when the list holds none for it.</summary>
+        public Sprite GetSprite(Data.PlayerProfile.ResourceType resource)
+        {
+            int idx = (int)resource;
+            return idx >= 0 && idx < items.Length ? items[idx].sprite : null;
+        }
     }
 }

@@ -52,9 +52,8 @@ namespace View.UI
                 item.duration = PrintHelper.GetTimeString(data.exercise.duration);
                 item.sportsmenCount = data.availableSportsmen.ToString();
                 item.resourceCount = data.resourcesInStorage.ToString();
-                int res = (int)data.exercise.needResource;
-                if (icons != null && res >= 0 && res < icons.items.Length)
-                    item.icon = icons.items[res].sprite;
+                if (icons != null)
+                    item.icon = icons.GetSprite(data.exercise.needResource);
                 item.canTrain = data.canTrain;
             }
         }

@@ -93,16 +93,21 @@ namespace View.UI.Base
                 label.text = text;
         }
 
-        public void SetSprite(string alias, Sprite sprite)
+        /// <summary>
+        /// This and SetActive and SetButtonCallback do nothing for an alias that is missing; it is
+        /// logged unless the caller said it may be missing.
+        /// </summary>
+        public void SetSprite(string alias, Sprite sprite, bool canBeMissing = false)
         {
-            var image = GetComponent<Image>(alias);
+            Transform t = GetTransform(alias, canBeMissing);
+            var image = t != null ? t.GetComponent<Image>() : null;
             if (image != null)
                 image.sprite = sprite;
         }
 
-        public void SetActive(string alias, bool active)
+        public void SetActive(string alias, bool active, bool canBeMissing = false)
         {
-            Transform t = GetTransform(alias, false);
+            Transform t = GetTransform(alias, canBeMissing);
             if (t != null)
                 t.gameObject.SetActive(active);
         }
@@ -119,9 +124,9 @@ namespace View.UI.Base
         /// <summary>
         /// The callback replaces whatever the item's button called before.
         /// </summary>
-        public void SetButtonCallback(string alias, Action callback)
+        public void SetButtonCallback(string alias, Action callback, bool canBeMissing = false)
         {
-            Transform t = GetTransform(alias, false);
+            Transform t = GetTransform(alias, canBeMissing);
             if (t == null)
                 return;
 

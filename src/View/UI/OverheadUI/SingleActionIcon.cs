@@ -32,11 +32,8 @@ namespace View.UI.OverheadUI
             {
                 var tiers = Core.Assets.SingletonResource<GUICollections>.instance.exerciseLevelSpritesList;
                 Sprite sprite = (tiers != null && value >= 0 && value < tiers.array.Length) ? tiers.array[value] : null;
-                if (genericView.itemsDic.ContainsKey("level"))
-                {
-                    genericView.SetSprite("level", sprite);
-                    genericView.SetActive("level", sprite != null);
-                }
+                genericView.SetSprite("level", sprite, true);
+                genericView.SetActive("level", sprite != null, true);
             }
         }
 

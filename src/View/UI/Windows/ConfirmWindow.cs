@@ -20,8 +20,7 @@ namespace View.UI.Windows
         private void Awake()
         {
             genericView.SetButtonCallback("btnConfirm", OnConfirmClick);
-            if (genericView.itemsDic.ContainsKey("btnCancel"))
-                genericView.SetButtonCallback("btnCancel", OnCancelClick);
+            genericView.SetButtonCallback("btnCancel", OnCancelClick, true);
             BindCloseButton();
         }
 
@@ -31,8 +30,7 @@ namespace View.UI.Windows
             this.onCancel = onCancel;
             genericView.SetText("title", title);
             genericView.SetText("message", message);
-            if (genericView.itemsDic.ContainsKey("btnCancel"))
-                genericView.SetActive("btnCancel", showCancel);
+            genericView.SetActive("btnCancel", showCancel, true);
             Show();
         }
 

@@ -22,10 +22,8 @@ namespace View.UI.Windows
         private void Awake()
         {
             genericView.SetButtonCallback("btnConfirm", OnConfirmClick);
-            if (genericView.itemsDic.ContainsKey("btnShop"))
-                genericView.SetButtonCallback("btnShop", OnShopClick);
-            if (genericView.itemsDic.ContainsKey("btnSnooze"))
-                genericView.SetButtonCallback("btnSnooze", OnSnoozeClick);
+            genericView.SetButtonCallback("btnShop", OnShopClick, true);
+            genericView.SetButtonCallback("btnSnooze", OnSnoozeClick, true);
             BindCloseButton();
         }
 
@@ -37,9 +35,9 @@ namespace View.UI.Windows
             ResetCallbacks();
             costView.mediator.SetView(cost, null);
             genericView.SetText("price", bucksPrice.ToString());
-            SetActiveIfPresent("notEnoughBuy", showNotEnoughBuy);
-            SetActiveIfPresent("btnShop", showNotEnoughBuy);
-            SetActiveIfPresent("btnSnooze", showSnooze);
+            genericView.SetActive("notEnoughBuy", showNotEnoughBuy, true);
+            genericView.SetActive("btnShop", showNotEnoughBuy, true);
+            genericView.SetActive("btnSnooze", showSnooze, true);
             Show();
         }
 
@@ -53,16 +51,10 @@ namespace View.UI.Windows
             genericView.SetText("message", Data.Loc.Get("skipWorkoutMessage", repetitions));
             genericView.SetText("price", fitbucks.ToString());
             costView.UpdateItemsCount(0);
-            SetActiveIfPresent("notEnoughBuy", false);
-            SetActiveIfPresent("btnShop", false);
-            SetActiveIfPresent("btnSnooze", false);
+            genericView.SetActive("notEnoughBuy", false, true);
+            genericView.SetActive("btnShop", false, true);
+            genericView.SetActive("btnSnooze", false, true);
             Show();
-        }
-
-        private void SetActiveIfPresent(string alias, bool active)
-        {
-            if (genericView.itemsDic.ContainsKey(alias))
-                genericView.SetActive(alias, active);
         }
 
         private void ResetCallbacks()

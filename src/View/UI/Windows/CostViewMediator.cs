@@ -23,14 +23,14 @@ namespace View.UI.Windows
             }
 
             list.UpdateItemsCount(cost.resources.Count);
+            var icons = Core.Assets.SingletonResource<GUICollections>.instance.storageIcons;
             int i = 0;
             foreach (var res in cost.resources)
             {
                 CostViewItem item = list[i++];
                 item.resourceType = res.Key;
-                var icons = Core.Assets.SingletonResource<GUICollections>.instance.storageIcons;
-                if (icons != null && (int)res.Key >= 0 && (int)res.Key < icons.items.Length)
-                    item.icon = icons.items[(int)res.Key].sprite;
+                if (icons != null)
+                    item.icon = icons.GetSprite(res.Key);
 
                 if (playerProfile != null)
                 {
