@@ -536,47 +536,6 @@ public class ViewTests
         public Logic.Quests.Visitor.VisitorQuestLogic GetVisitorQuest(int personId) { return quest; }
     }
 
-    private static void MakeTaskIcon(GameObject parent, string alias)
-    {
-        var task = NestedView(parent, alias, typeof(Image));
-        Item(task, "TaskIcon", typeof(Image));
-        Item(task, "ImgTier", typeof(Image));
-        Item(task, "TaskCount", typeof(Text));
-        Item(task, "Done");
-        task.AddComponent<View.UI.HUD.VisitorPanel.HUDVisitorPanelIcon>();
-    }
-
-    private static View.UI.HUD.VisitorPanel.HUDVisitorPanel MakeVisitorPanel()
-    {
-        var root = new GameObject("VisitorPanel", typeof(RectTransform));
-        root.SetActive(false);
-        root.AddComponent<UIGenericView>();
-        var panel = Child(root, "Panel", typeof(CanvasGroup));
-        Child(panel, "TxtVisitorName", typeof(Text));
-        Child(Child(panel, "BtnKick", typeof(Button)), "Confirm");
-        Child(panel, "BtnClaim", typeof(Button));
-        Child(panel, "PortraitHolder");
-        MakeTaskIcon(panel, "Task1");
-        MakeTaskIcon(panel, "Task2");
-        MakeTaskIcon(panel, "Task3");
-        var reward = NestedView(panel, "reward");
-        Item(reward, "coins", typeof(Text));
-        Item(reward, "resources");
-        Item(reward, "resourcesCount", typeof(Text));
-        reward.AddComponent<View.UI.HUD.QuestRewardView>();
-        Child(root, "BtnShowHide", typeof(View.UI.HUD.ButtonShowHide));
-        var hidden = Child(root, "clientPanelHidden");
-        Child(hidden, "TaskIcon", typeof(Image));
-        Child(hidden, "TaskCount", typeof(Text));
-        Child(hidden, "ImgTier", typeof(Image));
-        Child(hidden, "Done");
-        Child(hidden, "Item2");
-        Child(hidden, "Item3");
-        var visitorPanel = root.AddComponent<View.UI.HUD.VisitorPanel.HUDVisitorPanel>();
-        root.SetActive(true);
-        return visitorPanel;
-    }
-
     [Fact]
     public void VisitorPanelShowsSelectedVisitorsQuestAndFoldsToCurrentObjective()
     {
@@ -588,7 +547,10 @@ public class ViewTests
         gui.exerciseLevelSpritesList = ScriptableObject.CreateInstance<CustomAssets.Lists.SpritesList>();
         gui.exerciseLevelSpritesList.array = new Sprite[3];
 
-        var visitorPanel = MakeVisitorPanel();
+        var hud = new GameObject("HUD");
+        hud.SetActive(false);
+        var visitorPanel = BuildVisitorPanel(hud);
+        hud.SetActive(true);
         EngineHost.Step(0.1f);
         Assert.False(visitorPanel.gameObject.activeSelf);
 
