@@ -250,27 +250,21 @@ public class ViewTests
         Assert.Equal(1, hides);
     }
 
-    private static UpgradeEquipmentIcon MakeUpgradeIcon()
+    /// <summary>The example's exercise selector, awake.</summary>
+    private static ExerciseSelectorPanel MakeExerciseSelector()
     {
-        var go = new GameObject("UpgradeButton");
-        go.SetActive(false);
-        go.AddComponent<UIGenericView>();
-        Item(go, "Button", typeof(Button));
-        Item(go, "UpgradeAvailable");
-        Item(go, "UpgradeLocked");
-        Item(go, "UpgradeFull");
-        Item(go, "Stars", typeof(View.UI.HUD.StarsIcon));
-        Item(go, "LevelRequired", typeof(Text));
-        var icon = go.AddComponent<UpgradeEquipmentIcon>();
-        go.SetActive(true);
-        return icon;
+        var hud = new GameObject("HUD");
+        hud.SetActive(false);
+        var panel = BuildExerciseSelector(hud);
+        hud.SetActive(true);
+        return panel;
     }
 
     [Fact]
     public void UpgradeIconHidesWhenFeatureUnavailableAndShowsLockedState()
     {
         EngineHost.Reset();
-        UpgradeEquipmentIcon icon = MakeUpgradeIcon();
+        UpgradeEquipmentIcon icon = MakeExerciseSelector().upgrade;
 
         icon.SetStates(Data.Estate.Upgrades.UpgradeAvailabilityState.FeatureUnavailable, 1, 5);
         Assert.False(icon.gameObject.activeSelf);
@@ -386,31 +380,6 @@ public class ViewTests
         Assert.Equal(1, finished);
     }
 
-    private static GameObject NestedView(GameObject parent, string alias, params System.Type[] components)
-    {
-        var go = Child(parent, alias, components);
-        go.AddComponent<UIGenericView>().alias = alias;
-        return go;
-    }
-
-    private static void MakeExerciseIcon(GameObject panel, string alias)
-    {
-        var icon = NestedView(panel, alias);
-        Item(icon, "ExerciseIcon", typeof(Image));
-        Item(icon, "Duration", typeof(Text));
-        var grid = Item(icon, "StatsGrid", typeof(UI.HUD.StatsGrid));
-        for (int i = 0; i < 2; i++)
-        {
-            var stat = NestedView(grid, "Stat" + i);
-            Item(stat, "StatIcon", typeof(Image));
-            Item(stat, "StatAmount", typeof(Text));
-            stat.AddComponent<UI.HUD.StatIcon>();
-        }
-        Item(icon, "Button", typeof(Button));
-        Item(icon, "HideButton", typeof(Button));
-        icon.AddComponent<ExerciseSelectorIcon>();
-    }
-
     [Fact]
     public void ExerciseSelectorShowsStationExercisesAndHidesUnusedSlots()
     {
@@ -424,16 +393,7 @@ public class ViewTests
         gui.textIconsSmallLibrary = ScriptableObject.CreateInstance<TextIconsLibrary>();
         gui.textIconsSmallLibrary.statIcons = statSprites;
 
-        var panelGo = new GameObject("ExerciseSelector", typeof(RectTransform));
-        panelGo.SetActive(false);
-        panelGo.AddComponent<UIGenericView>();
-        Item(panelGo, "WorkstationName", typeof(Text));
-        Item(panelGo, "SelectClientMessage", typeof(Text));
-        MakeExerciseIcon(panelGo, "Exercise1");
-        MakeExerciseIcon(panelGo, "Exercise2");
-        MakeExerciseIcon(panelGo, "Exercise3");
-        var panel = panelGo.AddComponent<ExerciseSelectorPanel>();
-        panelGo.SetActive(true);
+        var panel = MakeExerciseSelector();
         EngineHost.Step(0.1f);
 
         var press = new Data.Exercise { icon = 1, duration = TimeSpan.FromSeconds(90) };
