@@ -93,9 +93,7 @@ namespace Game.Tests
         [Fact]
         public void RoomCapacityThroughTheRoomManagerFollowsStyleExpansionsAndPlayerLevel()
         {
-            EngineHost.Reset();
-            PersistentCore.demoLevelSource = DemoLevelSource.FromFile;
-            var go = BuildCore<GameCoreDemo>(NewDataPath(), g => g.AddComponent<LogicPersonManagerDemo>());
+            var go = NewDemoCore();
             EngineHost.Step(0.1f);
 
             Load(go.GetComponent<LogicEquipmentManager>(), new EquipmentPersistentData
@@ -391,13 +389,18 @@ namespace Game.Tests
             }
         }
 
-        static GameObject BuildDemo(out LogicPersonManagerDemo persons)
+        /// <summary>A demo core that loads the demo level from its file, not yet stepped.</summary>
+        static GameObject NewDemoCore()
         {
             EngineHost.Reset();
             PersistentCore.demoLevelSource = DemoLevelSource.FromFile;
-            LogicPersonManagerDemo manager = null;
-            var go = BuildCore<GameCoreDemo>(NewDataPath(), g => manager = g.AddComponent<LogicPersonManagerDemo>());
-            persons = manager;
+            return BuildCore<GameCoreDemo>(NewDataPath(), g => g.AddComponent<LogicPersonManagerDemo>());
+        }
+
+        static GameObject BuildDemo(out LogicPersonManagerDemo persons)
+        {
+            var go = NewDemoCore();
+            persons = go.GetComponent<LogicPersonManagerDemo>();
             EngineHost.Step(0.1f);
             EngineHost.Step(0.1f);
             return go;
@@ -621,9 +624,7 @@ namespace Game.Tests
         [Fact]
         public void EquipmentSelectionDeselectsThePreviousAndIgnoresUnknownIds()
         {
-            EngineHost.Reset();
-            PersistentCore.demoLevelSource = DemoLevelSource.FromFile;
-            var go = BuildCore<GameCoreDemo>(NewDataPath(), g => g.AddComponent<LogicPersonManagerDemo>());
+            var go = NewDemoCore();
             var manager = go.GetComponent<LogicEquipmentManager>();
             Load(manager, new EquipmentPersistentData
             {
@@ -652,9 +653,7 @@ namespace Game.Tests
         [Fact]
         public void QueuePlacesFillFromTheFrontAndRoomDeactivationIsAnnounced()
         {
-            EngineHost.Reset();
-            PersistentCore.demoLevelSource = DemoLevelSource.FromFile;
-            var go = BuildCore<GameCoreDemo>(NewDataPath(), g => g.AddComponent<LogicPersonManagerDemo>());
+            var go = NewDemoCore();
             var rooms = go.GetComponent<LogicRoomManager>();
             var persons = go.GetComponent<IPersonManager>().persons;
 
@@ -695,9 +694,7 @@ namespace Game.Tests
         [Fact]
         public void SpendMoneyPaysOnlyWhatThePlayerHasAndBucksStandInForMissingResources()
         {
-            EngineHost.Reset();
-            PersistentCore.demoLevelSource = DemoLevelSource.FromFile;
-            var go = BuildCore<GameCoreDemo>(NewDataPath(), g => g.AddComponent<LogicPersonManagerDemo>());
+            var go = NewDemoCore();
             var profile = go.GetComponent<LogicPlayerProfile>();
             var info = new Core.Analytics.Analytics.MoneyInfo("Test", "Item");
             SetLevel(go, 1);
