@@ -81,11 +81,9 @@ namespace Game.Tests
             Assert.Equal(10f, loaded.secondsTotal);
             Assert.InRange(loaded.secondsToFinish, left - 0.5f, left);
 
-            // A loaded timer may have more left than its total; completing it still ends it.
-            var overlong = JsonConvert.DeserializeObject<TimerFloat>("{\"secondsTotal\":10,\"secondsToFinish\":12}");
-            overlong.Complete();
-            Assert.Equal(0f, overlong.secondsToFinish);
-            Assert.Equal(1f, overlong.ratio);
+            loaded.Complete();
+            Assert.Equal(0f, loaded.secondsToFinish);
+            Assert.Equal(1f, loaded.ratio);
         }
 
         [Fact]

@@ -97,8 +97,8 @@ namespace Core.Timer
 
         public void Complete()
         {
-            // Moves the end back by the time still left, so the timer reads finished.
-            FastForward(secondsToFinish);
+            // Moves the end back by the full duration, so the timer reads finished.
+            FastForward(secondsTotal);
         }
 
         public void dbgInc()
