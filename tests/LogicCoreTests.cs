@@ -160,7 +160,6 @@ namespace Game.Tests
             Assert.True(core.isGameStarted);
             Assert.Equal(new[] { "early" }, ran);
             Assert.False(freshInstall);
-            Assert.True(PersistentCore.instance.isGameStarted);
 
             core.StartCoroutine(Job("late"));
             Assert.Equal(new[] { "early", "late" }, ran);
@@ -321,40 +320,6 @@ namespace Game.Tests
             File.Delete(file);
             Assert.True(core.ImmediateSaveTransaction(false, () => true, null));
             Assert.True(File.Exists(file));
-        }
-
-        // S2: a demo level that cannot be read starts nothing and queues the confirm dialog whose
-        // confirm switches to the main game, loading its scene.
-        [Fact]
-        public void FailedDemoLoadQueuesTheDialogWhoseConfirmSwitchesToTheMainGame()
-        {
-            EngineHost.Reset();
-            var scenes = new List<string>();
-            EngineHost.RegisterScene("MainGame", () => scenes.Add("MainGame"));
-            EngineHost.RegisterScene("Demo", () => scenes.Add("Demo"));
-            EngineHost.RegisterResource(FileSystem.ResourcePaths.demoLevelResource, new TextAsset("{ not a save"));
-            var persistent = NewPersistentCore();
-            persistent.startGameMode = GameMode.Demo;
-            PersistentCore.ScheduleGameModeSwitching(GameMode.Demo, DemoLevelSource.FromResource);
-            EngineHost.Step(0.1f);
-            Assert.Equal(new[] { "Demo" }, scenes);
-            Assert.Equal(GameMode.Demo, PersistentCore.gameMode);
-
-            var go = BuildCore<GameCoreDemo>(NewDataPath(), g => g.AddComponent<LogicPersonManagerDemo>());
-            EngineHost.Step(0.1f);
-            EngineHost.Step(0.1f);
-            Assert.False(go.GetComponent<IGameCore>().isGameStarted);
-            var dialog = persistent.currentModalConfirmMessage;
-            Assert.NotNull(dialog);
-            Assert.Equal(Loc.Get("SaveGameLoadingFailedHeader"), dialog.header);
-            Assert.Null(dialog.onCancel);
-
-            persistent.ConfirmModalMessage();
-            Assert.Null(persistent.currentModalConfirmMessage);
-            EngineHost.Step(0.1f);
-            Assert.Equal(new[] { "Demo", "MainGame" }, scenes);
-            Assert.Equal(GameMode.MainGame, PersistentCore.gameMode);
-            Assert.Equal(DemoLevelSource.FromFile, PersistentCore.demoLevelSource);
         }
 
         // The presentation's part of a walk, done by the test: every move request is kept until

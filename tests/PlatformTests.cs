@@ -250,7 +250,7 @@ namespace Game.Tests
         public void NotificationsAreScheduledPresentedCancelledAndCleared()
         {
             var core = MakeCore(new NetworkController());
-            var manager = core.notificationsManager;
+            var manager = core.GetComponent<NotificationsManager>();
 
             var daily = manager.CreateLocalNotification();
             daily.title = "Gym";

@@ -5,6 +5,7 @@ using Core;
 using Data.Person;
 using Logic.Core;
 using UnityEngine;
+using UnityEngine.UI;
 using View.Actors;
 using Xunit;
 
@@ -17,23 +18,22 @@ namespace Game.Tests
     public class StartTests
     {
         static bool? fresh;
+        static GameObject scene;
 
-        static IGameCore Start(string dataPath, bool demo)
+        static IGameCore Start(string dataPath, bool demo, DemoLevelSource demoLevelSource = DemoLevelSource.FromResource)
         {
             fresh = null;
             EngineHost.Reset();
             EngineHost.persistentDataPath = dataPath;
-            GameObject scene = null;
             EngineHost.RegisterScene("MainGame", () =>
             {
                 scene = Example.Scenes.BuildMainGame();
                 scene.GetComponent<IGameCore>().onGameStarted += f => fresh = f;
             });
             EngineHost.RegisterScene("Demo", () => scene = Example.Scenes.BuildDemo());
-            PersistentCore.demoLevelSource = DemoLevelSource.FromResource;
+            PersistentCore.demoLevelSource = demoLevelSource;
             Example.Scenes.BuildPersistent(demo);
             EngineHost.Run(3, 0.1f);
-            Assert.True(PersistentCore.instance.isGameStarted);
             Assert.Equal(demo ? GameMode.Demo : GameMode.MainGame, PersistentCore.gameMode);
             return scene.GetComponent<IGameCore>();
         }
@@ -107,6 +107,38 @@ namespace Game.Tests
             Assert.Equal(2, working.Count);
             Assert.Equal(2, Actors<EquipmentActor>(Example.Scenes.Club).Count(e => e.user != null));
             Assert.Empty(Directory.GetFiles(dataPath, "*.json"));
+        }
+    
+        // S2: a demo level file that cannot be loaded starts nothing; the persistent object's
+        // confirm window shows the queued dialog, and its Return button starts the main game. A
+        // dialog queued meanwhile shows once the first is answered.
+        [Fact]
+        public void FailedDemoLoadShowsTheDialogWhoseReturnStartsTheMainGame()
+        {
+            var dataPath = NewDataPath();
+            File.WriteAllText(Path.Combine(dataPath, FileSystem.ResourcePaths.Persistent.saveGameFileName), "{ not a save");
+            var core = Start(dataPath, true, DemoLevelSource.FromFile);
+            Assert.False(core.isGameStarted);
+            var dialog = PersistentCore.instance.confirmWnd;
+            Func<string, string> text = alias => dialog.genericView.GetComponent<Text>(alias).text;
+            Assert.True(dialog.isVisible);
+            Assert.Equal(new[] { "Loading failed", "The demo level could not be loaded. Return to your own gym?", "Return", "Cancel" },
+                new[] { "title", "message", "btnConfirm", "btnCancel" }.Select(text));
+
+            bool cancelled = false;
+            PersistentCore.instance.QueueModalConfirmMessage("Next", "Queued meanwhile", null, "OK", () => cancelled = true, "Later");
+            Assert.Equal("Loading failed", text("title"));
+            dialog.genericView.GetComponent<Button>("btnConfirm").onClick.Invoke();
+            Assert.True(dialog.isVisible);
+            Assert.Equal("Next", text("title"));
+
+            EngineHost.Run(3, 0.1f);
+            Assert.Equal(GameMode.MainGame, PersistentCore.gameMode);
+            Assert.True(fresh);
+            Assert.IsType<GameCoreGame>(scene.GetComponent<IGameCore>());
+            dialog.genericView.GetComponent<Button>("btnCancel").onClick.Invoke();
+            Assert.True(cancelled);
+            Assert.False(dialog.isVisible);
         }
     }
 }

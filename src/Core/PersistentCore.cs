@@ -7,8 +7,8 @@ namespace Core
 {
     /// <summary>
     /// The object that lives as long as the app: it switches between the game modes by loading
-    /// their scenes, hears when a mode's game has started, holds the confirm dialogs queued for
-    /// the player and the analytics.
+    /// their scenes, hears when a mode's game has started, shows the confirm dialogs queued for
+    /// the player one at a time and holds the analytics.
     /// </summary>
     [DisallowMultipleComponent]
     public class PersistentCore : MonoBehaviour
@@ -33,7 +33,12 @@ namespace Core
         public string mainGameSceneName = "MainGame";
         public string demoSceneName = "Demo";
 
+        [Header("Windows")]
+        [Tooltip("Shows the queued confirm dialogs, one at a time.")]
+        public global::View.UI.Windows.ConfirmWindow confirmWnd;
+
         private readonly Queue<ModalConfirmMessage> modalMessages = new Queue<ModalConfirmMessage>();
+        private global::View.UI.Windows.WindowsManager windows;
 
         public global::Core.Analytics.Analytics analytics { get; private set; }
 
@@ -51,34 +56,6 @@ namespace Core
         public global::Core.Network.NetworkController networkController = new global::Core.Network.NetworkController();
 
         /// <summary>
-        /// Local notifications, through the NotificationsManager component on this object.
-        /// </summary>
-        public global::UnifiedNotifications.NotificationsManager notificationsManager
-        {
-            get { return GetComponent<global::UnifiedNotifications.NotificationsManager>(); }
-        }
-
-        /// <summary>
-        /// Raised when the game of the current mode has started.
-        /// </summary>
-        public event Action<bool> onGameStarted;
-
-        /// <summary>
-        /// Raised when a confirm dialog is queued.
-        /// </summary>
-        public event Action<ModalConfirmMessage> onModalConfirmMessageQueued;
-
-        public bool isGameStarted { get; private set; }
-
-        /// <summary>
-        /// The first queued confirm dialog, or null.
-        /// </summary>
-        public ModalConfirmMessage currentModalConfirmMessage
-        {
-            get { return modalMessages.Count > 0 ? modalMessages.Peek() : null; }
-        }
-
-        /// <summary>
         /// Asks for a switch to the mode; the switch (the load of the mode's scene) happens on
         /// the persistent core's next update.
         /// </summary>
@@ -93,6 +70,8 @@ namespace Core
             instance = this;
             DontDestroyOnLoad(gameObject);
             analytics = new global::Core.Analytics.Analytics();
+            windows = new global::View.UI.Windows.WindowsManager(null);
+            windows.Register(confirmWnd, global::View.UI.Windows.Type.Confirm);
         }
 
         private void Start()
@@ -109,7 +88,6 @@ namespace Core
             {
                 gameMode = scheduledGameMode.Value;
                 scheduledGameMode = null;
-                isGameStarted = false;
                 SceneManager.LoadScene(gameMode == GameMode.MainGame ? mainGameSceneName : demoSceneName);
             }
         }
@@ -122,13 +100,10 @@ namespace Core
 
         public void NotifyGameStarted(bool isFreshInstall)
         {
-            isGameStarted = true;
             Debug.LogFormat("Game started in mode {0} (fresh install: {1}).", gameMode, isFreshInstall);
             var friendsManager = GetComponent<global::Core.Network.Friends.IFriendsManager>();
             if (friendsManager != null)
                 friendsManager.StartInGameJobs();
-            if (onGameStarted != null)
-                onGameStarted(isFreshInstall);
         }
 
         public void QueueModalConfirmMessage(string header, string message, Action onConfirm, string confirmLabel, Action onCancel, string cancelLabel)
@@ -143,34 +118,51 @@ namespace Core
                 cancelLabel = cancelLabel
             };
             modalMessages.Enqueue(modal);
-            if (onModalConfirmMessageQueued != null)
-                onModalConfirmMessageQueued(modal);
+            if (modalMessages.Count == 1)
+                ShowModalMessage();
         }
 
         /// <summary>
-        /// The player confirmed the first queued dialog: it is removed and its confirm action runs.
+        /// The player confirmed the first queued dialog: it is removed, the next one shows and its
+        /// confirm action runs.
         /// </summary>
         public void ConfirmModalMessage()
         {
             if (modalMessages.Count > 0)
             {
                 var modal = modalMessages.Dequeue();
+                if (modalMessages.Count > 0)
+                    ShowModalMessage();
                 if (modal.onConfirm != null)
                     modal.onConfirm();
             }
         }
 
         /// <summary>
-        /// The player cancelled the first queued dialog: it is removed and its cancel action runs.
+        /// The player cancelled the first queued dialog: it is removed, the next one shows and its
+        /// cancel action runs.
         /// </summary>
         public void CancelModalMessage()
         {
             if (modalMessages.Count > 0)
             {
                 var modal = modalMessages.Dequeue();
+                if (modalMessages.Count > 0)
+                    ShowModalMessage();
                 if (modal.onCancel != null)
                     modal.onCancel();
             }
+        }
+
+        /// <summary>
+        /// Shows the first queued dialog in the confirm window, whose buttons answer it.
+        /// </summary>
+        private void ShowModalMessage()
+        {
+            var modal = modalMessages.Peek();
+            confirmWnd.OnCustom(modal.header, modal.message, ConfirmModalMessage, modal.cancelLabel != null, CancelModalMessage);
+            confirmWnd.genericView.SetText("btnConfirm", modal.confirmLabel);
+            confirmWnd.genericView.SetText("btnCancel", modal.cancelLabel);
         }
     }
 }
