@@ -57,9 +57,12 @@ namespace Game.Tests
             gui = GUIRoot.instance;
         }
 
+        /// <summary>
+        /// The player's click: a button that is not interactable does nothing.
+        /// </summary>
         static void Click(Component view, string alias)
         {
-            view.GetComponent<UIGenericView>().GetComponent<Button>(alias).onClick.Invoke();
+            view.GetComponent<UIGenericView>().GetComponent<Button>(alias).OnPointerClick(new PointerEventData());
             EngineHost.Run(2, 0.1f);
         }
 
@@ -108,6 +111,9 @@ namespace Game.Tests
             Assert.True(gui.sportLaneQuest.isVisible);
             Assert.Equal(LaneQuestState.Tutorial, lane.currentLaneQuest.state);
 
+            // The tutorial offers no purchase of missing athletes: the claim waits for them.
+            Click(gui.sportLaneQuest, "btnClaim");
+            Assert.Null(Dialog());
             // The tutorial's single lane is the round's last: its reward must fit in the storage.
             AddSportsmen(SportsmanType.Sportsman_0, 1);
             profile.AddResource(ResourceType.Sport_01, profile.storage.capacity - 1, Money);

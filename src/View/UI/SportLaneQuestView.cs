@@ -102,7 +102,8 @@ namespace View.UI
 
         /// <summary>
         /// The quest name, each required sportsman count as "free/required", the bubble, and a
-        /// claim button that is interactable only when buying is allowed.
+        /// claim button that is interactable when the quest can be claimed as it is or buying the
+        /// missing sportsmen is allowed.
         /// </summary>
         public void SetQuestInfo(Presentation.SportLaneQuestInfoViewData viewData)
         {
@@ -117,7 +118,7 @@ namespace View.UI
             genericView.SetText("requiredSportsmen", required.ToString());
             genericView.SetText("bubbleText", viewData.bubbleText);
             genericView.SetActive("claimReady", viewData.canClaim);
-            genericView.GetComponent<Button>("btnClaim").interactable = viewData.isBuyButtonInteractable;
+            genericView.GetComponent<Button>("btnClaim").interactable = viewData.canClaim || viewData.isBuyButtonInteractable;
         }
 
         private void OnQuestNameSelected(LaneQuestNameItem item)
