@@ -13,6 +13,7 @@ using LogicPersonManagerGame = Logic.Persons.Facade.LogicPersonManagerGame;
 using ILogicPersonManager = Logic.Persons.Facade.ILogicPersonManager;
 using Presentation.Facades;
 using UnityEngine;
+using View.UI;
 using Xunit;
 using static TestHost;
 
@@ -176,45 +177,40 @@ namespace Game.Tests
         }
 
         // P6 (P5's other reward): the visitor becomes a juicer, takes the stool; served, it drinks; the
-        // skipped drink completes the order; the claim pays and it leaves once done.
+        // skipped drink completes the order; a click on the completed order's overhead icon pays it
+        // and ends the finishing exercise, so the juicer leaves at once.
         [Fact]
         public void JuicerSitsDrinksClaimsAndLeaves()
         {
             var core = StartMainGame();
-            var complete = DataTables.instance.exercises[12];
-            var duration = complete.duration;
-            complete.duration = TimeSpan.FromSeconds(0.5);
-            try
-            {
-                var visitor = Visitor(core);
-                visitor.visitorQuest.reward.rewardType = Logic.Quests.Base.QuestRewardType.BecameJuicer;
-                visitor.Quit();
-                var juicer = (PersonJuicer)core.personManager.GetPerson(visitor.id);
-                Assert.Equal(Example.Scenes.JuiceBar, juicer.roomName);
-                StepUntil(() => juicer.state == PersonState.Workout);
-                var order = juicer.juiceQuest;
-                Assert.Equal(10, juicer.data.workoutExercise.id);
-                core.playerProfile.AddResource(order.juice, 1, Info);
-                Assert.True(core.juiceBar.ServeOrder(juicer.id));
-                Assert.Equal(order.exerciseId, juicer.data.workoutExercise.id);
+            var visitor = Visitor(core);
+            visitor.visitorQuest.reward.rewardType = Logic.Quests.Base.QuestRewardType.BecameJuicer;
+            visitor.Quit();
+            var juicer = (PersonJuicer)core.personManager.GetPerson(visitor.id);
+            Assert.Equal(Example.Scenes.JuiceBar, juicer.roomName);
+            StepUntil(() => juicer.state == PersonState.Workout);
+            var order = juicer.juiceQuest;
+            Assert.Equal(10, juicer.data.workoutExercise.id);
+            core.playerProfile.AddResource(order.juice, 1, Info);
+            Assert.True(core.juiceBar.ServeOrder(juicer.id));
+            Assert.Equal(order.exerciseId, juicer.data.workoutExercise.id);
 
-                Requests(core).SkipExerciseRequest(juicer.id);
-                Assert.Equal(complete.id, juicer.data.workoutExercise.id);
-                Assert.True(order.completed);
-                int coins = core.playerProfile.coins;
-                Assert.True(Requests(core).ClaimQuestRequest(juicer.id));
-                Assert.True(core.playerProfile.coins > coins);
+            Requests(core).SkipExerciseRequest(juicer.id);
+            Assert.Equal(order.exerciseCompleteId, juicer.data.workoutExercise.id);
+            Assert.True(order.completed);
+            int coins = core.playerProfile.coins;
+            // The juicer's actor plays the switches to the drink and to the finishing exercise
+            // while the completed order's icon comes up and the player clicks it.
+            EngineHost.Run(10, 0.1f);
+            var icon = GUIRoot.instance.overheadUIRoot.GetComponentsInChildren<View.UI.OverheadUI.OverheadUIIcon>(true)
+                .Single(i => (i.owner as View.Actors.CharacterActor)?.id == juicer.id);
+            icon.GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(coins + order.state.coins, core.playerProfile.coins);
 
-                System.Threading.Thread.Sleep(600);
-                StepUntil(() => juicer.state == PersonState.Leaving);
-                Assert.Null(core.quests.juiceQuests.GetQuest(juicer.id));
-                Assert.True(core.equipmentManager.equipment.Values.Single(e => e.roomName == Example.Scenes.JuiceBar && e.estateType.exercises.Length > 0).isUsable);
-                StepUntil(() => core.personManager.GetPerson(juicer.id) == null);
-            }
-            finally
-            {
-                complete.duration = duration;
-            }
+            StepUntil(() => juicer.state == PersonState.Leaving, 3);
+            Assert.Null(core.quests.juiceQuests.GetQuest(juicer.id));
+            Assert.True(core.equipmentManager.equipment.Values.Single(e => e.roomName == Example.Scenes.JuiceBar && e.estateType.exercises.Length > 0).isUsable);
+            StepUntil(() => core.personManager.GetPerson(juicer.id) == null);
         }
 
         // P7 and P10: training raises the rank and dresses the sportsman for it; names are unique.

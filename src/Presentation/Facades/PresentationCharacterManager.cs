@@ -141,7 +141,11 @@ namespace Presentation.Facades
             data.ApplyData(overhead.instance);
             overhead.instance.onClick.RemoveAllListeners();
             int id = actor.id;
-            overhead.instance.onClick.AddListener(() => SelectCharacter(id));
+            // A completed quest's icon claims it; the others select the character.
+            if (data.state == OverheadUIDataCharacter.State.QuestComplete)
+                overhead.instance.onClick.AddListener(() => ClaimQuest(id));
+            else
+                overhead.instance.onClick.AddListener(() => SelectCharacter(id));
             // The selected character's icon is drawn in front of the others.
             overhead.icon.frontIcon = id == logic.selectedCharacterId;
             actor.SetOverheadUIIcon(overhead, true);
