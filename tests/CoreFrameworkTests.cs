@@ -145,12 +145,37 @@ namespace Game.Tests
             Assert.Equal(30f, reloaded.data.personsData[0].exerciseTotalTime);
         }
 
-        [Fact]
-        public void EnumAliasReadsOldNamesAndWritesNamesWithoutASaveContext()
+        class SavedReward : MonoBehaviour, IPersistent
         {
-            Assert.Equal(SportQuestRewardType.FitPoints, JsonConvert.DeserializeObject<SportQuestRewardType>("\"LeaderboardScore\""));
-            Assert.Equal(SportQuestRewardType.Experience, JsonConvert.DeserializeObject<SportQuestRewardType>("\"Experience\""));
-            Assert.Equal("\"FitPoints\"", JsonConvert.SerializeObject(SportQuestRewardType.FitPoints));
+            public SportQuestRewardType reward;
+
+            public string propertyName { get { return "Reward"; } }
+            public Type propertyType { get { return typeof(SportQuestRewardType); } }
+            public bool Deserialize(object obj) { reward = (SportQuestRewardType)obj; return true; }
+            public object Serialize() { return reward; }
+            public void InitDefaultData() { }
+            public void OnPreLoad() { }
+            public void OnLoaded(bool success) { }
+            public void OnPostLoad(TimeSpan timePassedSinceSave) { }
+            public void OnLoadSkipped() { }
+        }
+
+        // S3: the save writes an enum by its name and reads its old name through [EnumAlias].
+        [Fact]
+        public void SaveGameWritesEnumNamesAndReadsTheirAliases()
+        {
+            string path = NewSaveFolder();
+            var go = new GameObject("core");
+            var saved = go.AddComponent<SavedReward>();
+            var core = go.AddComponent<SavingCore>();
+            saved.reward = SportQuestRewardType.FitPoints;
+            Assert.True(core.save.Save());
+            Assert.Contains("\"Reward\":\"FitPoints\"", File.ReadAllText(path));
+
+            File.WriteAllText(path, File.ReadAllText(path).Replace("\"FitPoints\"", "\"LeaderboardScore\""));
+            saved.reward = SportQuestRewardType.Coin;
+            Assert.Equal(SaveGame.LoadResult.Success, core.save.Load(false, false, null));
+            Assert.Equal(SportQuestRewardType.FitPoints, saved.reward);
         }
 
         [Fact]

@@ -250,10 +250,9 @@ namespace Game.Tests
         }
 
         // Q4: a bought training resource that does not fit in the full storage raises the
-        // storage-full warning through the relay, whose confirm opens the shop; holding the
-        // resource in the offer's cost list shows its tooltip.
+        // storage-full warning through the relay, whose confirm opens the shop.
         [Fact]
-        public void FullStorageWarningAndResourceTooltipComeFromTheTrainingOffer()
+        public void FullStorageWarningComesFromTheTrainingOffer()
         {
             Start(5, 1000);
             var equipment = SportEquipment();
@@ -265,15 +264,7 @@ namespace Game.Tests
             SelectExercise(gui.sportsmanTrainingView, 0);
             Assert.True(gui.confirmWithBucks.isVisible);
 
-            var item = gui.confirmWithBucks.costView[0];
-            Assert.Equal(exercise.needResource, item.resourceType);
-            item.GetComponentInChildren<EventTrigger>().OnPointerDown(new PointerEventData());
-            EngineHost.RunSeconds(0.3f);
-            var info = DataTables.instance.resourcesInfo.Single(i => i.resourceId == exercise.needResource);
-            Assert.True(gui.tooltip.gameObject.activeSelf);
-            Assert.Equal(Loc.Get(info.resourceNameLocId), gui.tooltip.genericView.GetComponent<Text>("title").text);
-            item.GetComponentInChildren<EventTrigger>().OnPointerUp(new PointerEventData());
-
+            Assert.Equal(exercise.needResource, gui.confirmWithBucks.costView[0].resourceType);
             Click(gui.confirmWithBucks, "btnConfirm");
             Assert.Equal(Loc.Get("storageIsFullHeader"), Dialog());
             Assert.Equal(0, profile.storage.GetResourcesCount(exercise.needResource));

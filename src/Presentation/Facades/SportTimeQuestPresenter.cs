@@ -130,8 +130,6 @@ namespace Presentation.Facades
             switch (canUseResult.type)
             {
                 case CanUseFeatureResult.ResultType.DependencyLocked:
-                case CanUseFeatureResult.ResultType.Locked:
-                case CanUseFeatureResult.ResultType.Pending:
                     gui.confirmWnd.OnCustom(Loc.Get("timeQuestLockedHeader"), Loc.Get("timeQuestLockedMessage"), null, false, null);
                     break;
                 case CanUseFeatureResult.ResultType.LockedNeededLevel:

@@ -8,8 +8,8 @@ using View.UI.Windows;
 namespace Presentation.Facades
 {
   /// <summary>
-  /// Shows resource name and description tooltips for the cost lists in the buy-with-resources,
-  /// gym-unlock and confirm-with-bucks windows.
+  /// Shows resource name and description tooltips for the cost lists in the buy-with-resources and
+  /// gym-unlock windows.
   /// </summary>
   [DisallowMultipleComponent]
   [AddComponentMenu("Kingdom/Presentation/Facades/Tooltip Presenter")]
@@ -24,7 +24,6 @@ namespace Presentation.Facades
     {
       SubscribeScrollView(gui.buyWithResources.costView);
       SubscribeScrollView(gui.gymUnlock.costView);
-      SubscribeScrollView(gui.confirmWithBucks.costView);
     }
 
     private void SubscribeScrollView(CostViewSubList costView)

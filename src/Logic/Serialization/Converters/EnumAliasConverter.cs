@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -28,9 +27,14 @@ namespace Logic.Serialization.Converters
 		//JsonConverter
 		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
 		{
+			// Both directions need an ISaveGameConverterProvider as the serializer context;
+			// without one, nothing is written and the existing value is kept on read.
+			if (!CheckContext(serializer))
+				return;
 			if (value.GetType().IsEnum)
 			{
-				GetEnumConverter(serializer).WriteJson(writer, value, serializer);
+				var provider = serializer.Context.Context as ISaveGameConverterProvider;
+				provider.defaultEnumConverter.WriteJson(writer, value, serializer);
 			}
 			else
 			{
@@ -40,8 +44,11 @@ namespace Logic.Serialization.Converters
 
 		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 		{
-			// Only string tokens are matched against aliases; other names and numeric enum values go
-			// to the default enum converter.
+			if (!CheckContext(serializer))
+				return existingValue;
+
+			// Only string tokens are matched against aliases; numeric enum values fall through and
+			// leave existingValue unchanged.
 			if (reader.TokenType == JsonToken.String && objectType.IsEnum)
 			{
 				// Aliases are checked before the default converter, so an alias equal to a current
@@ -62,9 +69,12 @@ namespace Logic.Serialization.Converters
 						}
 					}
 				}
+
+				var provider = serializer.Context.Context as ISaveGameConverterProvider;
+				return provider.defaultEnumConverter.ReadJson(reader, objectType, existingValue, serializer);
 			}
 
-			return GetEnumConverter(serializer).ReadJson(reader, objectType, existingValue, serializer);
+			return existingValue;
 		}
 
 		/// <summary>
@@ -92,16 +102,17 @@ namespace Logic.Serialization.Converters
 			return false;
 		}
 
-		static readonly JsonConverter fallbackEnumConverter = new StringEnumConverter();
-
-		/// <summary>
-		/// The default enum converter of the ISaveGameConverterProvider context, or enum names when
-		/// the serializer has no such context.
-		/// </summary>
-		JsonConverter GetEnumConverter(JsonSerializer serializer)
+		bool CheckContext(JsonSerializer serializer)
 		{
-			var provider = serializer.Context.Context as ISaveGameConverterProvider;
-			return provider != null ? provider.defaultEnumConverter : fallbackEnumConverter;
+			if ((serializer.Context.Context != null)&&(serializer.Context.Context is ISaveGameConverterProvider))
+			{
+				return true;
+			}
+			else
+			{
+				Debug.LogError("JsonSerializer context object is not an ISaveGameConverterProvider.");
+				return false;
+			}
 		}
 	}
 }

@@ -12,7 +12,6 @@ namespace View.UI.Windows
     {
         public Action OnConfirm;
         public Action OnOpenShop;
-        public Action OnSnooze;
 
         public ConfirmWithBucksView()
         {
@@ -23,7 +22,6 @@ namespace View.UI.Windows
         {
             genericView.SetButtonCallback("btnConfirm", OnConfirmClick);
             genericView.SetButtonCallback("btnShop", OnShopClick, true);
-            genericView.SetButtonCallback("btnSnooze", OnSnoozeClick, true);
             BindCloseButton();
         }
 
@@ -61,7 +59,6 @@ namespace View.UI.Windows
         {
             OnConfirm = null;
             OnOpenShop = null;
-            OnSnooze = null;
         }
 
         private void OnConfirmClick()
@@ -75,14 +72,6 @@ namespace View.UI.Windows
         private void OnShopClick()
         {
             Action callback = OnOpenShop;
-            Hide();
-            if (callback != null)
-                callback();
-        }
-
-        private void OnSnoozeClick()
-        {
-            Action callback = OnSnooze;
             Hide();
             if (callback != null)
                 callback();
