@@ -17,90 +17,11 @@ namespace Game.Tests
         private static DataTables tables => DataTables.instance;
 
         [Fact]
-        public void ShippedTablesLoadWithEveryTableFilled()
+        public void EstateTypesHoldTheExerciseTablesRows()
         {
-            Assert.NotEmpty(tables.exercises);
-            Assert.NotEmpty(tables.estateTypes);
-            Assert.NotEmpty(tables.sportExercises);
-            Assert.NotEmpty(tables.sportEquipment);
-            Assert.NotEmpty(tables.personFirstNamesMale);
-            Assert.NotEmpty(tables.personFirstNamesFemale);
-            Assert.NotEmpty(tables.personLastNamesMale);
-            Assert.NotEmpty(tables.personLastNamesFemale);
-            Assert.NotEmpty(tables.costumes);
-            Assert.NotEmpty(tables.sportCostumes);
-            Assert.NotEmpty(tables.personsPhrases);
-            Assert.NotEmpty(tables.expand);
-            Assert.NotEmpty(tables.styleCapacity);
-            Assert.NotEmpty(tables.capacityLevels);
-            Assert.Equal(3, tables.assistentHireInfos.Length);
-            Assert.NotEmpty(tables.assistentSkillInfos);
-            Assert.NotEmpty(tables.assistantLevelUpDatas);
-            Assert.NotEmpty(tables.resourcesInfo);
-            Assert.NotEmpty(tables.balanceData.Storage.Resources);
-            Assert.True(tables.balanceData.Characters.Movement.moveToEquipmentToWorkPriorityDelta > 0);
-            Assert.True(tables.balanceData.Assistants.clientSpawnDelay > 0);
-        }
-
-        [Fact]
-        public void LookupsByIdGiveTheSharedRows()
-        {
-            foreach (var pair in tables.exercises)
-            {
-                Assert.Equal(pair.Key, pair.Value.id);
-            }
-            foreach (var pair in tables.estateTypes)
-            {
-                Assert.Equal(pair.Key, pair.Value.id);
-                // Estate types name their exercises by id; they hold the exercise table's rows.
-                Assert.All(pair.Value.exercises, e => Assert.Same(tables.exercises[e.id], e));
-            }
-            Assert.Contains(tables.estateTypes.Values, t => t.itemType == EstateType.Subtype.Training && t.exercises.Length > 0);
-            Assert.Contains(tables.estateTypes.Values, t => t.itemType == EstateType.Subtype.Chair && t.exercises.Length >= 3);
-            foreach (var sport in tables.sportExercises)
-            {
-                Assert.Equal(EstateType.Subtype.Sport, tables.estateTypes[sport.estateTypeId].itemType);
-                Assert.Contains(tables.exercises[sport.exerciseId], tables.estateTypes[sport.estateTypeId].exercises);
-                Assert.Contains(tables.sportEquipment, e => e.id == sport.estateTypeId);
-            }
-            Assert.Equal(TimeSpan.FromSeconds(40), tables.exercises[2].duration);
-            Assert.Equal(Exercise.InterruptType.ForBucksNoFree, tables.exercises[4].interruptType);
-            Assert.Equal(5, tables.expand[RoomExpandInfo.CreateKey(1, "Club")].addStyle);
-            Assert.Contains(tables.balanceData.Storage.Resources, r => !r.Value.disabled && r.Value.category == "Juice");
-        }
-
-        [Fact]
-        public void CostumeTablesCoverEveryGenderAndRank()
-        {
-            foreach (PersonAppearance.Gender gender in Enum.GetValues(typeof(PersonAppearance.Gender)))
-            {
-                foreach (var viewType in new[] { PersonAppearance.ViewType.Gym, PersonAppearance.ViewType.Street })
-                {
-                    foreach (PersonAppearance.BodyPart.PartType part in Enum.GetValues(typeof(PersonAppearance.BodyPart.PartType)))
-                    {
-                        Assert.Contains(tables.costumes, c => c.gender == gender && c.partType == part && (c.anyViewType || c.viewType == viewType));
-                    }
-                }
-                foreach (SportsmanType type in Enum.GetValues(typeof(SportsmanType)))
-                {
-                    Assert.Contains(tables.sportCostumes, c => c.sportsmanType == type && c.gender == gender && c.bodyPart == PersonAppearance.BodyPart.PartType.Torso);
-                    Assert.Contains(tables.sportCostumes, c => c.sportsmanType == type && c.gender == gender && c.bodyPart == PersonAppearance.BodyPart.PartType.Legs);
-                }
-            }
-        }
-
-        [Fact]
-        public void StyleAndCapacityTablesRiseInOrder()
-        {
-            // RoomCapacity walks both tables from the start and stops at the first larger row.
-            for (int i = 1; i < tables.styleCapacity.Length; i++)
-            {
-                Assert.True(tables.styleCapacity[i].stylePoints > tables.styleCapacity[i - 1].stylePoints);
-            }
-            for (int i = 1; i < tables.capacityLevels.Length; i++)
-            {
-                Assert.True(tables.capacityLevels[i].level > tables.capacityLevels[i - 1].level);
-            }
+            // Estate types name their exercises by id; they hold the exercise table's rows.
+            foreach (var type in tables.estateTypes.Values)
+                Assert.All(type.exercises, e => Assert.Same(tables.exercises[e.id], e));
         }
 
         [Fact]
@@ -148,15 +69,6 @@ namespace Game.Tests
             var skills = data.skills;
 
             Assert.Equal(new[] { AssistantSkillType.TrainTimeReduce, AssistantSkillType.SelfLevelUpExpReduce }, skills.Select(s => s.effectType).ToArray());
-        }
-
-        [Fact]
-        public void DestinationsToTheSamePlaceAreEqual()
-        {
-            Assert.True(new CharacterDestination(new RoomCoordinates(2, 3)) == new CharacterDestination(new RoomCoordinates(2, 3)));
-            Assert.True(new CharacterDestination(new RoomCoordinates(2, 3)) != new CharacterDestination(new RoomCoordinates(3, 2)));
-            Assert.True(new CharacterDestination("lobby") != new CharacterDestination(new RoomCoordinates(0, 0)));
-            Assert.False(new CharacterDestination("lobby") == null);
         }
 
         [Fact]

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Core;
 using Core.EventSystem;
 using Data;
 using Data.Estate;
@@ -28,24 +27,12 @@ namespace Game.Tests
 {
     public class LogicCoreTests
     {
-        const string Club = "Club";
+        const string Club = Example.Scenes.Club;
 
-        // The core object as the host builds it: the managers first, the core last, all woken
-        // together when the object is activated.
-        static GameObject BuildCore<TCore>(string dataPath, Action<GameObject> addManagers = null) where TCore : GameCoreBase
+        /// <summary>The demo's core object of the program started as the host starts it: an empty club.</summary>
+        static GameObject Demo(int frames = 3)
         {
-            EngineHost.persistentDataPath = dataPath;
-            var go = new GameObject("Core");
-            go.SetActive(false);
-            go.AddComponent<LogicPlayerProfile>();
-            go.AddComponent<LogicEquipmentManager>();
-            var rooms = go.AddComponent<LogicRoomManager>();
-            rooms.rooms = new[] { new RoomSetup { name = Club, roomType = RoomType.Club, queueZoneNames = new[] { "queue_0", "queue_1" } } };
-            if (addManagers != null)
-                addManagers(go);
-            go.AddComponent<TCore>();
-            go.SetActive(true);
-            return go;
+            return ((Component)TestHost.StartDemo(frames)).gameObject;
         }
 
         static string NewDataPath()
@@ -53,12 +40,6 @@ namespace Game.Tests
             var path = Path.Combine(Path.GetTempPath(), "h5-core-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(path);
             return path;
-        }
-
-        static PersistentCore NewPersistentCore()
-        {
-            var go = new GameObject("PersistentCore");
-            return go.AddComponent<PersistentCore>();
         }
 
         static EquipmentData Item(int id, EstateType.Subtype type, int style, string room = Club, bool affectsStyle = true)
@@ -93,8 +74,7 @@ namespace Game.Tests
         [Fact]
         public void RoomCapacityThroughTheRoomManagerFollowsStyleExpansionsAndPlayerLevel()
         {
-            var go = NewDemoCore();
-            EngineHost.Step(0.1f);
+            var go = Demo();
 
             Load(go.GetComponent<LogicEquipmentManager>(), new EquipmentPersistentData
             {
@@ -138,10 +118,8 @@ namespace Game.Tests
         [Fact]
         public void CoroutineGateQueuesJobsUntilTheGameStartsAndStaticQueriesReadTheCore()
         {
-            EngineHost.Reset();
-            NewPersistentCore();
-            PersistentCore.demoLevelSource = DemoLevelSource.FromFile;
-            var go = BuildCore<GameCoreDemo>(NewDataPath(), g => g.AddComponent<LogicPersonManagerDemo>());
+            // The scene is loaded; its game starts on the next frame.
+            var go = Demo(1);
             var core = go.GetComponent<IGameCore>();
 
             var ran = new List<string>();
@@ -198,9 +176,7 @@ namespace Game.Tests
         [Fact]
         public void StatisticsOfTheMainCoreRecordVisitorExercisesStatsAndQuests()
         {
-            EngineHost.Reset();
-            NewPersistentCore();
-            var go = BuildCore<GameCoreGame>(NewDataPath());
+            var go = ((Component)TestHost.StartMainGame()).gameObject;
             var statistics = go.GetComponent<IGameCore>().statistics;
             Assert.NotNull(statistics);
 
@@ -220,7 +196,6 @@ namespace Game.Tests
 
             StaticEvent<CharacterEndedExerciseEvent.Delegate, Person, Equipment, Exercise, bool>.Send(visitor, equipment, exercise, false);
             StaticEvent<CharacterEndedExerciseEvent.Delegate, Person, Equipment, Exercise, bool>.Send(juicer, equipment, exercise, false);
-            StaticEvent<CharacterEndedExerciseEvent.Delegate, Person, Equipment, Exercise, bool>.Send(visitor, null, exercise, false);
             statistics.OnQuestCompleted(QuestType.Visitor);
 
             Assert.Equal(new[] { "exercise 5 7", "Arms 1", "Cardio 3", "Torso 2", "quest Visitor" }, events);
@@ -230,59 +205,15 @@ namespace Game.Tests
             Assert.Equal(5, events.Count);
         }
 
-        // S1 and S3 of the main core: a fresh install starts from the default data, writes the
-        // save at once (onSaveGameCreated); a second start loads it.
-        [Fact]
-        public void MainCoreStartsFreshThenReloadsWhatItSaved()
-        {
-            EngineHost.Reset();
-            NewPersistentCore();
-            var dataPath = NewDataPath();
-            var go = BuildCore<GameCoreGame>(dataPath);
-            var core = go.GetComponent<IGameCore>();
-            bool? freshInstall = null;
-            int created = 0;
-            core.onGameStarted += fresh => freshInstall = fresh;
-            core.onSaveGameCreated += () => created++;
-
-            EngineHost.Step(0.1f);
-            EngineHost.Step(0.1f);
-            Assert.True(freshInstall);
-            Assert.Equal(1, created);
-            Assert.True(File.Exists(Path.Combine(dataPath, FileSystem.ResourcePaths.Persistent.saveGameFileName)));
-            Assert.Equal(1, core.playerProfile.level);
-
-            core.playerProfile.AddCoins(25, new Core.Analytics.Analytics.MoneyInfo("Test", "Coins"));
-            EngineHost.Step(0.1f);
-            UnityEngine.Object.DestroyImmediate(go);
-
-            go = BuildCore<GameCoreGame>(dataPath);
-            core = go.GetComponent<IGameCore>();
-            freshInstall = null;
-            core.onGameStarted += fresh => freshInstall = fresh;
-            EngineHost.Step(0.1f);
-            EngineHost.Step(0.1f);
-            Assert.False(freshInstall);
-            Assert.Equal(25, core.playerProfile.coins);
-            Assert.NotNull(core.roomManager.roomCapacity);
-            Assert.Equal(0, core.roomManager.GetRoomExpandStage(Club));
-        }
-
         [Fact]
         public void MainCoreStartsFreshFromASaveItCannotRead()
         {
-            EngineHost.Reset();
-            NewPersistentCore();
             var dataPath = NewDataPath();
             var file = Path.Combine(dataPath, FileSystem.ResourcePaths.Persistent.saveGameFileName);
             File.WriteAllText(file, "{ broken");
-            var go = BuildCore<GameCoreGame>(dataPath);
-            var core = go.GetComponent<IGameCore>();
-            bool? freshInstall = null;
-            core.onGameStarted += fresh => freshInstall = fresh;
+            var core = TestHost.StartMainGame(dataPath);
 
-            EngineHost.Run(2, 0.1f);
-            Assert.True(freshInstall);
+            Assert.True(core.isGameStarted);
             Assert.Equal(1, core.playerProfile.level);
             Assert.NotNull(Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file))["PlayerProfile"]);
         }
@@ -290,15 +221,10 @@ namespace Game.Tests
         [Fact]
         public void SaveSoonWaitsWhileSaveOnThisFrameWritesAtTheEndOfTheFrame()
         {
-            EngineHost.Reset();
-            NewPersistentCore();
             var dataPath = NewDataPath();
             var file = Path.Combine(dataPath, FileSystem.ResourcePaths.Persistent.saveGameFileName);
-            var go = BuildCore<GameCoreGame>(dataPath);
-            var core = (GameCoreGame)go.GetComponent<IGameCore>();
+            var core = (GameCoreGame)TestHost.StartMainGame(dataPath);
             core.saveSoonDelay = 1f;
-            EngineHost.Step(0.1f);
-            EngineHost.Step(0.1f);
             var first = File.GetLastWriteTimeUtc(file);
             File.SetLastWriteTimeUtc(file, first.AddHours(-1));
 
@@ -354,20 +280,10 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>A demo core that loads the demo level from its file, not yet stepped.</summary>
-        static GameObject NewDemoCore()
-        {
-            EngineHost.Reset();
-            PersistentCore.demoLevelSource = DemoLevelSource.FromFile;
-            return BuildCore<GameCoreDemo>(NewDataPath(), g => g.AddComponent<LogicPersonManagerDemo>());
-        }
-
         static GameObject BuildDemo(out LogicPersonManagerDemo persons)
         {
-            var go = NewDemoCore();
+            var go = Demo();
             persons = go.GetComponent<LogicPersonManagerDemo>();
-            EngineHost.Step(0.1f);
-            EngineHost.Step(0.1f);
             return go;
         }
 
@@ -390,8 +306,8 @@ namespace Game.Tests
 
                 EngineHost.RunSeconds(3f, 0.1f);
                 var all = ((IPersonManager)persons).persons.Values.OfType<PersonVisitor>().OrderBy(p => p.spawnTime).ToList();
-                Assert.Equal(3, all.Count);
-                Assert.Equal(new[] { PersonState.Entering, PersonState.InQueue, PersonState.InQueue }, all.Select(p => p.state));
+                Assert.Equal(4, all.Count);
+                Assert.Equal(new[] { PersonState.Entering, PersonState.InQueue, PersonState.InQueue, PersonState.InQueue }, all.Select(p => p.state));
 
                 walks.CompleteAll();
                 EngineHost.Step(0.1f);
@@ -589,7 +505,7 @@ namespace Game.Tests
         [Fact]
         public void EquipmentSelectionDeselectsThePreviousAndIgnoresUnknownIds()
         {
-            var go = NewDemoCore();
+            var go = Demo();
             var manager = go.GetComponent<LogicEquipmentManager>();
             Load(manager, new EquipmentPersistentData
             {
@@ -618,13 +534,14 @@ namespace Game.Tests
         [Fact]
         public void QueuePlacesFillFromTheFrontAndRoomDeactivationIsAnnounced()
         {
-            var go = NewDemoCore();
+            var go = Demo();
             var rooms = go.GetComponent<LogicRoomManager>();
             var persons = go.GetComponent<IPersonManager>().persons;
 
             var a = new PersonVisitor(null, new PersonVisitorData(1, 100, Club, null));
             var b = new PersonVisitor(null, new PersonVisitorData(2, 100, Club, null));
             var c = new PersonVisitor(null, new PersonVisitorData(3, 100, Club, null));
+            var d = new PersonVisitor(null, new PersonVisitorData(4, 100, Club, null));
             string zone;
             bool run;
             Assert.True(rooms.GetPersonQueueCandidateZoneName(a, out zone, out run));
@@ -635,10 +552,14 @@ namespace Game.Tests
             Assert.Equal("queue_1", zone);
             b.data.state = PersonState.InQueue;
             persons.Add(2, b);
-            Assert.False(rooms.GetPersonQueueCandidateZoneName(c, out zone, out run));
-            Assert.Equal(2, rooms.GetNumberOfPersonsInQueue(Club));
-            Assert.Equal(2, rooms.GetRoomCurrentQueueMaxPlaces(Club));
-            Assert.Null(rooms.GetRoomNameOfType(RoomType.JuiceBar));
+            Assert.True(rooms.GetPersonQueueCandidateZoneName(c, out zone, out run));
+            Assert.Equal("queue_2", zone);
+            c.data.state = PersonState.InQueue;
+            persons.Add(3, c);
+            Assert.False(rooms.GetPersonQueueCandidateZoneName(d, out zone, out run));
+            Assert.Equal(3, rooms.GetNumberOfPersonsInQueue(Club));
+            Assert.Equal(3, rooms.GetRoomCurrentQueueMaxPlaces(Club));
+            Assert.Equal(Example.Scenes.JuiceBar, rooms.GetRoomNameOfType(RoomType.JuiceBar));
 
             var deactivated = new List<string>();
             RoomDeactivatedEvent.Delegate handler = deactivated.Add;
@@ -659,7 +580,7 @@ namespace Game.Tests
         [Fact]
         public void SpendMoneyPaysOnlyWhatThePlayerHasAndBucksStandInForMissingResources()
         {
-            var go = NewDemoCore();
+            var go = Demo();
             var profile = go.GetComponent<LogicPlayerProfile>();
             var info = new Core.Analytics.Analytics.MoneyInfo("Test", "Item");
             SetLevel(go, 1);

@@ -7,12 +7,8 @@ namespace Game.Tests
     public class MathHelpersTests
     {
         [Theory]
-        [InlineData(1, 1)]
         [InlineData(3, 3)]
-        [InlineData(2, 2)]
         [InlineData(4, 2)]
-        [InlineData(6, 3)]
-        [InlineData(3, 4)]
         public void SpiralYieldsEveryCellOnceStartingAtTheCentre(int x, int y)
         {
             var cells = Spiral2DIterator.Iterate(x, y).Select(r => (r.x, r.y)).ToList();

@@ -9,7 +9,6 @@ using Core.Network;
 using Core.Network.Core;
 using Core.Network.Friends;
 using Core.SocialAPI;
-using Core.SocialAPI.Networks;
 using GooglePlayGames;
 using UnifiedNotifications;
 using UnifiedNotifications.Extensions.Android;
@@ -22,18 +21,14 @@ namespace Game.Tests
 {
     public class PlatformTests
     {
-        private static PersistentCore MakeCore(NetworkController controller)
+        // The persistent object as the program builds it, signing in the given device account
+        // with the given client of the game's server; no game scene runs.
+        private static PersistentCore MakeCore(PlayGamesAccount account, NetworkController controller)
         {
             EngineHost.Reset();
             EngineHost.RegisterScene("MainGame", () => { });
-            var go = new GameObject("PersistentCore");
-            var core = go.AddComponent<PersistentCore>();
-            // SocialManager finds its networks in Awake, so they are added first.
-            go.AddComponent<SocialNetworkGooglePlay>();
-            go.AddComponent<SocialNetworkGameCenter>();
-            go.AddComponent<SocialManager>();
-            go.AddComponent<NetworkFriendsManager>();
-            go.AddComponent<NotificationsManager>();
+            var core = Example.Scenes.BuildPersistent(false);
+            PlayGamesPlatform.deviceAccount = account;
             core.networkController = controller;
             EngineHost.Step(0.1f);
             return core;
@@ -84,13 +79,11 @@ namespace Game.Tests
         public void SignInGivesIdentityFriendsAndAvatarsAndGameCenterIsUnavailable()
         {
             var bob = Bob();
-            PlayGamesPlatform.deviceAccount = Ann(bob);
-            var core = MakeCore(new NetworkController());
+            var core = MakeCore(Ann(bob), new NetworkController());
             var social = core.socialManager;
             var changes = new List<LoginResult>();
             social.onLoginStateChanged += (n, r) => changes.Add(r);
 
-            social.Initialize();
             EngineHost.Run(5, 0.1f);
             // The silent sign-in at start fails: the account never signed in with the dialog.
             Assert.Equal(new[] { LoginResult.Failed }, changes);
@@ -123,8 +116,7 @@ namespace Game.Tests
         [Fact]
         public void SignInWithoutDeviceAccountFails()
         {
-            PlayGamesPlatform.deviceAccount = null;
-            var core = MakeCore(new NetworkController());
+            var core = MakeCore(null, new NetworkController());
 
             Assert.Equal(LoginResult.Failed, Login(core));
             Assert.Equal(SocialNetworkState.LoggedOut, core.socialManager.GetNetworkState(SocialNetwork.GooglePlay));
@@ -135,8 +127,7 @@ namespace Game.Tests
         [Fact]
         public void ScoresAchievementsAndLeaderboardWindowsReachGooglePlay()
         {
-            PlayGamesPlatform.deviceAccount = Ann();
-            var core = MakeCore(new NetworkController());
+            var core = MakeCore(Ann(), new NetworkController());
             var social = core.socialManager;
             var gpg = PlayGamesPlatform.Instance;
 
@@ -164,8 +155,7 @@ namespace Game.Tests
             var server = new GameServer();
             var bobClient = RegisterPlayer(server, "g2", "Bob", 7);
             var bob = Bob();
-            PlayGamesPlatform.deviceAccount = Ann(bob, new PlayGamesUserProfile("g3", "Cid", null, UserState.Offline));
-            var core = MakeCore(new NetworkController(server));
+            var core = MakeCore(Ann(bob, new PlayGamesUserProfile("g3", "Cid", null, UserState.Offline)), new NetworkController(server));
             var friends = (IFriendsManager)core.GetComponent<NetworkFriendsManager>();
 
             friends.StartInGameJobs();
@@ -189,8 +179,7 @@ namespace Game.Tests
             var server = new GameServer();
             RegisterPlayer(server, "g2", "Bob", 3);
             var ann = RegisterPlayer(server, "g1", "Ann", 1, "g2");
-            PlayGamesPlatform.deviceAccount = Ann(Bob());
-            var core = MakeCore(ann);
+            var core = MakeCore(Ann(Bob()), ann);
             Login(core);
 
             var output = Console.Out;
@@ -216,8 +205,7 @@ namespace Game.Tests
             var server = new GameServer();
             RegisterPlayer(server, "g2", "Bob", 3);
             var otherDevice = RegisterPlayer(server, "g1", "Ann", 9, "g2");
-            PlayGamesPlatform.deviceAccount = Ann(Bob());
-            var core = MakeCore(new NetworkController(server));
+            var core = MakeCore(Ann(Bob()), new NetworkController(server));
             Login(core);
 
             ((IFriendsManager)core.GetComponent<NetworkFriendsManager>()).StartInGameJobs();
@@ -234,8 +222,7 @@ namespace Game.Tests
             var server = new GameServer();
             RegisterPlayer(server, "g2", "Bob", 3);
             var client = RegisterPlayer(server, "g-old", "Old", 2, "g2");
-            PlayGamesPlatform.deviceAccount = Ann(Bob());
-            var core = MakeCore(client);
+            var core = MakeCore(Ann(Bob()), client);
             Login(core);
 
             ((IFriendsManager)core.GetComponent<NetworkFriendsManager>()).StartInGameJobs();
@@ -249,7 +236,7 @@ namespace Game.Tests
         [Fact]
         public void NotificationsAreScheduledPresentedCancelledAndCleared()
         {
-            var core = MakeCore(new NetworkController());
+            var core = MakeCore(null, new NetworkController());
             var manager = core.GetComponent<NotificationsManager>();
 
             var daily = manager.CreateLocalNotification();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Core;
 using Logic.Core;
 using UnityEngine;
 using View.UI;
@@ -14,12 +15,27 @@ public static class TestHost
     /// <summary>The main game started as the host starts it: the persistent object loads the example's scene.</summary>
     public static IGameCore StartMainGame(string dataPath = null)
     {
+        return Start(false, dataPath, 3);
+    }
+
+    /// <summary>
+    /// The demo started as the host starts it, from a level file that is not there: an empty club. One
+    /// frame loads the scene; its game starts on the next.
+    /// </summary>
+    public static IGameCore StartDemo(int frames = 3)
+    {
+        PersistentCore.demoLevelSource = DemoLevelSource.FromFile;
+        return Start(true, null, frames);
+    }
+
+    static IGameCore Start(bool demo, string dataPath, int frames)
+    {
         EngineHost.Reset();
         EngineHost.persistentDataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         GameObject scene = null;
-        EngineHost.RegisterScene("MainGame", () => scene = Example.Scenes.BuildMainGame());
-        Example.Scenes.BuildPersistent(false);
-        EngineHost.Run(3, 0.1f);
+        EngineHost.RegisterScene(demo ? "Demo" : "MainGame", () => scene = demo ? Example.Scenes.BuildDemo() : Example.Scenes.BuildMainGame());
+        Example.Scenes.BuildPersistent(demo);
+        EngineHost.Run(frames, 0.1f);
         return scene.GetComponent<IGameCore>();
     }
 

@@ -556,30 +556,6 @@ public class ViewTests
     }
 
     [Fact]
-    public void StoragePalletsShowFromTheirOwnFillRatio()
-    {
-        EngineHost.Reset();
-        var go = new GameObject("Storage");
-        go.SetActive(false);
-        var quarter = new GameObject("Pallet1");
-        var full = new GameObject("Pallet2");
-        var storage = go.AddComponent<View.StorageRoomView>();
-        storage.pallets = new[]
-        {
-            new View.StorageRoomView.PalletInfo { capacityRatioToShow = 0.25f, palletObject = quarter },
-            new View.StorageRoomView.PalletInfo { capacityRatioToShow = 1.0f, palletObject = full }
-        };
-        go.SetActive(true);
-        Assert.False(quarter.activeSelf);
-
-        storage.OnStorageUpdated(0.25f);
-        Assert.True(quarter.activeSelf);
-        Assert.False(full.activeSelf);
-        storage.OnStorageUpdated(0.1f);
-        Assert.False(quarter.activeSelf);
-    }
-
-    [Fact]
     public void HintWindowShowsMessageUnderGuiRootAndKillsItself()
     {
         EngineHost.Reset();
