@@ -38,7 +38,6 @@ namespace Core
         public global::View.UI.Windows.ConfirmWindow confirmWnd;
 
         private readonly Queue<ModalConfirmMessage> modalMessages = new Queue<ModalConfirmMessage>();
-        private global::View.UI.Windows.WindowsManager windows;
 
         public global::Core.Analytics.Analytics analytics { get; private set; }
 
@@ -70,8 +69,8 @@ namespace Core
             instance = this;
             DontDestroyOnLoad(gameObject);
             analytics = new global::Core.Analytics.Analytics();
-            windows = new global::View.UI.Windows.WindowsManager(null);
-            windows.Register(confirmWnd, global::View.UI.Windows.Type.Confirm);
+            // The confirm window shows and hides through a window manager of its own.
+            new global::View.UI.Windows.WindowsManager(null).Register(confirmWnd, global::View.UI.Windows.Type.Confirm);
         }
 
         private void Start()
