@@ -248,8 +248,8 @@ namespace Game.Tests
             Assert.True(File.Exists(file));
         }
 
-        // The presentation's part of a walk, done by the test: every move request is kept until
-        // the test completes it.
+        // Every move request is kept, and the test completes it when it chooses, ahead of the
+        // scene's actor walking there.
         class Walks : IDisposable
         {
             public readonly List<(Person person, CharacterDestination destination, Action<int, bool> onComplete)> pending = new List<(Person, CharacterDestination, Action<int, bool>)>();
