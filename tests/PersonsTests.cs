@@ -250,6 +250,8 @@ namespace Game.Tests
         [Fact]
         public void IdleVisitorGreetsThenStrolls()
         {
+            // A fixed seed: a random stroll may end on the cell the visitor stands on.
+            UnityEngine.Random.InitState(1);
             var core = StartMainGame();
             var settings = ((LogicPersonManagerGame)core.personManager).idleSettings;
             settings.timeIdleUnselectedToDoSomething = settings.timeIdleUnselectedToDoNextAction = 0f;
