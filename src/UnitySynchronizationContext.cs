@@ -51,16 +51,15 @@ public class UnitySynchronizationContext : SynchronizationContext
     }
 
     /// <summary>
-    /// Handlers fire once; the subscription list is cleared after calling them.
+    /// Handlers fire once; the subscription list is taken and cleared before calling them.
     /// </summary>
     public void Activate()
     {
-        var activated = _activated;
+        var activated = Interlocked.Exchange(ref _activated, null);
         if (activated != null)
         {
             activated(this, EventArgs.Empty);
         }
-        _activated = null;
     }
 
     /// <summary>

@@ -136,14 +136,15 @@ namespace Game.Tests
             Frames(3f);
             data.workData.rewardCoins = 30;
             OpenDetails(data.id);
+            Frames(0.1f);
             Click(details, "collectWorkRewardButton");
+            // The hidden HUD panel leaves the coach's portrait in the details window.
+            Assert.Equal(1, details.genericView.GetTransform("portraitHolder").childCount);
             Assert.Equal(30, core.playerProfile.coins);
             Assert.Equal(AssistantState.Idle, data.assistantState);
             Assert.Null(data.workData);
             var clients = core.personManager.persons.Values.OfType<PersonAssistantClient>().Select(c => c.id).ToList();
-            Console.Error.WriteLine("DBG before " + string.Join(",", core.personManager.persons.Values.Select(p => p.id + ":" + p.GetType().Name + ":" + p.state)));
             Frames(3f);
-            Console.Error.WriteLine("DBG after " + string.Join(",", core.personManager.persons.Values.Select(p => p.id + ":" + p.GetType().Name + ":" + p.state)));
             Assert.All(core.personManager.persons.Values.OfType<PersonAssistantClient>(), c => Assert.Contains(c.id, clients));
 
             data.experience = Assistants(core).GetLevelUpExp(data.id);

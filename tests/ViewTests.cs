@@ -347,6 +347,10 @@ public class ViewTests
         var coords = new List<RoomCoordinates>();
         actor.onCharacterActorPositionUpdated += (id, c, heading) => coords.Add(c);
         Assert.Same(room.transform, go.transform.parent);
+        // The body parts sit at the actor, not at the world's origin.
+        var parts = go.GetComponentsInChildren<SkinnedMeshRenderer>(true);
+        Assert.NotEmpty(parts);
+        Assert.All(parts, p => Assert.Equal(go.transform.position, p.transform.position));
 
         bool? arrived = null;
         Vector3 target = room.transform.TransformPoint(new Vector3(3.0f, 0.0f, 4.0f));

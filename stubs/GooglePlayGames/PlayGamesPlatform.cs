@@ -15,7 +15,7 @@ namespace GooglePlayGames
 
         private readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
 
-        public readonly PlayGamesClientConfiguration configuration;
+        public PlayGamesClientConfiguration configuration { get; private set; }
         public readonly List<PlayGamesScore> reportedScores = new List<PlayGamesScore>();
         public readonly Dictionary<string, double> achievementProgress = new Dictionary<string, double>();
         public readonly List<string> shownScreens = new List<string>();
@@ -51,12 +51,14 @@ namespace GooglePlayGames
         }
 
         /// <summary>
-        /// Creates the instance with this configuration; an instance that exists already is kept.
+        /// Creates the instance with this configuration, or gives it to the instance that exists.
         /// </summary>
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
             if (instance == null)
                 instance = new PlayGamesPlatform(configuration);
+            else
+                instance.configuration = configuration;
         }
 
         /// <summary>
@@ -105,9 +107,12 @@ namespace GooglePlayGames
             callback(true);
         }
 
+        /// <summary>
+        /// The signed-in account's email, only when the configuration asked for it.
+        /// </summary>
         public string GetUserEmail()
         {
-            return user.authenticated ? user.account.email : null;
+            return user.authenticated && configuration.requestEmail ? user.account.email : null;
         }
 
         public string GetUserId()

@@ -240,16 +240,13 @@ namespace Logic.Core
 
         void IGameCore.StopCoroutine(IEnumerator coroutine)
         {
-            // Before start, stopping only drops the job from the queue; an already started
-            // coroutine is stopped only after start.
+            // A job still queued is dropped from the queue, also when the game counts as started
+            // before the queue runs; an already started coroutine is stopped only after start.
             if (isGameStarted)
             {
                 StopCoroutine(coroutine);
             }
-            else
-            {
-                pendingJobs.Remove(coroutine);
-            }
+            pendingJobs.Remove(coroutine);
         }
 
         void IGameCore.DelayedInvoke(Action action)

@@ -75,6 +75,7 @@ namespace Presentation.Facades
 
             logic.onQuestsUpdated += ScheduleUpdateQuestView;
             logic.onRoomSizeUpdated += OnRoomUpdated;
+            logic.OnExerciseFinish += OnExerciseFinish;
         }
 
         [BindBridgeUnsubscribe]
@@ -88,8 +89,15 @@ namespace Presentation.Facades
 
             logic.onQuestsUpdated -= ScheduleUpdateQuestView;
             logic.onRoomSizeUpdated -= OnRoomUpdated;
+            logic.OnExerciseFinish -= OnExerciseFinish;
 
             logic = null;
+        }
+
+        private void OnExerciseFinish()
+        {
+            UpdateBoardPlanks();
+            UpdateOverheadUI();
         }
 
         private void OnCharacterBirthEvent(Person person, bool restored, Data.Room.CharacterDestination arg3)
@@ -181,12 +189,6 @@ namespace Presentation.Facades
             UpdateOverheadUI();
 
             UpdateBoardPlanks();
-
-            logic.OnExerciseFinish += delegate
-            {
-                UpdateBoardPlanks();
-                UpdateOverheadUI();
-            };
 
             logic.SetAutoFinishCooldownCondition(() => gui.sportLaneQuest.isVisible);
         }

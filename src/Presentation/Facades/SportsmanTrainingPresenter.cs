@@ -248,6 +248,7 @@ namespace Presentation.Facades
 
     private void OnEquipmentDeselected(int id)
     {
+      selectedEquipment = null;
       // Deselection while the view is already hidden needs no Hide call.
       if (!view.isActiveAndEnabled)
 

@@ -1,14 +1,24 @@
-// Stands in for the Google Play Games plugin for Unity: the client configuration; the game builds
-// the default one and sets no option.
+// Stands in for the Google Play Games plugin for Unity: the client configuration; the only option
+// the game sets is asking for the player's email.
 namespace GooglePlayGames.BasicApi
 {
     public class PlayGamesClientConfiguration
     {
+        public bool requestEmail { get; private set; }
+
         public class Builder
         {
+            private bool requestEmail;
+
+            public Builder RequestEmail()
+            {
+                requestEmail = true;
+                return this;
+            }
+
             public PlayGamesClientConfiguration Build()
             {
-                return new PlayGamesClientConfiguration();
+                return new PlayGamesClientConfiguration { requestEmail = requestEmail };
             }
         }
     }

@@ -216,7 +216,7 @@ namespace Core.SocialAPI.Networks
         {
             yield return null;
 
-            var conf = new PlayGamesClientConfiguration.Builder().Build();
+            var conf = new PlayGamesClientConfiguration.Builder().RequestEmail().Build();
             PlayGamesPlatform.InitializeInstance(conf);
 
             // Activate the Google Play Games platform.

@@ -262,13 +262,12 @@ namespace Logic.Assistants.Facade
                 if (assistantData.workData != work) yield break;
                 var gender = (PersonAppearance.Gender) Random.Range(0, 2);
                 int clientId = personManager.CreateAssistantClient(gender, gameCore.personManager.GenerateRandomName(gender),assistantData.name);
-                // The pending count drops only for a valid spawn, but the callback receives the id
-                // even when it is InvalidId.
-                if (clientId != PersonData.InvalidId && clientsWaitForSpawn.ContainsKey(assistantData.id))
+                // The pending count drops for every attempt; only a valid id reaches the callback.
+                if (clientsWaitForSpawn.ContainsKey(assistantData.id))
                 {
                     clientsWaitForSpawn[assistantData.id] -= 1;
                 }
-                createClientCallback(clientId);
+                if (clientId != PersonData.InvalidId) createClientCallback(clientId);
             }
         }
 

@@ -42,9 +42,11 @@ namespace View.UI.Base
 			base.Awake();
 
 			// An Image is needed to receive pointer events; without one on the item or its
-			// children, this throws.
-			var img = GetComponent<Image>() ?? GetComponentInChildren<Image>();
-			var trigger = img.GetComponent<EventTrigger>() ?? img.gameObject.AddComponent<EventTrigger>();
+			// children, this throws. Unity's == null, not ??, recognises a missing component.
+			var img = GetComponent<Image>();
+			if (img == null) img = GetComponentInChildren<Image>();
+			var trigger = img.GetComponent<EventTrigger>();
+			if (trigger == null) trigger = img.gameObject.AddComponent<EventTrigger>();
 			
 			trigger.triggers.Add(GenerateEntry(EventTriggerType.PointerDown, OnPointerDown));
 			trigger.triggers.Add(GenerateEntry(EventTriggerType.PointerUp, OnPointerUp));

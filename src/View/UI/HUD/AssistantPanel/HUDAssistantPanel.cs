@@ -38,9 +38,8 @@ namespace View.UI.HUD.AssistantPanel
 			workoutIdleObjectivesList = UIViewSubListFactory<AssistantDetailsObjectiveList, AssistantDetailsObjectiveItem>.CreateUiList(genericView.GetTransform("workcoutIdleObjectivesListRoot"), assistantPanelObjectivePrefab);
             gameObject.SetActive(false);
 
-            // Redraws on every assistant state change from anywhere, including assistants other
-            // than the selected one and while the panel is hidden.
-            Core.EventSystem.StaticEvent<Logic.Persons.Events.AssistantChangeStateEvent.Delegate, Data.Person.PersonAssistantData>.Event += UpdateView;
+            // Redraws when the selected assistant's state changes while the panel shows.
+            Core.EventSystem.StaticEvent<Logic.Persons.Events.AssistantChangeStateEvent.Delegate, Data.Person.PersonAssistantData>.Event += OnAssistantChangeState;
 
             portraitHolder = genericView.GetTransform("portraitHolder");
         }
@@ -49,7 +48,7 @@ namespace View.UI.HUD.AssistantPanel
         {
             // Static events outlive the panel, so this handler has to be removed here to avoid
             // calls on a destroyed object.
-            Core.EventSystem.StaticEvent<Logic.Persons.Events.AssistantChangeStateEvent.Delegate, Data.Person.PersonAssistantData>.Event -= UpdateView;
+            Core.EventSystem.StaticEvent<Logic.Persons.Events.AssistantChangeStateEvent.Delegate, Data.Person.PersonAssistantData>.Event -= OnAssistantChangeState;
 
             if (characterInteractionProvider != null)
             {
@@ -111,6 +110,12 @@ namespace View.UI.HUD.AssistantPanel
                 portraitObject.SetActive(false);
         }
         
+        private void OnAssistantChangeState(Data.Person.PersonAssistantData assistantInfo)
+        {
+            if (assistantInfo.id == selectedPersonId && gameObject.activeSelf)
+                UpdateView(assistantInfo);
+        }
+
         private void UpdateView(Data.Person.PersonAssistantData assistantInfo)
         {
             genericView.SetText("assistantName", assistantInfo.name);
