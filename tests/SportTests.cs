@@ -199,8 +199,8 @@ namespace Game.Tests
                 Assert.Equal(0, profile.storage.GetResourcesCount(exercise.needResource));
                 Assert.Equal(PersonState.WorkoutPending, sportsman.state);
 
-                // An unbound lane board presenter is not told of the finished exercise, which frees
-                // the equipment.
+                // An unbound lane board presenter is not told of the finished exercise, so the
+                // exercise's end still frees the equipment.
                 GameObject.Find("Presentation").GetComponent<SportLaneQuestPresenter>().enabled = false;
                 RunUntil(() => sportsman.sportsmanType != exercise.trainFrom);
                 Assert.Equal(exercise.trainTo, sportsman.sportsmanType);
