@@ -31,7 +31,7 @@ public class UnityTaskScheduler : TaskScheduler
         // context.
         SynchronizationContext.SetSynchronizationContext(Context);
         Context.Activate();
-        ExecutedPendingTasks();
+        ExecutePendingTasks();
         Context.ExecutePendingContinuations();
     }
 
@@ -71,7 +71,7 @@ public class UnityTaskScheduler : TaskScheduler
         return TryExecuteTask(task);
     }
 
-    private void ExecutedPendingTasks()
+    private void ExecutePendingTasks()
     {
         Task task;
         while (true)
