@@ -113,9 +113,7 @@ namespace Logic.Core
 
                 if (types.ContainsKey(id))
                 {
-                    int count = instance.equipmentManager.GetEquipmentsCount(id, type);
-
-                    return count;
+                    return instance.equipmentManager.GetEquipmentsCount(id, type);
                 }
                 else
                     return 0;
@@ -137,12 +135,10 @@ namespace Logic.Core
         {
             if (instance != null)
             {
-                var c = instance.roomManager.roomCapacity;
-                var t = c.GetStyleLevel(
-                    c.GetTotalStylePoints(
+                var roomCapacity = instance.roomManager.roomCapacity;
+                return roomCapacity.GetStyleLevel(
+                    roomCapacity.GetTotalStylePoints(
                         instance.roomManager.GetRoomNameOfType(Data.Room.RoomType.Club)));
-
-                return t;
             }
 
             Debug.LogError("GameCore::GetRoomStyle called while not initialized");
@@ -165,15 +161,15 @@ namespace Logic.Core
         {
             if (instance != null)
             {
-                DailyBonusLogic b = instance.quests.dailyBonus;
+                DailyBonusLogic dailyBonus = instance.quests.dailyBonus;
                 // Returns 0 while the bonus is locked by level; once the user has accepted today's
                 // bonus, the next day is reported, e.g. currentDay 3 accepted gives 4.
-                if (b.IsAvailableByLevel())
+                if (dailyBonus.IsAvailableByLevel())
                 {
-                    if (b.accepedByUser)
-                        return b.currentDay + 1;
+                    if (dailyBonus.accepedByUser)
+                        return dailyBonus.currentDay + 1;
                     else
-                        return b.currentDay;
+                        return dailyBonus.currentDay;
                 }
                 else
                     return 0;
