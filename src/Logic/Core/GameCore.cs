@@ -317,7 +317,7 @@ namespace Logic.Core
             // Calls the base Start, which does nothing.
             base.Start();
 
-            Debug.LogFormat("App persistent data path is: '{0}'", new object[] { Application.persistentDataPath });
+            Debug.LogFormat("App persistent data path is: '{0}'", Application.persistentDataPath);
 
             SaveGame.LoadResult loadResult = this.LoadSaveGame();
             // The game counts as started only when loading succeeded or was skipped; after Failed

@@ -63,7 +63,7 @@ namespace Logic.Core
         {
             base.Start();
 
-            Debug.LogFormat("App persistent data path is: '{0}'", new object[] { Application.persistentDataPath });
+            Debug.LogFormat("App persistent data path is: '{0}'", Application.persistentDataPath);
 
             SaveGame.LoadResult loadResult = this.saveGame.Load(false, true, null);
             switch (loadResult)
