@@ -11,7 +11,7 @@ namespace Logic.Rooms
 	/// Works out a room's style points, style level and visitor capacity from placed equipment,
 	/// expand levels and the style and capacity tables.
 	/// </summary>
-	public partial class RoomCapacity
+	public class RoomCapacity
 	{
 		private IGameCore gameCore;
 		private RoomsPersistentData persistentData;
