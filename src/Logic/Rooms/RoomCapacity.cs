@@ -36,7 +36,7 @@ namespace Logic.Rooms
 			{
 				if (data.Value.data.roomName == roomName && (data.Value.data.estateType.itemType == EstateType.Subtype.Decor || data.Value.data.estateType.itemType == EstateType.Subtype.Door) && data.Value.data.affectsStyle)
 				{
-					stylePoints = stylePoints + data.Value.data.estateType.style;
+					stylePoints += data.Value.data.estateType.style;
 				}
 			}
 			if (persistentData.roomsData.TryGetValue(roomName, out RoomData roomData))
@@ -49,7 +49,7 @@ namespace Logic.Rooms
 				// bonuses of levels 0, 1 and 2.
 				for (int i = 0; i < level; i++)
 				{
-					stylePoints = stylePoints + GetStyleAtExpandLevel(roomName, i);
+					stylePoints += GetStyleAtExpandLevel(roomName, i);
 				}
 			}
 			return stylePoints;
@@ -98,7 +98,7 @@ namespace Logic.Rooms
 				int stylePoints = 0;
 				for (int i = 0; i < roomData.expandLevel; i++)
 				{
-					stylePoints = stylePoints + GetStyleAtExpandLevel(roomName, i);
+					stylePoints += GetStyleAtExpandLevel(roomName, i);
 				}
 				return stylePoints;
 			}
@@ -115,8 +115,7 @@ namespace Logic.Rooms
 			// The expandLevel argument is ignored here; the total always uses the saved expand
 			// level.
 			int styleLevel = GetStyleLevel(GetTotalStylePoints(roomName, -1));
-			int max = GetMaxStylePointsForLevel(styleLevel);
-			return max;
+			return GetMaxStylePointsForLevel(styleLevel);
 		}
 
 		/// <summary>
@@ -173,12 +172,12 @@ namespace Logic.Rooms
 			{
 				return 0;
 			}
-			int f = overloadStylePoints >= 0 ? overloadStylePoints : GetTotalStylePoints(roomName, -1);
+			int stylePoints = overloadStylePoints >= 0 ? overloadStylePoints : GetTotalStylePoints(roomName, -1);
 			int result = 0;
-			StyleCapacity[] array = DataTables.instance.styleCapacity;
-			foreach (StyleCapacity styleCapacity in array) {
+			StyleCapacity[] capacities = DataTables.instance.styleCapacity;
+			foreach (StyleCapacity styleCapacity in capacities) {
 				result = styleCapacity.stylePoints;
-				if (f < styleCapacity.stylePoints) {
+				if (stylePoints < styleCapacity.stylePoints) {
 					break;
 				}
 			}
