@@ -63,8 +63,7 @@ namespace Logic.Serialization.Converters
 						{
 							if ((string)reader.Value == attrib.Alias)
 							{
-								object value = Enum.Parse(objectType, field.Name, false);
-								return value;
+								return Enum.Parse(objectType, field.Name, false);
 							}
 						}
 					}
