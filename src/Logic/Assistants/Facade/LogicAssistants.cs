@@ -84,7 +84,7 @@ namespace Logic.Assistants.Facade
                     PersonAssistantData data = assistant.data as PersonAssistantData;
                     if (data.workData != null)
                     {
-                        //Aseхperience
+                        //Experience
                         data.workData.rewardExperience += DataTables.instance.balanceData.Assistants.expRewardForClient;
                     
                         //Ravenue
