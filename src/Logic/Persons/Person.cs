@@ -600,13 +600,13 @@ namespace Logic.Persons {
                         data.exerciseTotalTime = data.workoutExercise != null ? (float)data.workoutExercise.duration.TotalSeconds : Math.Max(1.0f, ((float)(data.exerciseEndTime - DateTime.UtcNow).TotalSeconds));
                     }
 
-                    Equipment equip2;
+                    Equipment workoutEquipment;
                     // A running workout is resumed only if its end time, exercise and equipment
                     // all still exist. Otherwise it is ended with abort on both the equipment and
                     // the person, which returns the person to Idle without completion events.
-                    if (data.exerciseEndTime != DateTime.MinValue && data.workoutExercise != null && data.workoutEquipmentId != EquipmentData.InvalidId && personManager.gameCore.equipmentManager.equipment.TryGetValue(data.workoutEquipmentId, out equip2)) {
-                        SetTask(new TaskExercise(this, equip2));
-                        equip2.StartExercise(this, true);
+                    if (data.exerciseEndTime != DateTime.MinValue && data.workoutExercise != null && data.workoutEquipmentId != EquipmentData.InvalidId && personManager.gameCore.equipmentManager.equipment.TryGetValue(data.workoutEquipmentId, out workoutEquipment)) {
+                        SetTask(new TaskExercise(this, workoutEquipment));
+                        workoutEquipment.StartExercise(this, true);
                         StartExercise(true, null);
                     }
                     else {
