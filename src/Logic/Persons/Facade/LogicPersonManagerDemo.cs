@@ -97,10 +97,10 @@ namespace Logic.Persons.Facade
 
                 // Runs only after every person is rebuilt, so a person's OnLoaded can see the
                 // others.
-                foreach(var key in persons.Values)
+                foreach(var person in persons.Values)
                 {
-                    key.OnLoaded();
-                    if(key.data.state == PersonState.Sentenced)
+                    person.OnLoaded();
+                    if(person.data.state == PersonState.Sentenced)
                         cleanupSentenced = true;
                 }
             }

@@ -306,9 +306,9 @@ namespace Logic.Persons.Facade
                 }
 
                 // Runs after every person is built, so cross references between persons resolve.
-                foreach(var key in persons.Values)
+                foreach(var person in persons.Values)
                 {
-                    key.OnLoaded();
+                    person.OnLoaded();
                 }
 
                 // Called last, once all persons exist and have loaded.
@@ -378,7 +378,7 @@ namespace Logic.Persons.Facade
 
 		#region Action Events
 
-		private void OnRoomDeactivatedEvent(string obj)
+		private void OnRoomDeactivatedEvent(string roomName)
 		{
 			// We lost currently selected character in the room, so deselect it.
 			gameCore.personManager.DeselectCharacterIfSelectedRequest(gameCore.personManager.selectedCharacterId);
