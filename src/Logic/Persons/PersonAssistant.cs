@@ -69,8 +69,8 @@ namespace Logic.Persons {
             if (concreteSkill != null) {
                 // effectAmount is a percentage taken off the exercise duration. Example: 600
                 // seconds with 25 gives 600 - 150 = 450 seconds.
-                var durationReduction = TimeSpan.FromSeconds(exercise.duration.TotalSeconds - ((exercise.duration.TotalSeconds * concreteSkill.effectAmount) / 100d));
-                return base.TryToUseEquipment(equipment, exercise, durationReduction);
+                var reducedDuration = TimeSpan.FromSeconds(exercise.duration.TotalSeconds - ((exercise.duration.TotalSeconds * concreteSkill.effectAmount) / 100d));
+                return base.TryToUseEquipment(equipment, exercise, reducedDuration);
             }
 
             return base.TryToUseEquipment(equipment, exercise, customDuration);
