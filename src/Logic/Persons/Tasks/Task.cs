@@ -177,8 +177,7 @@ namespace Logic.Persons.Tasks
                     {
                         // When OnChildCanceled returns true this node restarts itself; when false,
                         // the cancel is passed up.
-                        bool cancleThis = this.OnChildCanceled();
-                        if (!cancleThis)
+                        if (!this.OnChildCanceled())
                         {
                             return UpdateResult.Canceled;
                         }

@@ -106,12 +106,10 @@ namespace Logic.Persons.Tasks
 			// or the end.
 			TimeSpan timeLeft = this.person.exerciseEndTime != DateTime.MaxValue.ToUniversalTime() ? this.person.exerciseEndTime - DateTime.UtcNow : TimeSpan.MaxValue;
 
-			var exercise = this.exercise;
-
 			// The ready-to-skip event fires at most once per task, when less than
 			// exerciseFreeSkipTime seconds remain.
 			if(!this.isReadyToSkipInvoked)
-			if (exercise.interruptType == Data.Exercise.InterruptType.ForBucks || exercise.interruptType == Data.Exercise.InterruptType.ForFree)
+			if (this.exercise.interruptType == Data.Exercise.InterruptType.ForBucks || this.exercise.interruptType == Data.Exercise.InterruptType.ForFree)
 			{
 				if (timeLeft.TotalSeconds < DataTables.instance.balanceData.Equipment.exerciseFreeSkipTime)
 				{
