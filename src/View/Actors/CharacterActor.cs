@@ -1214,15 +1214,15 @@ namespace View.Actors
         {
             if (assignedCursor == null)
             {
-                GameObject cursorTrans = ((ICharacterActorSharedDataProvider)sharedDataProvider).GetCursorObject(cursorType);
+                GameObject cursor = ((ICharacterActorSharedDataProvider)sharedDataProvider).GetCursorObject(cursorType);
 
-                if (cursorTrans != null)
+                if (cursor != null)
                 {
-                    cursorTrans.transform.SetParent(transform, false);
+                    cursor.transform.SetParent(transform, false);
 
-                    cursorTrans.SetActive(true);
+                    cursor.SetActive(true);
 
-                    assignedCursor = cursorTrans;
+                    assignedCursor = cursor;
                 }
             }
         }

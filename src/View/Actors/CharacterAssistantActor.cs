@@ -48,10 +48,10 @@ namespace View.Actors
 
 
             // If no work task is found, only the base selection runs.
-            Logic.Persons.Tasks.TaskAssistantWork t = person.FindTask<Logic.Persons.Tasks.TaskAssistantWork>(true);
-            if (t != null)
+            Logic.Persons.Tasks.TaskAssistantWork workTask = person.FindTask<Logic.Persons.Tasks.TaskAssistantWork>(true);
+            if (workTask != null)
             {
-                t.personIsSelected = selected;
+                workTask.personIsSelected = selected;
             }
 
             base.SetSelection(selected);
