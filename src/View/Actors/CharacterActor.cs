@@ -131,7 +131,7 @@ namespace View.Actors
                 {
                     // The controller is duplicated per actor, so clip overrides in SetAnimation do
                     // not leak into other characters sharing the asset.
-                    animator.runtimeAnimatorController = Instantiate(animator.runtimeAnimatorController) as RuntimeAnimatorController;
+                    animator.runtimeAnimatorController = Instantiate(animator.runtimeAnimatorController);
                 }
             }
 
