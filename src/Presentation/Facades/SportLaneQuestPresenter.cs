@@ -100,7 +100,7 @@ namespace Presentation.Facades
             UpdateOverheadUI();
         }
 
-        private void OnCharacterBirthEvent(Person person, bool restored, Data.Room.CharacterDestination arg3)
+        private void OnCharacterBirthEvent(Person person, bool restored, Data.Room.CharacterDestination spawnDestination)
         {
             var newSportsman = person as PersonSportsman;
 

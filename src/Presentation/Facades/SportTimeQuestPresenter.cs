@@ -49,7 +49,7 @@ namespace Presentation.Facades
             view.onShowByCityClick += OnShowByCityClick;
         }
 
-        private void CharacterBirthEventOnEvent(Person person, bool restored, Data.Room.CharacterDestination arg3)
+        private void CharacterBirthEventOnEvent(Person person, bool restored, Data.Room.CharacterDestination spawnDestination)
         {
             var newSportsman = person as PersonSportsman;
 
@@ -152,7 +152,7 @@ namespace Presentation.Facades
             }
         }
 
-        private void OnLevelUp(int obj)
+        private void OnLevelUp(int level)
         {
             UpdateOverheadUI();
         }
@@ -172,8 +172,8 @@ namespace Presentation.Facades
 
         private void UpdateView()
         {
-            SportTimeQuestInfoViewData viewStruct = new SportTimeQuestInfoViewData(logic.quest, logic.sportsmanManager);
-            view.SetQuestInfo(viewStruct);
+            SportTimeQuestInfoViewData viewData = new SportTimeQuestInfoViewData(logic.quest, logic.sportsmanManager);
+            view.SetQuestInfo(viewData);
         }
 
         private void Claim()

@@ -81,7 +81,7 @@ namespace Presentation.Facades
       EventSystem.StaticEvent<CharacterBirthEvent.Delegate, Person, bool, CharacterDestination>.Event    -= OnCharacterBirthEvent;
     }
 
-    private void OnCharacterBirthEvent(Person person, bool restored, CharacterDestination arg3)
+    private void OnCharacterBirthEvent(Person person, bool restored, CharacterDestination spawnDestination)
     {
       // Restored characters are skipped, so loading saved athletes does not rebuild the view once
       // per athlete.
