@@ -870,7 +870,7 @@ namespace Presentation.Facades
 			return null;
 		}
 
-		private static AnimationClip[] GetAnimationsForCategory(CharacterSetupData csd, int categoryIdx, int idx)
+		private static AnimationClip[] GetAnimationsForCategory(CharacterSetupData csd, int categoryIdx, int characterIdx)
 		{
 			// in fact - characterIdx currently unused, but (i.e. gender strings shared to all, so passed character name is useless)
 			if (categoryIdx < csd.animationsSetup.Length)
