@@ -801,13 +801,10 @@ namespace Presentation.Facades
 				rcsd.bodyParts = new RuntimeCharacterSetupData.RuntimeBodyPartData[csd.bodyParts.Length];
 				for (int idx = 0; idx < csd.bodyParts.Length; idx++)
 				{
-					// Writes straight into the array slot by reference, so the slot is filled in
-					// place without a separate assignment back.
-					ref var rbpd = ref rcsd.bodyParts[idx];
 					// The array index is cast to PartType, so bodyParts must be ordered to match
 					// the PartType enum. For example, index 2 is treated as the third PartType
 					// value.
-					rbpd = PrepareAllRuntimeBodyPartData(csd, characterIdx, (Data.Person.PersonAppearance.BodyPart.PartType)idx);
+					rcsd.bodyParts[idx] = PrepareAllRuntimeBodyPartData(csd, characterIdx, (Data.Person.PersonAppearance.BodyPart.PartType)idx);
 				}
 			}
 			if (csd.animationsSetup != null && csd.animationsSetup.Length > 0)

@@ -75,11 +75,10 @@ namespace Presentation.Facades
 
                     if (iconAttachment != null)
                     {
-                        var go = iconAttachment.gameObject;
                         overheadIcon.Instantiate(null, true);
                         overheadIcon.instance.onClick.AddListener(OnOverheadUIClick);
                         overheadIcon.icon.worldPositionProvider =
-                            new FixedWorldPositionProvider(go.transform.position, true);
+                            new FixedWorldPositionProvider(iconAttachment.position, true);
                         overheadIcon.icon.owner = this;
                         OverheadUIDataBuildings data = default(OverheadUIDataBuildings);
                         data.state = OverheadUIDataBuildings.State.TimeQuestAgent;
