@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Presentation.Facades{
 	/// <summary>
-	/// 角色管理器示例
+	/// The character manager of the demo scene.
 	/// </summary>
 	[AddComponentMenu("Kingdom/Presentation/Facades/Presentation Character Manager Demo")]
 	[DisallowMultipleComponent]

@@ -6,7 +6,7 @@ namespace Presentation.Facades {
     [UnityEngine.DisallowMultipleComponent]
     [BridgeBinder.BindBridgeInterface(typeof(Logic.Estate.Facade.ILogicEquipmentManager))]
     public class PresentationEquipmentManagerDemo : PresentationEquipmentManagerBase {
-        #region 方法
+        #region Constructor
 
         /// <summary>
         /// Empty; all behaviour comes from PresentationEquipmentManagerBase.
