@@ -155,7 +155,7 @@ namespace Logic.Persons.Facade
                 {
                     // The id is stored before the old person is notified, so a deselect handler
                     // that checks the selected id no longer matches the old person.
-                    selectedCharacterId_ = id; // Assign selected to make sure OnDeselected wiıll not process.
+                    selectedCharacterId_ = id; // Assign selected to make sure OnDeselected will not process.
                     if(lastPerson != null)
                     {
                         // Deselect last (before current)
