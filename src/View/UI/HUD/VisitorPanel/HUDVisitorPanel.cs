@@ -16,8 +16,8 @@ namespace View.UI.HUD.VisitorPanel
 
 		protected QuestRewardView questRewardView { get { return genericView.GetComponent<QuestRewardView>("reward"); } }
 
-		private Button eks;
-		public Button btnKick { get { return eks; } private set { eks = value; } }
+		private Button btnKickField;
+		public Button btnKick { get { return btnKickField; } private set { btnKickField = value; } }
 
 		private Presentation.Base.BasePresentationFacade parentFacade;
 
