@@ -86,10 +86,10 @@ namespace View.UI.HUD.VisitorPanel
 			// The panel starts inactive and only appears once a visitor with a quest is selected.
 			gameObject.SetActive(false);
 			// The full panel starts expanded and the compact strip hidden.
-			bool hideAll = true;
-			panel.SetActive(hideAll);
-			hiddenPanel.SetActive(!hideAll);
-			btnShowHide.show = hideAll;
+			bool expanded = true;
+			panel.SetActive(expanded);
+			hiddenPanel.SetActive(!expanded);
+			btnShowHide.show = expanded;
 		}
 
 		private void OnDestroy()
