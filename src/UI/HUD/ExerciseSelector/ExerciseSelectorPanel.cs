@@ -136,12 +136,12 @@ namespace UI.HUD.ExerciseSelector
             // if its value is above zero.
             StatValue[] sorted = exercise.stats.GetSorted();
 
-            StatIcon icona = icon.statsGrid[0];
-            if (!icona.gameObject.activeSelf)
-                icona.gameObject.SetActive(true);
+            StatIcon icon1 = icon.statsGrid[0];
+            if (!icon1.gameObject.activeSelf)
+                icon1.gameObject.SetActive(true);
 
-            icona.spriteStatIcon = textIconsLibrary.GetStatIcon(sorted[0].statIndex);
-            icona.txtStatAmount = sorted[0].statValue.ToString();
+            icon1.spriteStatIcon = textIconsLibrary.GetStatIcon(sorted[0].statIndex);
+            icon1.txtStatAmount = sorted[0].statValue.ToString();
             StatIcon icon2 = icon.statsGrid[1];
 
             if (sorted[1].statValue > 0)
