@@ -51,8 +51,8 @@ namespace View.UI.Base
 			
 			if(itemsAll.Count < count)
 			{
-				int num = count - itemsAll.Count;
-				for(int i = 0; i < num; ++i)
+				int shortfall = count - itemsAll.Count;
+				for(int i = 0; i < shortfall; ++i)
 				{
 					CreateNewItem();
 				}
