@@ -258,13 +258,13 @@ namespace View.UI.Base
 			}
 			var go = InstantiatePrefab(prefab, parent, name, scale);
 
-			var g = go.GetComponent<UIGenericView>();
-			if (g != null)
-				g.alias = name;
+			var view = go.GetComponent<UIGenericView>();
+			if (view != null)
+				view.alias = name;
 
-			var g2 = go.GetComponent<UIGenericViewItem>();
-			if (g2 != null)
-				g2.alias = name;
+			var viewItem = go.GetComponent<UIGenericViewItem>();
+			if (viewItem != null)
+				viewItem.alias = name;
 
 			return go.GetComponent<T>();
 		}
@@ -280,7 +280,7 @@ namespace View.UI.Base
 				// The result is scaled by 1/1000, clamped to 0..1 and inverted, because normalized
 				// position 1 is the top of a vertical scroll.
 				float newScrollValue = scrollRect.anchorMin.y - obj.anchoredPosition.y;
-				newScrollValue += ((float)obj.transform.GetSiblingIndex() / (float)scroll.content.transform.childCount);
+				newScrollValue += ((float)obj.transform.GetSiblingIndex() / scroll.content.transform.childCount);
 				newScrollValue /= 1000.0f;
 				newScrollValue = Mathf.Clamp01(1.0f - newScrollValue);
 				ScrollToNormalizedPos(newScrollValue);
