@@ -51,9 +51,9 @@ namespace View.UI
 		private void SetIngredient(int idx, ResourceType res, int count)
 		{
 			// A slot with no resource, or with a count of zero or less, hides its whole row.
-			var n = (res == ResourceType.None || count <= 0);
-			ingredients[idx].transform.parent.gameObject.SetActive(!n);
-			if (!n)
+			var hideRow = (res == ResourceType.None || count <= 0);
+			ingredients[idx].transform.parent.gameObject.SetActive(!hideRow);
+			if (!hideRow)
 			{
                 if (ResourceCount != null)
                 {
