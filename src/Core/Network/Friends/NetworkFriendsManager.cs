@@ -248,10 +248,9 @@ namespace Core.Network.Friends
 
                                     // get user self info from both server and social network
                                     var selfDataFromServer = (socialNetworksFromServer == null) ? null : socialNetworksFromServer.FirstOrDefault(x => x.network == networkType);
-                                    // Despite the name, these are the friend ids the server
-                                    // already stores for this network, sorted to match
-                                    // socialNetworkUserIDs.
-                                    var selfDataFromSocialNetworkFriendsFromServer = (socialNetworkFriendsFromServer == null) ? new string[0] : socialNetworkFriendsFromServer.Where(x => x.network == networkType).Select(x => x.networkId).OrderBy(x => x).ToArray();
+                                    // The friend ids the server already stores for this
+                                    // network, sorted to match socialNetworkUserIDs.
+                                    var friendIDsFromServer = (socialNetworkFriendsFromServer == null) ? new string[0] : socialNetworkFriendsFromServer.Where(x => x.network == networkType).Select(x => x.networkId).OrderBy(x => x).ToArray();
 
                                     // The player counts as new when the server has no record, no
                                     // entry for this network, or an empty email for it. This flag
@@ -263,11 +262,11 @@ namespace Core.Network.Friends
                                     {
                                         // category "send friends" to prevent social data overflow
                                         if (selfDataFromServer == null ||
-                                            selfDataFromSocialNetworkFriendsFromServer == null ||
+                                            friendIDsFromServer == null ||
                                             selfDataFromSocialNetwork.name != selfDataFromServer.name ||
                                             (selfDataFromSocialNetwork.email != string.Empty && selfDataFromSocialNetwork.email != selfDataFromServer.email) || // if empty when we set clear mail from server
                                             selfDataFromSocialNetwork.userID != selfDataFromServer.networkId ||
-                                            !selfDataFromSocialNetworkFriendsFromServer.SequenceEqual(socialNetworkUserIDs)) // both lists are sorted
+                                            !friendIDsFromServer.SequenceEqual(socialNetworkUserIDs)) // both lists are sorted
                                         {
                                             Debug.LogFormat("Friends Sync: Trying to send friends for network {0} to our server...", networkType);
 
