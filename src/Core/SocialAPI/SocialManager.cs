@@ -150,9 +150,7 @@ namespace Core.SocialAPI
 		/// </summary>
 		private ISocialNetwork GetSocilalNetwork (SocialNetwork network)
 		{
-			var net = Array.Find(networks, n => n.networkType == network);
-
-            return net;
+			return Array.Find(networks, n => n.networkType == network);
 		}
 
 		private void OnNetworkLoginStateChanged(SocialNetwork network, LoginResult result)

@@ -47,9 +47,7 @@ namespace Core.Timer
 
                 // A backwards clock jump clamps elapsed time to zero, so the value never drops
                 // below the captured startup time. Example: start 10s, UTC 30s later gives 40.
-                var ret = context.initialTimeAfterStartup + Math.Max(0f, (float)totalSeconds);
-
-                return ret;
+                return context.initialTimeAfterStartup + Math.Max(0f, (float)totalSeconds);
             }
         }
     }
@@ -75,7 +73,7 @@ namespace Core.Timer
         [JsonIgnore]
         public float    ratio { get { return Ratio(); } }
         [JsonIgnore]
-        public float    timeNow { get { return TimeHelper.realtimeSinceStartup; ; } }
+        public float    timeNow { get { return TimeHelper.realtimeSinceStartup; } }
         [JsonIgnore]
         public TimeSpan timeSpan { get { return GetTimeSpan(); } }
         [JsonIgnore]
@@ -168,8 +166,7 @@ namespace Core.Timer
         {
             Normalize();
 
-            var val = secondsTotal - secondsToFinish;
-            return (val);
+            return secondsTotal - secondsToFinish;
         }
 
         private float Ratio()
