@@ -1,7 +1,7 @@
 namespace Data.Sport
 {
     /// <summary>
-    /// The file is named CoolDawnStackInfo, but the type is CooldownStackInfo.
+    /// A cooldown stack's count and its size.
     /// </summary>
     public struct CooldownStackInfo
     {
