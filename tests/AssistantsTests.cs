@@ -241,6 +241,31 @@ namespace Game.Tests
             Assert.True(panel.genericView.GetTransform("stateDetailsRoot").Find("Work").gameObject.activeSelf);
         }
 
+        // A6: each client holds its own equipment from the moment it is sent there, still walking in, so a click on
+        // any client at work selects it and shows its panel.
+        [Fact]
+        public void ClientsHoldTheirOwnEquipmentAndAClickOnOneAtWorkShowsItsPanel()
+        {
+            var core = StartMain();
+            var data = Hire(core);
+            Assert.True(Assistants(core).TryStartWork(data.id, 2));
+            var equipment = core.equipmentManager.equipment.Values;
+            Frames(10f, () => data.workData.clients.Length == 2);
+            Assert.Equal(PersonState.Entering, core.personManager.GetPerson(data.workData.clients[1]).state);
+            Assert.All(data.workData.clients, id => Assert.Contains(equipment, e => e.data.occupantCharacterId == id));
+
+            var clients = data.workData.clients.Select(id => core.personManager.GetPerson(id)).ToArray();
+            Frames(20f, () => clients.All(c => c.state == PersonState.Workout));
+            Frames(1f);
+            foreach (var client in clients)
+            {
+                ((View.Actors.Core.Actor<int>)characters.GetActor(client.id)).OnPointerClick(new UnityEngine.EventSystems.PointerEventData());
+                Assert.Equal(client.id, core.personManager.selectedCharacterId);
+                Assert.True(gui.hud.assistantClientPanel.gameObject.activeSelf);
+                Assert.Equal(client.name, gui.hud.assistantClientPanel.genericView.GetComponent<Text>("clientName").text);
+            }
+        }
+
         // A4: the exercise that completes the level-up quest makes the coach ready to level up.
         [Fact]
         public void LevelUpQuestIsFinishedOnClubEquipment()

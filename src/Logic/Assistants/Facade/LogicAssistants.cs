@@ -366,6 +366,9 @@ namespace Logic.Assistants.Facade
 
             var client = gameCore.personManager.GetPerson(clientId) as PersonAssistantClient;
             var assistantData = GetAssistentForClient(clientId).data as PersonAssistantData;
+            // The equipment is the client's from now on, while it still walks in, so no other
+            // client is given it.
+            equip.StartPendingExercise(client, exercise);
 
             //SkillTest
             var addForcedTime = assistantData.skills.FirstOrDefault(i => i.effectType == AssistantSkillType.TrainTimeReduce);
