@@ -266,6 +266,23 @@ namespace Game.Tests
             }
         }
 
+        // A3: a save taken while a client walks in to its equipment, loaded again, gives that equipment back.
+        [Fact]
+        public void EquipmentOfAClientWalkingInAtTheSaveIsFreeAfterTheLoad()
+        {
+            var core = StartMain();
+            var data = Hire(core);
+            Assert.True(Assistants(core).TryStartWork(data.id, 1));
+            Frames(10f, () => data.workData.clients.Length == 1);
+            var client = data.workData.clients[0];
+            Assert.Equal(PersonState.Entering, core.personManager.GetPerson(client).state);
+            var piece = core.equipmentManager.equipment.Values.Single(e => e.data.occupantCharacterId == client).data.id;
+            Frames(0.1f);
+
+            core = StartMain(EngineHost.persistentDataPath);
+            Assert.True(core.equipmentManager.equipment[piece].isUsable);
+        }
+
         // A4: the exercise that completes the level-up quest makes the coach ready to level up.
         [Fact]
         public void LevelUpQuestIsFinishedOnClubEquipment()

@@ -130,6 +130,10 @@ namespace Logic.Estate
 
         public void OnPostLoad(TimeSpan timePassedSinceSave)
         {
+            // Equipment held for a person who was not loaded (a client dropped at load, still on
+            // the way to it or done with it) is given back; nothing else would free it.
+            foreach (var item in equipment_.Values.Where(e => e.isOccupied && gameCore.personManager.GetPerson(e.data.occupantCharacterId) == null))
+                item.EndExercise(null, true);
         }
 
         public void OnLoadSkipped()
